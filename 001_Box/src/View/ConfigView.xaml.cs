@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace Box.View
+{
+    /// <summary>
+    /// ConfigView.xaml에 대한 상호 작용 논리
+    /// </summary>
+    public partial class ConfigView : UserControl
+    {
+        /// <summary>
+        /// Shows only its XAML layout; no logic is defined here.
+        /// </summary>
+        public ConfigView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows;
+using Box.Util;
+
+namespace Box.View
+{
+    public partial class MessageWindow : Window
+    {
+
+        public MessageWindow()
+        {
+            InitializeComponent();
+            // Only the title bar drags the window, not the whole surface.
+            titleBar.MouseLeftButtonDown += (o, e) => this.DragMove();
+        }
+
+    }
+}

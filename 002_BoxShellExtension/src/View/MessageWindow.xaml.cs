@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Input;
+
+namespace BoxShellExtension.View
+{
+    /// <summary>
+    /// MessageWindow.xaml에 대한 상호 작용 논리
+    /// </summary>
+    public partial class MessageWindow : Window
+    {
+        public MessageWindow()
+        {
+            this.InitializeComponent();
+
+            // Dragging the custom title bar moves the window, since the window draws its own title
+            // bar instead of a system one.
+            this.titleBar.MouseLeftButtonDown += new MouseButtonEventHandler((o, e) => DragMove());
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace GartaNo.Util
+{
+    /// <summary>
+    /// Values rise with severity. Trace and Notused sit below Debug, which is zero.
+    /// </summary>
+    public enum LogLevel
+    {
+        Notused = -2,
+        Trace = -1,
+        Debug = 0,
+        Info = 1,
+        Warn = 2,
+        Err = 3,
+        Critical = 4,
+        Exception = 5
+    }
+    public delegate void CyraVanEventHandler(object sender, CyraVanEventArgs arg);
+}

@@ -1,0 +1,26 @@
+namespace MegaHelper
+{
+    /// <summary>
+    /// Setup steps in order. Values run from 0 to 4 as declared, so a later step always compares
+    /// greater.
+    /// </summary>
+    public enum MegaState
+    {
+        None_Step1,
+        Install_App_Step2,
+        Install_Service_Step3,
+        Start_Server_And_Mountindg_Step4,
+        CompletedMounted_Step5
+    }
+
+    /// <summary>
+    /// 메가 계정 설정 상태 정의
+    /// </summary>
+    public enum Acount_Setup_State
+    {
+        None,
+        Register,   // 등록 중이다.
+        Verify,     // 검증 등록 중이다.
+        Finish      // 등록 확정이 마무리 되었다.
+    }
+}
