@@ -5,7 +5,6 @@ using MemberFlags = System.Reflection.BindingFlags;
 using GartaNo.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using GartaNo.ViewModel;
 
 namespace GartaNo.Converter

@@ -32,4 +32,8 @@ namespace GartaNo.Util
   public delegate void CyraVanEventHandler(object sender, CyraVanEventArgs arg);
   public delegate void NMNetworkAddressChangedEventHandler(object sender, NMNetworkAddressChangedEventArgs arg);
   #endregion
+
+  public class NMNetworkAddressChangedEventArgs : EventArgs
+  {
+  }
 }

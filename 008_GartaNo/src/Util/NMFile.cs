@@ -7,7 +7,7 @@ namespace GartaNo.Util
     /// Static helpers for text files; path and name are joined with a single backslash whether or
     /// not path ends with one.
     /// </summary>
-    public class NMFile
+    public partial class NMFile
     {
         /// <summary>
         /// Returns false with null data when the file is missing or cannot be read. The encoding

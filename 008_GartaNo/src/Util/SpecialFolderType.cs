@@ -1,7 +1,6 @@
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.ServiceProcess;
-using Microsoft.WindowsAPICodePack.Shell;
 
 namespace GartaNo.Util
 {

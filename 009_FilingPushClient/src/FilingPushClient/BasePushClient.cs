@@ -106,9 +106,9 @@ namespace FilingPushClient
             this.userId = userId;
             this.loginParam = loginParam;
 
-            // A stop flag set by an earlier Disconnect is never cleared here, so after Disconnect
-            // the new receive loop exits at once.
+            // A new connect clears the stop flag set by an earlier Disconnect.
             _Disconnect(false);
+            stopRequested = false;
 
             // Socketの生成....> tcpClient
             tcpClient = new TcpClient();

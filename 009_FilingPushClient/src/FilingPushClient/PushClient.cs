@@ -38,8 +38,7 @@ namespace FilingPushClient
         }
 
         /// <summary>
-        /// Also true before any Connect that later gets a stop, and stays true after Disconnect
-        /// even when Reconnect succeeds.
+        /// True after Disconnect until the next Connect or Reconnect.
         /// </summary>
         public bool IsRequestStoped { get {  return client == null || client.IsStopRequested; } }
 

@@ -253,7 +253,7 @@ namespace GartaNo.Util
                 SetLogLevel(!string.IsNullOrWhiteSpace(level), level);
 
                 //트레이스 로그 설정
-                Trace.Listeners.Clear();
+                System.Diagnostics.Trace.Listeners.Clear();
 
                 //리스너 초기화
                 if (ConsolListeners != null)
@@ -349,7 +349,7 @@ namespace GartaNo.Util
                         FileListeners = new TextWriterTraceListener(File.CreateText(LogFileFullPath));
                     }
 
-                    Trace.Listeners.Add(FileListeners);
+                    System.Diagnostics.Trace.Listeners.Add(FileListeners);
                     flag = true;
                 }
                 catch (Exception ex)
@@ -361,17 +361,17 @@ namespace GartaNo.Util
                 }
 
                 // Flushes after every write so lines survive a crash without calling LogEnd.
-                Trace.AutoFlush = true;
+                System.Diagnostics.Trace.AutoFlush = true;
 
                 //로그 시작
-                Trace.WriteLine("");
+                System.Diagnostics.Trace.WriteLine("");
                 if (LogLevel != LogLevel.Notused)
                 {
-                    Trace.WriteLine("");
-                    Trace.WriteLine("");
-                    Trace.WriteLine("");
-                    Trace.WriteLine("");
-                    Trace.Flush();
+                    System.Diagnostics.Trace.WriteLine("");
+                    System.Diagnostics.Trace.WriteLine("");
+                    System.Diagnostics.Trace.WriteLine("");
+                    System.Diagnostics.Trace.WriteLine("");
+                    System.Diagnostics.Trace.Flush();
                     // LogTitle is never assigned in the code shown, so the banner shows an empty
                     // title.
                     Log(LogLevel.Info, string.Format("--------------------- LOG START - {0} --------------------- ", LogTitle));
@@ -391,11 +391,11 @@ namespace GartaNo.Util
             //로그 기록
             Quit();
 
-            Trace.WriteLine("");
-            Trace.WriteLine("");
-            Trace.WriteLine("");
-            Trace.WriteLine("");
-            Trace.Flush();
+            System.Diagnostics.Trace.WriteLine("");
+            System.Diagnostics.Trace.WriteLine("");
+            System.Diagnostics.Trace.WriteLine("");
+            System.Diagnostics.Trace.WriteLine("");
+            System.Diagnostics.Trace.Flush();
         }
 
         public static void ClearLogFiles(int logExpireDay = 7)
@@ -458,9 +458,26 @@ namespace GartaNo.Util
         }
 
         /// <summary>
+        /// Enter/Leave markers passed to Trace2 at the start and end of a method.
+        /// </summary>
+        public static class TraceLevel
+        {
+            public const string Enter = Const.NMConsts.Enter;
+            public const string Leave = Const.NMConsts.Leave;
+        }
+
+        /// <summary>
         /// Log Text (O)
         /// </summary>
-        public static void Trace2(string logMsg, [CallerMemberName] string memberName = "", [CallerLineNumber] int lineNumber = 0, [CallerFilePath] string filePath = "")
+        public static void Trace(string logMsg, [CallerMemberName] string memberName = "", [CallerLineNumber] int lineNumber = 0, [CallerFilePath] string filePath = "")
+        {
+            Log(LogLevel.Trace, logMsg, memberName, lineNumber, filePath);
+        }
+
+        /// <summary>
+        /// Log Text (O)
+        /// </summary>
+        public static void Trace2(string logMsg = "", [CallerMemberName] string memberName = "", [CallerLineNumber] int lineNumber = 0, [CallerFilePath] string filePath = "")
         {
             Log(LogLevel.Trace, logMsg, memberName, lineNumber, filePath);
         }
@@ -547,8 +564,8 @@ namespace GartaNo.Util
                         str_Return = string.Format("[{0}] <{1,-5}> {2}", time, level, logMsg);                        
                     }
 
-                    Trace.WriteLine(str_Return);
-                    Trace.Flush();
+                    System.Diagnostics.Trace.WriteLine(str_Return);
+                    System.Diagnostics.Trace.Flush();
                 }
             }
             catch (Exception)

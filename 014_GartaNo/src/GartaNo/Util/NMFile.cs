@@ -1,4 +1,3 @@
-using GartaNo.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace GartaNo.Util
 {
-    public class NMFile
+    public partial class NMFile
     {
         #region –¡–¿€ Kernel32
         [DllImport("kernel32.dll")]

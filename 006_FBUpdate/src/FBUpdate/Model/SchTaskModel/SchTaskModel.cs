@@ -3,26 +3,6 @@ using System.Threading.Tasks;
 
 namespace FBUpdate.Model.SchTaskModel
 {
-    public class cRegistrationInfo
-    {
-        public string Date = "2017-08-21T00:00:03"; // DateTime 형식
-        public string Author = "Eldadex";
-        public string URI = @"\FilingBox"; // 유니크값
-    }
-
-    public class cLogonTrigger
-    {
-        public string StartBoundary = "2017-08-21T18:40:00";
-        public string EndBoundary = "2900-12-30T08:00:00";
-        public bool Enabled = true;
-        public string Delay = "PT30S";
-    }
-
-    public class cTriggers
-    {
-        public cLogonTrigger LogonTrigger = new cLogonTrigger();
-    }
-
     public class cPrincipal
     {
         public string LogonType = "InteractiveToken";
