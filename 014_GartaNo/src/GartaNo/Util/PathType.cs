@@ -6,6 +6,7 @@ namespace GartaNo.Util
     public enum PathType : uint
     {
         Folder,
-        File
+        File,
+        Dir = Folder
     }
 }
