@@ -34,9 +34,8 @@ namespace ExternalExcuteBox
         [STAThread]
         public bool connectsoket()
         {
-            // Starts true, so an exception from Connect is logged but still reports success to the
-            // caller.
-            bool connect = true;
+            // Starts false, so an exception from Connect is logged and reports failure.
+            bool connect = false;
             try
             {
                 IPEndPoint ipep = new IPEndPoint(IPAddress.Parse("127.0.0.1"), sPort);
@@ -76,7 +75,8 @@ namespace ExternalExcuteBox
 
             if (sendpacket != (string.Empty))
             {
-                setbyte = Encoding.UTF8.GetBytes(sendpacket);
+                // Box reads a 10-character length header (byte count, left-aligned) before the body.
+                setbyte = Encoding.UTF8.GetBytes(string.Format("{0,-10}{1}", Encoding.UTF8.GetByteCount(sendpacket), sendpacket));
                 socket.Send(setbyte, 0, setbyte.Length, SocketFlags.None);
 
 

@@ -26,7 +26,9 @@ namespace ExternalExcuteBox
         }
         private void OKBtn_Click(object sender, RoutedEventArgs e)
         {
-            
+            Common.Instance.PassNi_UserID = UserID_TextBox.Text;
+            Common.Instance.SELMENO_StartBox();
+            this.DialogResult = true;
         }
 
         private void CancelBtn_Click(object sender, RoutedEventArgs e)

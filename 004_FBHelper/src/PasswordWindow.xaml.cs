@@ -60,7 +60,7 @@ namespace FBHelper
                 {
                     txtPwd = Properties.Resources.Incorrect_DeletePwd_en;
                 }
-                MessageBox.Show(txtPwd, Resources["MainTitle"] as String, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(txtPwd, Properties.Resources.MainTitle, MessageBoxButton.OK, MessageBoxImage.Warning);
                 this.Password.Password = string.Empty;
             }
         }
