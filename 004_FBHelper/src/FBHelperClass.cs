@@ -140,6 +140,7 @@ namespace FBHelper
         {
             PasswordWindow pw = new PasswordWindow();
             pw.Url = IP;
+            pw.UseDeletePassword();
 
             // A failed deleteType request or any reply other than "true" leads to 0, the same as
             // when no password is required.
