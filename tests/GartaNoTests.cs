@@ -4,6 +4,8 @@ using System.Linq;
 using GartaNo.Util;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     public class GartaNoTests : IDisposable
