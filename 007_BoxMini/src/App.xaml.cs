@@ -9,8 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using GartaNo.Util;
-using BoxMini.Core;
-using BoxMini.Core.ViewModel;
 
 using SimpleHttpServer;
 using BoxMini.ViewModel;
@@ -51,7 +49,7 @@ namespace BoxMini
                 Common.Instance.CyraVanLevel = regLogLevel;
             }
             // 로그 초기화
-            CyraVan.Init("Eldadex", "FilingBox Team", "", timeStr, regLogLevel, 7);
+            CyraVan.Init("Eldadex", "FilingBox Team", "", timeStr, Common.Instance.CyraVanLevel, 7);
 
             string multiAppGuid = "ELDADEX FilingBox Team SETUP";
             Application.Current.Resources["MainTitle"] = "FilingBox Team";
@@ -113,39 +111,25 @@ namespace BoxMini
 
             base.OnStartup(e);
 
-            // 실행중이지 않을 경우 웹서버 시작
             if (createdNew)
             {
                 // The initial ownership from the constructor is given back at once; the named
                 // mutex object stays open in the field, and that handle is what lets a later
                 // launch see createdNew as false.
                 mutex.ReleaseMutex();
-                if (Common.Instance.webthread == null)
-                {
-                    const int port = 8282;
-
-                    var server = new HttpServer(port, Common.GET);
-                    Common.Instance.webthread = new Thread(new ThreadStart(server.Listen));
-                    Common.Instance.webthread.SetApartmentState(ApartmentState.STA);
-
-                    // Being a foreground thread, the listener keeps the process alive after the
-                    // windows close until it ends.
-                    Common.Instance.webthread.IsBackground = false;
-                    Common.Instance.webthread.Start();
-                }
             }
             else
             {
                 CyraVan.Info("The program is already running.");
                 CyraVan.Info("Exit the program.");
-                // A silent launch writes the log lines and shows no prompt.
+                // A silent launch writes the log lines and exits with no prompt.
                 if (!silent_execute)
                 {
                     // 박스 싱크 프로그램이 이미 실행중입니다.<br/>다른 박스 싱크를 종료할까요?
                     if (Common.Instance.ShowMessageBox(null, "", Common.GetString("ProgramAlreadyRunning"), MessageViewModel.ButtonType.TYPE_OKCANCEL))
                     {
-                        // After the other copy is killed, this one goes on without starting the
-                        // web server.
+                        // After the other copy is killed, this one goes on and starts the web
+                        // server below.
                         Common.Instance.KillBoxMini();
                     }
                     else
@@ -154,6 +138,25 @@ namespace BoxMini
                         return;
                     }
                 }
+                else
+                {
+                    Application.Current.Shutdown();
+                    return;
+                }
+            }
+
+            // 웹서버 시작: the first copy, or this one once the other copy is killed.
+            if (Common.Instance.webthread == null)
+            {
+                const int port = 8282;
+
+                var server = new HttpServer(port, Common.GET);
+                Common.Instance.webthread = new Thread(new ThreadStart(server.Listen));
+                Common.Instance.webthread.SetApartmentState(ApartmentState.STA);
+
+                // A background thread, so the process ends with the application.
+                Common.Instance.webthread.IsBackground = true;
+                Common.Instance.webthread.Start();
             }
         }
 

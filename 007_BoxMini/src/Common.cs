@@ -204,7 +204,7 @@ namespace BoxMini
             string sFile = string.Format(@"{0}Resources\Info.xml", AppDomain.CurrentDomain.BaseDirectory);
             if (!string.IsNullOrWhiteSpace(sFile) && File.Exists(sFile))
             {
-                Instance.Info = GartaNo.Util.NMXmlHelper.DeserializeFromFile<InfoXmlModel>(sFile);
+                Instance.Info = GartaNo.Util.NMXmlHelper.DeserializeFromFile<InfoXmlModel>(sFile) ?? Instance.Info;
             }
 
             if (Instance.Info.IsAutoSearchServer)
@@ -212,7 +212,7 @@ namespace BoxMini
                 try
                 {
                     // 무조건 IP를 공통 정보에서 적용해 준다. 
-                    cutie.RegDB reg = new cutie.RegDB(Microsoft.Win32.Registry.CurrentUser, RegKey);
+                    cutie.RegDB reg = new cutie.RegDB(Microsoft.Win32.Registry.CurrentUser, RegKey, true);
                     if (reg != null)
                     {
                         reg.Get("AutoServerFind");
@@ -532,17 +532,8 @@ namespace BoxMini
                         {
                             Console.WriteLine("close_app received");
 
-                            if (ExitApplication(ShowExitMsg: true) == true)
-                            {
-                                Instance.webthread.Abort();
-
-                                //webthread 의 서버 소켓을 닫는 것만으로는 webthread 가 죽지 않는 경우가 있다. 그래서 sleep 하여 자연적으로 죽도록 한 뒤 프로세스를 자살시킨다.
-                                Thread.Sleep(300);
-                                StopCheckConnection();
-                                Environment.Exit(0);
-
-                                Instance.gCloseWaitWin.Close();
-                            }
+                            // Answered at once; the exit asks and runs on its own thread, as from the tray menu.
+                            Instance.exitEvent.Trigger();
 
                             return new HttpResponse()
                             {
@@ -665,7 +656,7 @@ namespace BoxMini
                         case "ko-KR":
                             msg = pushMessage.korean_message;
                             break;
-                        case "en-US":
+                        default:
                             msg = pushMessage.english_message;
                             break;
                     }
@@ -1458,6 +1449,17 @@ namespace BoxMini
             CyraVan.Trace2("Leave");
         }
 
+        public enum ELng
+        {
+            KOREAN = 1,
+            ENGLISH = 2
+        }
+
+        public enum ErrMsgType
+        {
+            DEFAULT = 0
+        }
+
         // 해당 키의 값을 지우는 함수.
         public enum Reg_Type
         {
@@ -1565,6 +1567,10 @@ namespace BoxMini
                 Instance.MountDriveLetter = availableDriver;
                 SetRegistryKey();
                 RegSetValue(RegKey, "UserID", Instance.UserID);
+                if (Instance.PushEnabled)
+                {
+                    StartPushClient();
+                }
             }
             return resMount;
         }

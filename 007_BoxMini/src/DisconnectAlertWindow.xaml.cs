@@ -19,17 +19,20 @@ namespace BoxMini
 
 
 		/// <summary>
-		/// Closes the dialog and hides the tray icon before shutting the process down.
+		/// Closes the dialog and shuts the process down once the exit is confirmed (the exit hides
+		/// the tray icon).
 		/// </summary>
 		private void OnOK(object sender, RoutedEventArgs e)
 		{
 			Close();
-			Common.NotifyIconHide();
 
             Common.Instance.Shutdown = true; //서버에서 의도적으로 종료하는 것임.
 			// The Shutdown flag is set before ExitApplication so the exit is handled as one
-			// requested by the server.
-			Common.ExitApplication(true, false);
+			// requested by the server; a cancelled exit clears it again.
+			if (!Common.ExitApplication(true, false))
+			{
+				Common.Instance.Shutdown = false;
+			}
 		}
 
 		private void OnCancel(object sender, RoutedEventArgs e)

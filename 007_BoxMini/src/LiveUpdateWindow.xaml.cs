@@ -1,5 +1,4 @@
 using GrpClient;
-using GartaNo.Downloader;
 using GartaNo.Util;
 using System.Windows;
 using System.Windows.Controls;

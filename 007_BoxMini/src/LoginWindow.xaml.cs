@@ -246,7 +246,7 @@ namespace BoxMini
                             {
                                 Common.RunUI(() =>
                                 {
-                                    Common.Instance.AdminSetupWindow.Close();
+                                    Common.Instance.AdminSetupWindow?.Close();
 
                                     var seedKeyWindow = new SeedKeyWindow();
                                     seedKeyWindow.ShowDialog();

@@ -1,5 +1,4 @@
 using GrpClient;
-using GartaNo.Downloader;
 using GartaNo.Util;
 using SimpleHttpServer;
 using System;
@@ -78,11 +77,11 @@ namespace BoxMini
                 }
                 string checkVerifyAddress = verifyAddress.Substring(verifyAddress.LastIndexOf('/') + 1);
                 // A trailing slash would leave an empty last segment, so the search is repeated on
-                // the text before the end.
+                // the text without it.
                 if (verifyAddress.LastIndexOf('/') == verifyAddress.Length - 1)
                 {
-                    string deleteEndBackspace = verifyAddress.Substring(0, verifyAddress.Length - 2);
-                    checkVerifyAddress = verifyAddress.Substring(deleteEndBackspace.LastIndexOf('/') + 1);
+                    string deleteEndBackspace = verifyAddress.Substring(0, verifyAddress.Length - 1);
+                    checkVerifyAddress = deleteEndBackspace.Substring(deleteEndBackspace.LastIndexOf('/') + 1);
                 }
                 if (Common.Instance.IsIPAddr(checkVerifyAddress) == false)
                 {

@@ -5,7 +5,6 @@ using GartaNo.Util;
 using Newtonsoft.Json;
 using SimpleHttpServer;
 using SimpleHttpServer.Models;
-using SimpleHttpServer.RouteHandlers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
