@@ -537,5 +537,205 @@ namespace GrpClient
         {
             return Module1.xeg(Module1.xak(), Module1.rza(userID), Module1.rza(userPwd), Module1.rza(LocalIP), Module1.rza(type), Module1.rza(data));
         }
+
+        /// <summary>
+        /// Starts the engine for the given Grp server and registers the report handler that
+        /// CallReport serves.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe static bool Init(string startupPath, [MarshalAs(UnmanagedType.U1)] bool secureMode, string serverIP, ushort serverPort, ReportCallback report)
+        {
+            reportCallbackFunc = report;
+            return Module1.Init(Module1.xak(), Module1.rza(startupPath), secureMode, Module1.rza(serverIP), serverPort);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe static bool RemoveTrashFile(string serverIP, int serverPort, int parentId, int idx, int max, string file, string target)
+        {
+            return Module1.RemoveTrashFile(Module1.xak(), Module1.rza(serverIP), serverPort, parentId, idx, max, Module1.rza(file), Module1.rza(target));
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe static bool SendFileToPrivateFolder(string serverIP, int serverPort, string userID, string receiverID, string target, string idx, string max)
+        {
+            return Module1.SendFileToPrivateFolder(Module1.xak(), Module1.rza(serverIP), serverPort, Module1.rza(userID), Module1.rza(receiverID), Module1.rza(target), Module1.rza(idx), Module1.rza(max));
+        }
+
+        public unsafe static int OrganizationFolderCreationProhibitionInfo()
+        {
+            return Module1.OrganizationFolderCreationProhibitionInfo(Module1.xak());
+        }
+
+        public unsafe static void SetUseFolderNamingRules([MarshalAs(UnmanagedType.U1)] bool use)
+        {
+            Module1.SetUseFolderNamingRules(Module1.xak(), use);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe static bool CreateNamingRulesFolder(string processName, int processId, string serverPath)
+        {
+            return Module1.CreateNamingRulesFolder(Module1.xak(), Module1.rza(processName), processId, Module1.rza(serverPath));
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe static bool MoveNamingRulesFolder(string processName, int processId, string oldServerPath, string oldDriveLetter, string newServerPath, string newDriveLetter)
+        {
+            return Module1.MoveNamingRulesFolder(Module1.xak(), Module1.rza(processName), processId, Module1.rza(oldServerPath), Module1.rza(oldDriveLetter), Module1.rza(newServerPath), Module1.rza(newDriveLetter));
+        }
+
+        public unsafe static string GetPersonalActivityHistory()
+        {
+            return Module1.Utf8ToString(Module1.GetPersonalActivityHistory(Module1.xak()));
+        }
+
+        public unsafe static string GetOrganizeActivityHistory()
+        {
+            return Module1.Utf8ToString(Module1.GetOrganizeActivityHistory(Module1.xak()));
+        }
+
+        /// <summary>
+        /// Returns 1 once the drive is mounted; 0 for an unknown user or a wrong password.
+        /// </summary>
+        public unsafe static int BoxApplianceMount(string userID, string password, string securityKey, string clientVersion, int language, string driveLetter)
+        {
+            // As in Mount, only the first byte of driveLetter reaches the engine.
+            sbyte* letter = Module1.rza(driveLetter);
+            return Module1.BoxApplianceMount(Module1.xak(), Module1.rza(userID), Module1.rza(password), Module1.rza(securityKey), Module1.rza(clientVersion), language, *letter);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe static bool BoxApplianceCanExit()
+        {
+            return Module1.BoxApplianceCanExit(Module1.xak());
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe static bool BoxApplianceCheckConnection()
+        {
+            return Module1.BoxApplianceCheckConnection(Module1.xak());
+        }
+
+        public unsafe static string BoxApplianceGetMountedPrivatePath()
+        {
+            return Module1.Utf8ToString(Module1.BoxApplianceGetMountedPrivatePath(Module1.xak()));
+        }
+
+        public unsafe static void BoxApplianceFolderChangeNotify(string path)
+        {
+            Module1.BoxApplianceFolderChangeNotify(Module1.xak(), Module1.rza(path));
+        }
+
+        public unsafe static string BoxApplianceGetGlobalSetup()
+        {
+            return Module1.Utf8ToString(Module1.BoxApplianceGetGlobalSetup(Module1.xak()));
+        }
+
+        public unsafe static string BoxApplianceVerificationProductKey(string productKey, string verifyAddress)
+        {
+            return Module1.Utf8ToString(Module1.BoxApplianceVerificationProductKey(Module1.xak(), Module1.rza(productKey), Module1.rza(verifyAddress)));
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe static bool BoxApplianceIsAdministrator()
+        {
+            return Module1.BoxApplianceIsAdministrator(Module1.xak());
+        }
+
+        public unsafe static string BoxApplianceFoundServers()
+        {
+            return Module1.Utf8ToString(Module1.BoxApplianceFoundServers(Module1.xak()));
+        }
+
+        public unsafe static string BoxApplianceGetLocalAddresses()
+        {
+            return Module1.Utf8ToString(Module1.BoxApplianceGetLocalAddresses(Module1.xak()));
+        }
+
+        public unsafe static string BoxApplianceTestConnection(string serverAddress, uint port)
+        {
+            return Module1.Utf8ToString(Module1.BoxApplianceTestConnection(Module1.xak(), Module1.rza(serverAddress), port));
+        }
+
+        public unsafe static string BoxApplianceUsersInfo()
+        {
+            return Module1.Utf8ToString(Module1.BoxApplianceUsersInfo(Module1.xak()));
+        }
+
+        /// <summary>
+        /// The user management calls return a Marshaller.ErrorCode value; StatusSuccess is 0.
+        /// </summary>
+        public unsafe static int BoxApplianceAddUser(string userID, string userName, string password)
+        {
+            return Module1.BoxApplianceAddUser(Module1.xak(), Module1.rza(userID), Module1.rza(userName), Module1.rza(password));
+        }
+
+        public unsafe static int BoxApplianceRemoveUser(string userID)
+        {
+            return Module1.BoxApplianceRemoveUser(Module1.xak(), Module1.rza(userID));
+        }
+
+        public unsafe static int BoxApplianceChangeAdmin(string userID)
+        {
+            return Module1.BoxApplianceChangeAdmin(Module1.xak(), Module1.rza(userID));
+        }
+
+        /// <summary>
+        /// A null password keeps the user's current one.
+        /// </summary>
+        public unsafe static int BoxApplianceSetUserInfo(string userID, string userName, string password)
+        {
+            return Module1.BoxApplianceSetUserInfo(Module1.xak(), Module1.rza(userID), Module1.rza(userName), Module1.rza(password));
+        }
+
+        public unsafe static int BoxApplianceChangePassword(string password)
+        {
+            return Module1.BoxApplianceChangePassword(Module1.xak(), Module1.rza(password));
+        }
+
+        public unsafe static void BoxApplianceSetManualAccessModeFused([MarshalAs(UnmanagedType.U1)] bool fused)
+        {
+            Module1.BoxApplianceSetManualAccessModeFused(Module1.xak(), fused);
+        }
+
+        /// <summary>
+        /// mode is the text "true" or "false" (any case).
+        /// </summary>
+        public unsafe static void UpdateFileFakeMode(string mode)
+        {
+            Module1.UpdateFileFakeMode(Module1.xak(), Module1.rza(mode));
+        }
+
+        public unsafe static void SetExpiredKeyLicense([MarshalAs(UnmanagedType.U1)] bool expired)
+        {
+            Module1.SetExpiredKeyLicense(Module1.xak(), expired);
+        }
+
+        public unsafe static int GetUnlockPeriod()
+        {
+            return Module1.GetUnlockPeriod(Module1.xak());
+        }
+
+        /// <summary>
+        /// The live-update calls answer through the report callback (codes 920 to 934).
+        /// </summary>
+        public unsafe static void LiveUpdateUploadFileInfo(string fileName, string version, string hash)
+        {
+            Module1.LiveUpdateUploadFileInfo(Module1.xak(), Module1.rza(fileName), Module1.rza(version), Module1.rza(hash));
+        }
+
+        public unsafe static void LiveUpdateUploadFile(string path)
+        {
+            Module1.LiveUpdateUploadFile(Module1.xak(), Module1.rza(path));
+        }
+
+        public unsafe static string LiveUpdateDownloadFileInfo(string currentVersion, string currentHash)
+        {
+            return Module1.Utf8ToString(Module1.LiveUpdateDownloadFileInfo(Module1.xak(), Module1.rza(currentVersion), Module1.rza(currentHash)));
+        }
+
+        public unsafe static void LiveUpdateDownloadFile(string path)
+        {
+            Module1.LiveUpdateDownloadFile(Module1.xak(), Module1.rza(path));
+        }
     }
 }
