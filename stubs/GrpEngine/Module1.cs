@@ -131,7 +131,6 @@ internal unsafe partial class Module1
 
     internal static bool Init(Client h, sbyte* startupPath, bool secureMode, sbyte* serverIP, ushort serverPort)
     {
-        S(startupPath);
         Use(st => { st.Policy["secure_mode"] = secureMode; });
         return true;
     }
@@ -342,7 +341,6 @@ internal unsafe partial class Module1
     // The stand-in's server keeps no cloud drives.
     internal static int xgc(Client h, sbyte* userId, sbyte* password, sbyte* clientVersion)
     {
-        S(userId);
         return 0;
     }
 
@@ -585,7 +583,7 @@ internal unsafe partial class Module1
 
     internal static bool xdi(Client h, sbyte* file, sbyte* password)
     {
-        S(password);
+        // The stand-in keeps no document passwords: any secure document opens.
         return OnFile(S(file), false, (st, m, rel, k) => k.SecureOpen = k.SecureLevel != 0);
     }
 
@@ -930,6 +928,7 @@ internal unsafe partial class Module1
     static bool GeneralRequest(string drive, string destDrive, string command, string parameters, int flag)
     {
         JObject p = JObject.Parse(parameters);
+        lastError = "";
         return Use(st =>
         {
             string On(string d, string rel, bool local)
@@ -971,8 +970,9 @@ internal unsafe partial class Module1
                 }
                 Fail($"unknown request {command}");
             }
-            catch (IOException e)
+            catch (Exception e)
             {
+                // The server answers a failed request with false; GetGeneralRequestError tells why.
                 Fail(e.Message);
             }
             return false;
@@ -981,7 +981,7 @@ internal unsafe partial class Module1
 
     internal static bool xch(Client h, sbyte* drive, sbyte* destDrive, sbyte* command, sbyte* instanceId, sbyte* parameters, int flag)
     {
-        string d = S(drive), dest = S(destDrive), cmd = S(command), id = S(instanceId);
+        string d = S(drive), dest = S(destDrive), cmd = S(command);
         return GeneralRequest(d, dest, cmd, S(parameters), flag);
     }
 
@@ -1019,7 +1019,6 @@ internal unsafe partial class Module1
     internal static sbyte* BoxApplianceVerificationProductKey(Client h, sbyte* productKey, sbyte* verifyAddress)
     {
         string key = S(productKey);
-        S(verifyAddress);
         return R(Json(new { ProductKeyID = key ?? "", ValidProductKey = false, LicenseExpiredKey = true, LicenseExpiredDate = "", LicenseMaxUsers = 0, LicenseStatus = "INVALID" }));
     }
 
@@ -1055,7 +1054,6 @@ internal unsafe partial class Module1
 
     internal static bool CreateNamingRulesFolder(Client h, sbyte* processName, int processId, sbyte* serverPath)
     {
-        S(processName);
         string dir = ServerDir(S(serverPath));
         if (Directory.Exists(dir))
             return false;
@@ -1065,8 +1063,7 @@ internal unsafe partial class Module1
 
     internal static bool MoveNamingRulesFolder(Client h, sbyte* processName, int processId, sbyte* oldServerPath, sbyte* oldDriveLetter, sbyte* newServerPath, sbyte* newDriveLetter)
     {
-        S(processName);
-        string from = ServerDir(S(oldServerPath)), letter = S(oldDriveLetter), to = ServerDir(S(newServerPath));
+        string from = ServerDir(S(oldServerPath)), to = ServerDir(S(newServerPath));
         if (!Directory.Exists(from) || Directory.Exists(to))
             return false;
         Directory.Move(from, to);
@@ -1076,7 +1073,6 @@ internal unsafe partial class Module1
     internal static bool RemoveTrashFile(Client h, sbyte* serverIP, int serverPort, int parentId, int idx, int max, sbyte* file, sbyte* target)
     {
         string path = ServerDir(S(file));
-        S(target);
         if (!Reachable(S(serverIP)) || !(File.Exists(path) || Directory.Exists(path)))
             return false;
         Delete(path);
@@ -1295,7 +1291,6 @@ internal unsafe partial class Module1
 
     internal static sbyte* LiveUpdateDownloadFileInfo(Client h, sbyte* currentVersion, sbyte* currentHash)
     {
-        S(currentVersion);
         return R(Use(st => (st.Update ?? new JObject { ["NewFileName"] = "", ["NewVer"] = "", ["NewHash"] = "" }).ToString()));
     }
 
