@@ -36,7 +36,7 @@ namespace MegaHelper
                 rk = Registry.LocalMachine.OpenSubKey(Reg_InstallRoot);
                 if (rk != null)
                 {
-                    string filepath = rk.GetValue(null) as string;
+                    string filepath = rk.GetValue("fbmega") as string;
                     if (string.IsNullOrWhiteSpace(filepath) == false && File.Exists(filepath))
                     {
                         _boxMega = filepath;
@@ -926,7 +926,7 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-d ""{0}""", alwFolder));
             sb.Append(" ");
-            sb.Append(string.Format(@"-o {0}", mode == 0 ? "rw" : (mode == 1 ? "r" : (mode == 2 ? "ao" : "rwv"))));
+            sb.Append(string.Format(@"-o {0}", mode == 0 ? "rw" : (mode == 1 ? "ro" : (mode == 2 ? "ao" : "rwv"))));
             sb.Append(" ");
             sb.Append(string.Format(@"-active {0}", isActive == true ? "true" : "false"));
             sb.Append(" ");
@@ -954,7 +954,7 @@ namespace MegaHelper
                 {
                     ret.Result = true;
                 }
-                else if (ret.Msg.Contains("success"))
+                else if (messages.Count >= 1 && messages[1].Contains("success"))
                 {
                     ret.Result = true;
                 }
@@ -995,7 +995,7 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-d ""{0}""", alwFolder));
             sb.Append(" ");
-            sb.Append(string.Format(@"-o {0}", mode == 0 ? "rw" : (mode == 1 ? "r" : (mode == 2 ? "ao" : "rwv"))));
+            sb.Append(string.Format(@"-o {0}", mode == 0 ? "rw" : (mode == 1 ? "ro" : (mode == 2 ? "ao" : "rwv"))));
             sb.Append(" ");
             sb.Append(string.Format(@"-active {0}", isActive == true ? "true" : "false"));
             sb.Append(" ");
@@ -1143,7 +1143,7 @@ namespace MegaHelper
                     bool.TryParse(vals[3], out result);
                 item.Active = result;
 
-                string folder = vals[3];
+                string folder = vals[4];
                 if (folder.StartsWith(DriveLabel, StringComparison.CurrentCultureIgnoreCase))
                 {
                     if (folder.EndsWith(@"\") == false)

@@ -33,7 +33,7 @@ namespace MegaHelper
         /// Returns true only when the process started and its output was read. exitCode is -2 after
         /// an exception and -1 if the process did not start.
         /// </summary>
-        public bool Exec(string runPath, string args, out Dictionary<int, string> output, out int exitCode, bool blocking)
+        public bool Exec(string runPath, string args, out Dictionary<int, string> output, out int exitCode, bool blocking = true)
         {
             bool _ret = false;
 

@@ -10,7 +10,17 @@ namespace MegaHelper
         Install_App_Step2,
         Install_Service_Step3,
         Start_Server_And_Mountindg_Step4,
-        CompletedMounted_Step5
+        CompletedMounted_Step5,
+
+        // What the controller's start-and-mount reports. The success names all mean Completed.
+        Unknown,
+        Disconnected,
+        Connecting,
+        Completed,
+        Success_Mount = Completed,
+        MOUNT_SUCCESS = Completed,
+        STATE_MOUNT = Completed,
+        STATE_CONNECTED = Completed
     }
 
     /// <summary>

@@ -12,6 +12,7 @@ using System.Security.AccessControl;
 using System.Threading;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
+using GartaNo;
 
 namespace MegaHelper
 {
