@@ -26,7 +26,7 @@ namespace BoxMini
             }
             reg.Close();
 
-            BridgeWrapper.Init(AppDomain.CurrentDomain.BaseDirectory, false, Common.Instance.DeviceIP, Common.Instance.ServicePort, Common.Instance.ReportControl.Report);
+            BridgeWrapper.Init(AppDomain.CurrentDomain.BaseDirectory, false, Common.Instance.DeviceIP, (ushort)Common.Instance.ServicePort, Common.Instance.ReportControl.Report);
 
             UserInteraction();
         }
