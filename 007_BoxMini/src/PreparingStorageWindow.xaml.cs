@@ -21,6 +21,8 @@ namespace BoxMini
 			StopRequested = true;
 
 			Close();
+			// As from the login window: once the search closes, the start flow goes on.
+			Common.Instance.LoginFlag = true;
 			SearchDeviceWindow search = new SearchDeviceWindow();
 			search.ShowDialog();
 		}
