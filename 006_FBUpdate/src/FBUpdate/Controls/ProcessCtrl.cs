@@ -37,7 +37,7 @@ namespace FBUpdate.Controls
         /// <param name="WorkingDir">작업경로</param>
         /// <param name="bWait">기다림</param>
         /// <returns></returns>
-        public bool StarttoProcess(string FileName, string Arg, string WorkingDir, bool bWait)
+        public bool StarttoProcess(string FileName, string Arg = "", string WorkingDir = "", bool bWait = true)
         {
             CyraVan.Trace2("Enter");
             CyraVan.Debug("실행 : "+FileName+ " / Arg : "+Arg + " / bWait : "+ bWait);

@@ -192,7 +192,7 @@ namespace FBUpdate.Controls
 
                 if (regkey != null)
                 {
-                    string lastValue = "0";
+                    string lastValue = value;
                     foreach (string s in regkey.GetValueNames())
                     {
                         if (s.CompareTo(lastValue) == 0)

@@ -1,5 +1,6 @@
 using FBUpdate.Controls;
 using FBUpdate.Engine;
+using InstallHelper.Model.SchTaskModel;
 using GartaNo.Util;
 using System;
 using System.Collections.Generic;
@@ -112,9 +113,12 @@ namespace FBUpdate.Model
             Common.ProcessCtrl.StarttoProcess(Path.Combine(Environment.GetEnvironmentVariable("windir"), "explorer.exe"), "", "", false);
             TotalProgress.progress = 90;
 
-            //Complete
-            CyraVan.Info(string.Format("업데이트 UpdateVersion : [{0}]", UpdateVersion.Substring(0, 5)));
-            Common.RegCtrl.Reg_KeySetValue(Reg_Type.HKCU_TYPE, Common.Instance.Props.RegKey_Box, "UpdateVersion", UpdateVersion.Substring(0, 5));
+            //Complete (no list version after a reboot or a failed list request: the stored one stays)
+            if (!string.IsNullOrEmpty(UpdateVersion))
+            {
+                CyraVan.Info(string.Format("업데이트 UpdateVersion : [{0}]", UpdateVersion.Substring(0, Math.Min(5, UpdateVersion.Length))));
+                Common.RegCtrl.Reg_KeySetValue(Reg_Type.HKCU_TYPE, Common.Instance.Props.RegKey_Box, "UpdateVersion", UpdateVersion.Substring(0, Math.Min(5, UpdateVersion.Length)));
+            }
 
             End();
         }
@@ -205,7 +209,7 @@ namespace FBUpdate.Model
                             continue;
                     }
 
-                    string strFilePath = String.Format(@"{0}\{1}\{2}", Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), filaInfos.Path, filaInfos.FileName);
+                    string strFilePath = String.Format(@"{0}\{1}\{2}", Common.Instance.Props.ProgramFilesDir, filaInfos.Path, filaInfos.FileName);
                     FileInfo fileinfo = new FileInfo(strFilePath);
                     //파일 있을 시
                     if (fileinfo.Exists)
@@ -610,7 +614,7 @@ namespace FBUpdate.Model
                     {
                         CyraVan.Info("작업 스케줄러 FilingBox 등록");
                         regScript = "FilingBox_reg_schtask.xml";
-                        SchTaskApi.RegisterTask("FilingBox", filename, String.Empty, regScript, 30);
+                        SchTaskApi.RegisterTask("FilingBox", Common.Instance.Props.RunProgramName, String.Empty, regScript, 30);
                         Common.RegCtrl.Reg_DeleteValue(Reg_Type.HKCU_TYPE, Common.Instance.Props.RegKey, "StartUpBox");
                     }
                 }
@@ -661,7 +665,7 @@ namespace FBUpdate.Model
                 //reboot
                 CyraVan.Info("<<< Windows reboot >>>");
                 MessageBox.Show(Common.Instance.Props.GetString("ReStart"), Common.Instance.Props.GetString("MainTitle"), MessageBoxButton.OK, MessageBoxImage.Information);
-                Process.Start("shutdown.exe", "-f");
+                Process.Start("shutdown.exe", "-r -f -t 0");
                 Application.Current.Shutdown();
             }
             else
