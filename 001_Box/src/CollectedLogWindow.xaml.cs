@@ -6,7 +6,6 @@ using System.Windows.Threading;
 
 using GartaNo;
 using GartaNo.Model;
-using GartaNo.Lang;
 using GartaNo.Util;
 using System.Runtime.InteropServices;
 using System.Net;

@@ -1,5 +1,4 @@
 using FilingPushClient;
-using FilingGartaNo.Collect.Dialog;
 using GrpClient;
 using System;
 using System.Windows;
@@ -18,11 +17,11 @@ using System.Text.RegularExpressions;
 using Box.Ctrl;
 using Box.Model;
 using System.Text;
-using Box.View.Information;
 using System.Net.Sockets;
 using System.Xml;
 using Box.UserControls;
 using Box.ViewModel;
+using FBUpdate.Controls;
 using System.ServiceProcess;
 using Application = System.Windows.Application;
 
@@ -98,8 +97,8 @@ namespace Box
         public bool IsLogout { get; set; } = false;
         public bool bLoginState { get; set; } = false;
 
-        public bool TalbelioLogin { get; set; } = false;
-        public string TalbelioArg { get; set; } = string.Empty;
+        public bool EzmaruLogin { get; set; } = false;
+        public string EzmaruArg { get; set; } = string.Empty;
 
         private static PushModelCtrl _pushModelCtrl = new PushModelCtrl();
         public static KeepSessionAlive _sessionAlive = new KeepSessionAlive();

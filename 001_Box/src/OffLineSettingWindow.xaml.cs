@@ -8,7 +8,6 @@ using Box;
 using Box.Model;
 using Newtonsoft.Json;
 using System.Windows.Media.Animation;
-using GartaNo.ExtendClass;
 
 namespace Box
 {

@@ -1,5 +1,5 @@
 using Box.View;
-using Box.ViewModel.Message_ViewModel;
+using Box.ViewModel;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using GartaNo.Util;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 
 using Newtonsoft.Json.Linq;
 using GartaNo.Util;
-using GartaNo.Network;
 using GartaNo.Const;
 using System.Windows;
 using System.Windows.Threading;

@@ -1,6 +1,4 @@
-using FilingGartaNo.Security;
 using Newtonsoft.Json;
-using GartaNo.Projects.Member;
 using System;
 using System.Windows;
 using System.Windows.Input;

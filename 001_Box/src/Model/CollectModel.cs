@@ -1,7 +1,4 @@
 using Box.Ctrl;
-using GartaNo.Data;
-using GartaNo.Projects.ObjectModel;
-using GartaNo.Projects.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

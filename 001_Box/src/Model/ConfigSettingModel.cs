@@ -1,4 +1,3 @@
-using GartaNo.Projects.Member;
 using System;
 using System.Collections.Generic;
 using System.IO;

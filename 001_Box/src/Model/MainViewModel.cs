@@ -1,4 +1,3 @@
-using Box.Control;
 using System.Windows;
 
 namespace Box.Model

@@ -7,7 +7,6 @@ using GartaNo.Util;
 using System.Threading.Tasks;
 using Box.ViewModel;
 using Box.defines;
-using Box.Bridge;
 using Box.View;
 
 namespace Box.Model

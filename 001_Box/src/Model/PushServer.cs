@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Runtime.Serialization.Json;
-using Box.Common;
+using static Box.Common;
 using Newtonsoft.Json;
-using GartaNo.Security;
 using GartaNo.Util;
 
 namespace Box.Model

@@ -1,6 +1,7 @@
 using System;
-using Box.Common;
+using static Box.Common;
 using Box.Ctrl;
+using GartaNo.Util;
 
 namespace Box.Model
 {

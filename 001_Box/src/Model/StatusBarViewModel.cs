@@ -1,4 +1,4 @@
-using Box.Common;
+using static Box.Common;
 
 namespace Box.Model
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Box.Common;
+using static Box.Common;
 
 namespace Box.Model
 {

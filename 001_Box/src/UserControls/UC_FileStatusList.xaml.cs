@@ -1,8 +1,3 @@
-using Box.Util;
-using Box.ViewModel.Actions;
-using FilingGartaNo.Model;
-using GrpClient.Channels;
-using GrpClient.NamedMessages;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -16,8 +11,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Box.Model;
-using Box.ViewModel.Commands;
-using Box.Net;
 
 namespace Box.UserControls
 {

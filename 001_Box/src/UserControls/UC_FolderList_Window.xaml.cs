@@ -988,7 +988,7 @@ namespace Box.UserControls
                             (selectedFolder.Obj_type & 8) == 8 &&
                             (selectedFolder.Obj_type & 1) == 1)
                     {
-                        if (Common.Instance.WebPolicy.Approve != User_Auth.user)
+                        if (Common.Instance.WebPolicy.Approve != User_Auth.general_user)
                         {
                             _FolderListViewModel.TFCreateBtn_IsEnable = true;
                         }
@@ -1013,7 +1013,7 @@ namespace Box.UserControls
                       (selectedFolder.Obj_type & 8) == 8 &&
                       (selectedFolder.Obj_type & 1) == 1)
                     {
-                        if (Common.Instance.WebPolicy.Approve != User_Auth.user)
+                        if (Common.Instance.WebPolicy.Approve != User_Auth.general_user)
                         {
                             _FolderListViewModel.ShareBtn_IsEnable = true;
                             _FolderListViewModel.ShareDeleteBtn_IsEnable = true;

@@ -2,7 +2,6 @@ using System.Windows;
 using Newtonsoft.Json.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Box.Util;
 using Box.ViewModel;
 using System.Windows.Media.Animation;
 using System;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Box.Util;
 
 namespace Box.View
 {

@@ -1,9 +1,5 @@
-using Que = GartaNo.Util.NetworkQue;
 using System;
 using System.Windows;
-using GartaNo.Task.SC.API.Destruct;
-using GartaNo.Task.SC.API.Login;
-using GartaNo.Task.SC.Structure;
 
 using System.Windows.Input;
 using System.Reflection;

@@ -7,12 +7,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
-using Windows.Win32;
 
-using Windows.Win32.Foundation;
-using Windows.Win32.NetworkManagement.WNet;
-using Windows.Win32.System.Com;
-using GartaNo.Task.SC.API.Login;
 using System.Windows.Controls;
 
 

@@ -9,6 +9,8 @@ using System.Diagnostics;
 using System.IO;
 
 using GartaNo.Util;
+using Box.Model;
+using InstallHelper.Model.SchTaskModel;
 
 namespace Box.ViewModel
 {

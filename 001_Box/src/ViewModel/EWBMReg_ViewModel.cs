@@ -4,7 +4,6 @@ using System.Windows.Input;
 using System.ComponentModel;
 using Box;
 using Box.defines;
-using Box.Util;
 using Box.View;
 
 using static Box.Common;

@@ -1,6 +1,5 @@
 using Box.Ctrl;
 using Box.Model;
-using FilingModule.Module;
 using System;
 using System.Windows;
 using System.Windows.Input;

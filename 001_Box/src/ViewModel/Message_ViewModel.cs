@@ -1,5 +1,4 @@
 using Box.Model;
-using FilingModule.Module;
 using System;
 using System.Text;
 using System.Windows;

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-using GrpcClient;
 
 namespace Box.ViewModel
 {

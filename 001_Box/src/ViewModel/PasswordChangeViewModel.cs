@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Box.Model;
-using Message_ViewModel;
+using static Box.ViewModel.Message_ViewModel;
 using GartaNo.Util;
 using System.Net;
 

@@ -1,5 +1,4 @@
 using Box.Model;
-using FilingModule.Module;
 using System.Windows;
 using System.Windows.Input;
 

@@ -1,5 +1,4 @@
 using Box.Model;
-using GartaNo.DBTask;
 using System;
 using System.Windows;
 using System.Windows.Input;

@@ -1,6 +1,5 @@
 using Box.Ctrl;
 using Box.Model;
-using FilingModule.Module;
 using static Box.Ctrl.RegstrCtrl;
 
 namespace Box.ViewModel

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Box
+{
+    public partial class App : Application
+    {
+    }
+}
