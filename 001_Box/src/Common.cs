@@ -201,9 +201,11 @@ namespace Box
 
             try {
                 string xmlInfo = string.Empty;
-                bool bSuccessHttpConnect = Instance.HttpRequester.HttpRequestFunc(
+                // Without the session check of HttpRequestFunc, which calls back here on failure.
+                bool bSuccessHttpConnect = Instance.HttpRequester.HttpRequestFuncTimeout(
                         string.Format("{0}{1}/continueSession.jsp", Instance.WebProtocal, Instance.RegConfig.WebServerIP),
                         "",
+                        100000,
                         out xmlInfo);
                 if (!string.IsNullOrEmpty(xmlInfo)) {
                     XmlDocument xml = new XmlDocument();
@@ -423,14 +425,13 @@ namespace Box
         }
 
         /// <summary>
-        /// Matches the key exactly as stored by SaveArgs, which keeps any leading '/', so a
-        /// "/TaskAutoRun" argument is not found by this lookup.
+        /// Matches the key exactly as stored by SaveArgs, which keeps the leading '/'.
         /// </summary>
         public bool IsRun_Task() {
             bool bRet = false;
             try {
                 if (Instance.Args != null)
-                    bRet = Instance.Args.ContainsKey("TaskAutoRun");
+                    bRet = Instance.Args.ContainsKey("/TaskAutoRun");
             } catch (Exception ex) {
                 GartaNo.Util.CyraVan.Exception(ex.ToString());
             }

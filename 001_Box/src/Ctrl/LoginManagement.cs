@@ -160,7 +160,7 @@ namespace Box.Ctrl
                     retryIdx++;
 
                     //# 자동 실행(TaskAutoRun)이 아니면 3회 시도 후 중단
-                    if (Common.Instance.Args != null && !Common.Instance.Args.ContainsKey("TaskAutoRun"))
+                    if (Common.Instance.Args != null && !Common.Instance.Args.ContainsKey("/TaskAutoRun"))
                     {
                         if (retryIdx == 3)
                             break;

@@ -81,9 +81,9 @@ namespace Box.Model
                         resultString = HttpStatusCode.Conflict.ToString();
                     }
                 }
-                // A failed request may mean the session has ended; in that case the main window is
-                // logged off on the UI thread with the session-expired message.
-                if (!Common.Instance.IsSessionAlive())
+                // While logged in, a failed request may mean the session has ended; in that case
+                // the main window is logged off on the UI thread with the session-expired message.
+                if (Common.Instance.bLoginState && !Common.Instance.IsSessionAlive())
                 {
                     Common.RunUI(() =>
                     {

@@ -605,7 +605,7 @@ namespace Box.ViewModel
                     //XMNet
                     //SSO
                     else if (Common.Instance.bCmdLine_SSOLogin || Common.Instance.UIThema.Autologin_AM || Common.Instance.bNCSSOLogin ||
-                        Common.Instance.UIThema.Autologin_AD)
+                        Common.Instance.UIThema.Autologin_AD || Common.Instance.UIThema.Autologin_Fingerprint)
                     {
                         //XMNET 아이디 획득로그인
                         if (Common.Instance.UIThema.Autologin_AM)
