@@ -45,7 +45,6 @@ namespace Box
             builder.AppendLine(exp.StackTrace);
 
             CyraVan.Exception(builder.ToString());
-            e.Handled = true;
         }
 
         protected override void OnStartup(StartupEventArgs e)
