@@ -34,6 +34,7 @@ namespace Box.Model
         public bool Linkdired { get; set; }
         public bool Auth { get; set; }
         public int ShareFolderType { get; set; }
+        [JsonIgnore]
         public ShareType ShareType { get; set; } = ShareType.None;
 
         [JsonIgnore]
