@@ -1,5 +1,4 @@
 using FilingPushClient;
-using FilingGartaNo.Collect.Dialog;
 using GrpClient;
 using System;
 using System.Windows;
@@ -18,11 +17,11 @@ using System.Text.RegularExpressions;
 using Box.Ctrl;
 using Box.Model;
 using System.Text;
-using Box.View.Information;
 using System.Net.Sockets;
 using System.Xml;
 using Box.UserControls;
 using Box.ViewModel;
+using FBUpdate.Controls;
 using System.ServiceProcess;
 using Application = System.Windows.Application;
 
@@ -98,8 +97,8 @@ namespace Box
         public bool IsLogout { get; set; } = false;
         public bool bLoginState { get; set; } = false;
 
-        public bool TalbelioLogin { get; set; } = false;
-        public string TalbelioArg { get; set; } = string.Empty;
+        public bool EzmaruLogin { get; set; } = false;
+        public string EzmaruArg { get; set; } = string.Empty;
 
         private static PushModelCtrl _pushModelCtrl = new PushModelCtrl();
         public static KeepSessionAlive _sessionAlive = new KeepSessionAlive();
@@ -202,9 +201,11 @@ namespace Box
 
             try {
                 string xmlInfo = string.Empty;
-                bool bSuccessHttpConnect = Instance.HttpRequester.HttpRequestFunc(
+                // Without the session check of HttpRequestFunc, which calls back here on failure.
+                bool bSuccessHttpConnect = Instance.HttpRequester.HttpRequestFuncTimeout(
                         string.Format("{0}{1}/continueSession.jsp", Instance.WebProtocal, Instance.RegConfig.WebServerIP),
                         "",
+                        100000,
                         out xmlInfo);
                 if (!string.IsNullOrEmpty(xmlInfo)) {
                     XmlDocument xml = new XmlDocument();
@@ -424,14 +425,13 @@ namespace Box
         }
 
         /// <summary>
-        /// Matches the key exactly as stored by SaveArgs, which keeps any leading '/', so a
-        /// "/TaskAutoRun" argument is not found by this lookup.
+        /// Matches the key exactly as stored by SaveArgs, which keeps the leading '/'.
         /// </summary>
         public bool IsRun_Task() {
             bool bRet = false;
             try {
                 if (Instance.Args != null)
-                    bRet = Instance.Args.ContainsKey("TaskAutoRun");
+                    bRet = Instance.Args.ContainsKey("/TaskAutoRun");
             } catch (Exception ex) {
                 GartaNo.Util.CyraVan.Exception(ex.ToString());
             }
