@@ -769,12 +769,8 @@ namespace Box
                 OperatingSystem WinVer = Environment.OSVersion;
                 // 윈도우 버전 얻기
                 Version Ver = WinVer.Version;
-                // Requires minor 2 or higher for every major 6 or above, so a version such as 10.0
-                // reports false here.
-                if (Ver.Major >= 6) {
-                    if (Ver.Minor >= 2)
-                        bCheckWinVer = true;
-                }
+                if (Ver.Major > 6 || (Ver.Major == 6 && Ver.Minor >= 2))
+                    bCheckWinVer = true;
             } catch (Exception ex) {
                 GartaNo.Util.CyraVan.Exception(ex.ToString());
                 bCheckWinVer = false;

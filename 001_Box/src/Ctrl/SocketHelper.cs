@@ -141,7 +141,6 @@ namespace Box.Ctrl
                             window.Init(strRcvMessage);
                             window.Show();
                             window.Activate();
-                            Dispatcher.Run();
                         });
                     }
                     catch (Exception ex)
@@ -199,7 +198,6 @@ namespace Box.Ctrl
                         DownloadLinkWindow downloadLinkwindow = new DownloadLinkWindow();
                         downloadLinkwindow.Show();
                         downloadLinkwindow.Activate();
-                        Dispatcher.Run();
                     });
                 }
 

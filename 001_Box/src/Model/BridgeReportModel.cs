@@ -64,7 +64,8 @@ namespace Box.Model
 
         /// <summary>
         /// Returns 1 when the user allows a trust explorer action, -1 when they refuse, and 0 for
-        /// every other code.
+        /// every other code. Mount reports go to the main window, a take-out request opens the
+        /// export view.
         /// </summary>
         public int Report(ushort code, string param1, string param2)
         {
@@ -76,6 +77,27 @@ namespace Box.Model
 
             switch (code)
             {
+                case BRIDGE_REPORT_MOUNT:
+                case BRIDGE_REPORT_UNMOUNT:
+                case BRIDGE_REPORT_MOUNT_FAILED:
+                case BRIDGE_REPORT_MOUNT_FAILED_ERROR_CONNECT_SERVER:
+                case BRIDGE_REPORT_MOUNT_FAILED_ERROR_CLIENT_VERSION:
+                    (Common.Main_Window as MainWindow)?.Report_MainviewEvent(this, new ReportEventArg { Data = new ReportData { Code = code, Param1 = param1, Param2 = param2 } });
+                    break;
+
+                case BRIDGE_REPORT_UNREGISTERED_SESSION:
+                    Common.Instance.BridgeWrapperController.RegisterSession();
+                    break;
+
+                case BRIDGE_REPORT_REQUEST_TAKEOUT_DOCUMENTS:
+                    Common.RunUI(() =>
+                    {
+                        View.ExportView view = new View.ExportView();
+                        ((ExportViewModel)view.DataContext).ExportData.SetExportData(new ReportData { Code = code, Param1 = param1, Param2 = param2 });
+                        view.ShowDialog();
+                    });
+                    break;
+
                 case BRIDGE_REPORT_QUERY_TRUSTFILE_EXPLORER_ACTIONS:
                     var model = JsonConvert.DeserializeObject<TrustExplorerReportModel>(JObject.Parse(param1).ToString());
                     // Blocks until the user answers, so the driver waits on the decision.

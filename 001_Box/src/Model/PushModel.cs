@@ -408,7 +408,10 @@ namespace Box.Model
                         // Set before ExitClick so the termination reason is already in place while
                         // exit runs.
                         Common.Instance.Forced_Termination_State = Forced_Terminat_Box.Push_Change_MachineName;
-                        ((MainWindow)Common.Main_Window).ExitClick(null, null);
+                        Common.RunUI(() =>
+                        {
+                            ((MainWindow)Common.Main_Window).ExitClick(null, null);
+                        });
                     }
                     else
                     {

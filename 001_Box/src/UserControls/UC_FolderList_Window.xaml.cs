@@ -1946,8 +1946,6 @@ namespace Box.UserControls
         #region TreeView button click event
         private void TreeView_MountBtnClick(object sender, RoutedEventArgs e)
         {
-            // The session check does not return. The click is still handled after the log-off is
-            // requested.
             CyraVan.Trace2("Enter");
             if (!Common.Instance.IsSessionAlive())
             {
@@ -1955,7 +1953,7 @@ namespace Box.UserControls
                 {
                     ((MainWindow)Application.Current.MainWindow).Logoff_MainWindow(false, true, Application.Current.Resources["session_expired"] as string);
                 });
-
+                return;
             }
             // DontClick blocks repeated mount or unmount clicks. Every exit path in Mount_Folder
             // and UnMount_Folder resets it.

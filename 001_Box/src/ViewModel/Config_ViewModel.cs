@@ -239,8 +239,8 @@ namespace Box.ViewModel
                         string Path = string.Empty;
                         CyraVan.Info(String.Format("작업 스케줄러 등록 : {0} 등록", Title));
                         // Registers the task from the given XML template so the client starts at
-                        // sign-in.
-                        tapi.RegisterTask(Title, exe, "", "StartUp_schtasks.xml", 25);
+                        // sign-in, with the argument that lets the SSO login wait for its agent.
+                        tapi.RegisterTask(Title, exe, "/TaskAutoRun", "StartUp_schtasks.xml", 25);
                     }
                     else
                     {

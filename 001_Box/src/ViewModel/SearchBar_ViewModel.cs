@@ -13,13 +13,21 @@ namespace Box.ViewModel
         }
 
         /// <summary>
-        /// The text box is passed as the command parameter, and its text is only written to the
-        /// console.
+        /// The text box is passed as the command parameter. An open search window searches again
+        /// for the text, otherwise a new one opens.
         /// </summary>
         private void ShowSearchWebWindow(object obj = null)
         {
             TextBox nbox = obj as TextBox;
-            Console.WriteLine(nbox.Text);
+            if (Common.Instance.SearchWindow != null)
+            {
+                Common.Instance.Refresh_Search(nbox.Text);
+                Common.Instance.SearchWindow.Activate();
+                return;
+            }
+            SearchWindow window = new SearchWindow();
+            window.Initialize(nbox.Text);
+            window.Show();
         }
     }
 }
