@@ -40,6 +40,9 @@ namespace Box
             Common common = Common.Instance;
             common.bLoginState = true;
             common.IsLogout = false;
+            // Nothing is mounted yet and no copy or move is pending for the shell extension.
+            common.RegConfig.SetRegistry_MountDriveInfo();
+            common.RegConfig.ServerSideOperationInit();
 
             DataContext = _MainViewModel;
             StatusBarHost.Content = common.StatusBarWindow;
