@@ -1,4 +1,3 @@
-using MegaLibrary;
 
 namespace BoxMegaGUI.Model
 {

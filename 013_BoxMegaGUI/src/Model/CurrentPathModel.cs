@@ -1,5 +1,3 @@
-using Common;
-using Common.Engine;
 using GartaNo.Util;
 using System;
 using System.Collections.Generic;
@@ -196,7 +194,7 @@ namespace BoxMegaGUI.Model
                 }
 
                 node1.Path = path;
-                node1.SubDirCount = MegaExplorer.GetChildItemCount(path);
+                node1.SubDirCount = Common.Engine.MegaExplorer.GetChildItemCount(path);
                 tmp1.Add(i, node1);
                 i++;
 

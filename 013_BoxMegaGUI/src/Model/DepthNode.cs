@@ -1,6 +1,3 @@
-using BoxMegaGUI.Context;
-using Common;
-using Common.Engine;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
@@ -58,7 +55,7 @@ namespace BoxMegaGUI.Model
         {
             // The lock monitor is reset even when the click is ignored because the node is
             // current.
-            MegaExplorer.LockMonitor.Reset();
+            Common.Engine.MegaExplorer.LockMonitor.Reset();
 
             if (IsCurrentPath)
                return;
@@ -68,7 +65,7 @@ namespace BoxMegaGUI.Model
                 new Action(
                     () =>
                     {
-                        MegaExplorer.LoadFolder(Path);
+                        Common.Engine.MegaExplorer.LoadFolder(Path);
                     }
                 )
             );

@@ -10,7 +10,6 @@ using System.Windows;
 using System.ServiceProcess;
 using System.Net;
 using System.Net.NetworkInformation;
-using GartaNo.Registry;
 using MegaHelper;
 using MegaHelper.Model;
 using BoxMegaGUI.ViewModel;
@@ -19,8 +18,6 @@ using System.Net.Sockets;
 using GartaNo.Util;
 using System.Windows.Media.Imaging;
 using GartaNo;
-using PushClient.Registration;
-using MegaHelper.NumEnum;
 
 namespace BoxMegaGUI.Model
 {
@@ -47,6 +44,7 @@ namespace BoxMegaGUI.Model
         private System.Threading.Timer _timer_CheckHeartBeat = null;
         private System.Threading.Timer _timer_StorageOverQuota = null;
         private System.Threading.Timer _timer_CheckKillMySelf = null;
+        private const int CheckInterval = 10000; // MegaService reports every 10 seconds
         private object timerLockCounter = new Object();
         private int MegaServiceProcessStatus = -1;
         public int fbmegasProcessStatus = -1;
@@ -255,6 +253,11 @@ namespace BoxMegaGUI.Model
             WriteToFile("======================================================= ");
             WriteToFile("[INFO] service is started ...... ");
             WriteToFile("======================================================= ");
+
+            _timer_CheckHeartBeat = new System.Threading.Timer(Timer_CheckHeartBeat, null, CheckInterval, CheckInterval);
+            _timer_StorageOverQuota = new System.Threading.Timer(Timer_CheckStorageOverQuota, null, CheckInterval, CheckInterval);
+            _timer_CheckKillMySelf = new System.Threading.Timer(Timer_CheckKillMySelf, null, CheckInterval, CheckInterval);
+            MegaExplorer.LockMonitor.Start();
         }
         #endregion // 생성자, 소멸자 영역
 
@@ -875,7 +878,7 @@ namespace BoxMegaGUI.Model
             }
 
             // Add
-            if (AllwodAppInfo.ActionState == Enum.AlwAppMode.Unknown || Common.Engine.AllwodAppInfo.ActionState == Enum.AlwAppMode.MegaExplorer_On)
+            if (AllwodAppInfo.ActionState == Enum.AlwAppMode.Add || Common.Engine.AllwodAppInfo.ActionState == Enum.AlwAppMode.MegaExplorer_On)
             {
                 response = Helper.add_AlwApp(AllwodAppInfo.Path + "\\" + AllwodAppInfo.ExcuteFile,
                                                 AllwodAppInfo.AccessFolder,
@@ -1066,7 +1069,8 @@ namespace BoxMegaGUI.Model
             CyraVan.Trace("Enter");
 
             ResponseModel response = new ResponseModel();
-            response.Msg = "Error: Invalied parameters.";
+            // Nothing is switched on any more, so there is nothing to fail.
+            response.Result = true;
 
             CyraVan.Trace("No more Used");
             return response;

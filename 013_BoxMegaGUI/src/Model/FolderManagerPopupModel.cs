@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 
 using GartaNo.Util;
-using GartaNo.Mega;
-using GartaNo.Mega.Interface;
 
 
 using System.IO;

@@ -1,6 +1,5 @@
 using BoxMegaGUI.Enum;
 using BoxMegaGUI.ViewModel;
-using GartaNo.Enum;
 using GartaNo.Util;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using MegaAPI;
 using GartaNo;
 using GartaNo.Util;
 

@@ -1,8 +1,4 @@
-using GartaNo.Common;
-using GartaNo.Log;
 using GartaNo.Model;
-using GartaNo.Ipc.Grpc.Client;
-using Notice;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;

@@ -1,6 +1,4 @@
 using BoxMegaGUI.Enum;
-using GrpClient.Util;
-using MegaHelper.Enum;
 using GartaNo.Util;
 using System;
 using System.Collections.Generic;
@@ -173,7 +171,7 @@ namespace BoxMegaGUI.Model
                 var rootName = string.Empty;
                 // The folder loads only when the helper reports success, the drive is mounted and
                 // a drive path came back. Otherwise the list stays as it was.
-                if (Common.Engine.Helper.getMountState(ref megaDrive, ref mount_state))
+                if (Common.Engine.Helper.getMountState(out megaDrive, out mount_state))
                 {
                     if (mount_state && !string.IsNullOrWhiteSpace(megaDrive))
                     {

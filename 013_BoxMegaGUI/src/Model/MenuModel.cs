@@ -88,6 +88,15 @@ namespace BoxMegaGUI.Model
             temp.OnSelected += Model_OnSelected;
             TabItems.Add(temp);
 
+            temp = new MenuItemModel
+            {
+                Header = Common.GetResString("Menu_Folders"),
+                ToolTip = Common.GetResString("ToolTip_Menu_Folders"),
+                ViewType = MenuViewType.Folders
+            };
+            temp.OnSelected += Model_OnSelected;
+            TabItems.Add(temp);
+
             // Assigning through the property marks the first tab checked and may raise OnSelected
             // straight away.
             SelectedTab = TabItems[0];

@@ -39,6 +39,10 @@ namespace BoxMegaGUI.Model {
         /// <summary>
         /// 분리모드해제작업 시 암호 입력창
         /// </summary>
-        Confirm = 8
+        Confirm = 8,
+        /// <summary>
+        /// 작업 없음
+        /// </summary>
+        None = 9
     }
 }

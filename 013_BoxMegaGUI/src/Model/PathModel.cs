@@ -374,7 +374,7 @@ namespace BoxMegaGUI.Model
                     {
                         // 데이터가 없으면 기본 이미지 생성해서 캐시에 등록
                         string assemblyName = Assembly.GetExecutingAssembly().GetName().Name;
-                        var uri = FileICon.GetResourceURI(assemblyName, ImagePath);
+                        var uri = FileICon.GetResourceURI(assemblyName, ImagePath.TrimStart('/'));
                         BitmapImage bitmap = new BitmapImage(uri);
                         FileICon.SetImageSource(ImagePath, bitmap);
                         img_src = bitmap;
@@ -422,7 +422,7 @@ namespace BoxMegaGUI.Model
                         {
                             // 데이터가 없으면 기본 이미지 생성해서 캐시에 등록
                             string assemblyName = Assembly.GetExecutingAssembly().GetName().Name;
-                            var uri = FileICon.GetResourceURI(assemblyName, "/Resources/ImageAll/Common/file.png");
+                            var uri = FileICon.GetResourceURI(assemblyName, "Resources/ImageAll/Common/file.png");
                             BitmapImage bitmap = new BitmapImage(uri);
                             FileICon.SetImageSource(ImagePath, bitmap);
                             img_src = bitmap;

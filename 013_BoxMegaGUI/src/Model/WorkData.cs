@@ -1,4 +1,3 @@
-using MegaAPI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using BoxMegaGUI.Enum;
 using BoxMegaGUI.ViewModel;
-using Common;
 using System.Windows;
 using System.Windows.Controls;
 

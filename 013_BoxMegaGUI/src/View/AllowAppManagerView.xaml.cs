@@ -1,6 +1,5 @@
 using BoxMegaGUI.Enum;
 using BoxMegaGUI.Model;
-using Common;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -8,6 +7,8 @@ namespace BoxMegaGUI.View
 {
     public partial class AllowAppManagerView : UserControl
     {
+        private EngineModel Engine => Common.Engine;
+
         public AllowAppManagerView()
         {
             InitializeComponent();

@@ -1,6 +1,5 @@
 using BoxMegaGUI.Enum;
 
-using Common;
 
 using System.Windows;
 using System.Windows.Controls;

@@ -1,8 +1,6 @@
 using BoxMegaGUI.Enum;
 using BoxMegaGUI.Model;
 
-using Common;
-using Common.Models;
 
 using System.Windows;
 using System.Windows.Controls;

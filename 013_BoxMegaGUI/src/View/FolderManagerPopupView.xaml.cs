@@ -2,8 +2,6 @@ using BoxMegaGUI.Enum;
 using BoxMegaGUI.Model;
 using BoxMegaGUI.ViewModel;
 
-using Common;
-using Common.Models;
 
 using GrpClient;
 

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows;
 using BoxMegaGUI.Model;
 using System.Windows.Input;
-using BoxMegaGUI.Common;
 
 namespace BoxMegaGUI.View
 {

@@ -1,20 +1,14 @@
 using System;
 using System.Windows.Input;
-using BoxMegaGUI.Common;
 using BoxMegaGUI.Enum;
 using BoxMegaGUI.Model;
 using MegaHelper.Model;
-using GartaNo.Net;
 using GartaNo.Util;
-using GartaNo.TFramework;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Calrero.WPFConvert;
-using BoxMegaGUI.Model.Result;
-using MegaHelper.Util;
 using System.Text.RegularExpressions;
 
 namespace BoxMegaGUI.ViewModel
@@ -115,16 +109,16 @@ namespace BoxMegaGUI.ViewModel
         /// </summary>
         private void BtnClick_Verify(object obj)
         {
-            // obj is expected to be an object array holding the PasswordBox at index 0 and the
-            // TextBox with the code at index 1.
+            // obj is expected to be an object array holding the password box at index 0 and the
+            // code box at index 1, both PasswordBoxes.
             if (obj == null) return;
             var storageObj = obj as object[];
             PasswordBox passwordBox = storageObj[0] as PasswordBox;
-            TextBox textBox = storageObj[1] as TextBox;
+            PasswordBox otpBox = storageObj[1] as PasswordBox;
             string value;
             string totp;
             value = passwordBox.Password;
-            totp = textBox.Text;
+            totp = otpBox.Password;
 
             // A blank password or code returns without calling the engine and shows nothing.
             if (string.IsNullOrWhiteSpace(value) || string.IsNullOrWhiteSpace(totp))
@@ -180,11 +174,16 @@ namespace BoxMegaGUI.ViewModel
                         CyraVan.Debug($"MegaExplorer Completed Start", "BtnClick_Verify", 145, "C:\\Eldadex\\fbmega2_windows_client\\BoxMegaGUI\\ViewModel\\AdminverifyFolderViewModel.cs");
                        
                         Common.Engine.MainViewState = MainViewStates.MenuView;
-                        // After turning the explorer on, the menu stays on its current page. Any
-                        // other state here lands on the allowed-app manager.
+                        // After turning the explorer on, the menu opens the folder manager on its
+                        // tab. Any other state here lands on the allowed-app manager.
                         if (Common.Engine.AllwodAppInfo.ActionState != AlwAppMode.MegaExplorer_On)
                         {
                             Common.Engine.MenuViewState = MenuViewStates.AllowAppManager;
+                        }
+                        else
+                        {
+                            Common.Engine.MenuViewState = MenuViewStates.FolderManager;
+                            Common.Engine.TabMenu.SelectedTab = Common.Engine.TabMenu.TabItems[1];
                         }
                         CyraVan.Debug($"MegaExplorer Completed End", "BtnClick_Verify", 153, "C:\\Eldadex\\fbmega2_windows_client\\BoxMegaGUI\\ViewModel\\AdminverifyFolderViewModel.cs");
                         Common.Engine.Completed.OKAction = null;

@@ -142,7 +142,7 @@ namespace BoxMegaGUI.ViewModel
                 var bValue = false;
                 // The drive list is filled only when getMountState succeeds, reports mounted, and
                 // gives a drive name; otherwise it stays empty.
-                if (Common.Engine.Helper.getMountState(ref strDrive, ref bValue)
+                if (Common.Engine.Helper.getMountState(out strDrive, out bValue)
                     && bValue
                     && !string.IsNullOrWhiteSpace(strDrive))
                 {
@@ -250,7 +250,7 @@ namespace BoxMegaGUI.ViewModel
             var strDrive = string.Empty;
             var bValue = false;
             var strPath = string.Empty;
-            if (Common.Engine.Helper.getMountState(ref strDrive, ref bValue)
+            if (Common.Engine.Helper.getMountState(out strDrive, out bValue)
                     && bValue
                     && !string.IsNullOrWhiteSpace(strDrive))
             {

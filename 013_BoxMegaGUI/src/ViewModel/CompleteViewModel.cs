@@ -83,8 +83,11 @@ namespace BoxMegaGUI.ViewModel
 
         private void BtnClick_OK(object obj)
         {
-            // Returns to the menu; the view follows MainViewState.
-            Common.Engine.MainViewState = MainViewStates.MenuView;
+            // The screen that led here may have left its own action; otherwise back to the menu.
+            if (Common.Engine.Completed.OKAction != null)
+                Common.Engine.Completed.OKAction();
+            else
+                Common.Engine.MainViewState = MainViewStates.MenuView;
         }
     }
 }

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 
-using static MegaHelper.MegaEnum;
 
 namespace BoxMegaGUI.ViewModel
 {

@@ -207,7 +207,7 @@ namespace BoxMegaGUI.ViewModel
             string m_rootPath = string.Empty;
             bool isMountState = false;
             //마운트 된 위치 확인
-            if (false == Common.Engine.Helper.getMountState(ref m_rootPath, ref isMountState) || false == isMountState)
+            if (false == Common.Engine.Helper.getMountState(out m_rootPath, out isMountState) || false == isMountState)
             {
                 CyraVan.Trace("Leave");
                 return;
@@ -334,7 +334,7 @@ namespace BoxMegaGUI.ViewModel
             string m_rootPath = string.Empty;
             bool mountState = false;
             //마운트 된 위치 확인
-            if (false == Common.Engine.Helper.getMountState(ref m_rootPath, ref mountState) || false == mountState)
+            if (false == Common.Engine.Helper.getMountState(out m_rootPath, out mountState) || false == mountState)
             {
                 CyraVan.Trace("Leave");
                 return;

@@ -1,8 +1,5 @@
 using BoxMegaGUI.Enum;
-using BoxMegaGUI.Event;
 using BoxMegaGUI.Model;
-using Common;
-using Common.Define;
 using GartaNo.Util;
 using System.Collections.ObjectModel;
 using System.Diagnostics;

@@ -143,7 +143,7 @@ namespace BoxMegaGUI.ViewModel
                 // 1. 실행중인 기존 BOX/MEGA Explorer가 있다면 종료.
                 string outMountPoint = string.Empty;
                 bool retstate = false;
-                Common.Engine.Helper.getMountState(ref outMountPoint, ref retstate);
+                Common.Engine.Helper.getMountState(out outMountPoint, out retstate);
                 if (retstate == true && !string.IsNullOrWhiteSpace(outMountPoint))
                 {
                     Process currentP = Process.GetCurrentProcess();
@@ -164,6 +164,7 @@ namespace BoxMegaGUI.ViewModel
                 }
 
                 Common.Engine.AllwodAppInfo.ActionState = AlwAppMode.MegaExplorer_Off;
+                Common.Engine.MenuViewState = MenuViewStates.AllowAppManager;
                 CyraVan.Trace("Leave");
 
                 return true;
@@ -202,7 +203,7 @@ namespace BoxMegaGUI.ViewModel
 
             string outMountPoint = string.Empty;
             bool retstate = false;
-            Common.Engine.Helper.getMountState(ref outMountPoint, ref retstate);
+            Common.Engine.Helper.getMountState(out outMountPoint, out retstate);
             if (retstate == true && !string.IsNullOrWhiteSpace(outMountPoint))
             {
                 Common.Engine.AllwodAppInfo.IsDelete = false;   // false로 처리해야 realpath만 삭제함.

@@ -1,6 +1,5 @@
 using BoxMegaGUI.Enum;
 using BoxMegaGUI.Model;
-using BoxMegaGUI.Properties;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -67,9 +66,9 @@ namespace BoxMegaGUI.ViewModel
         /// </summary>
         public static bool HasSpecialChar(string input)
         {
-            // Every character of this literal counts as special, so a backslash, 'd' or '-' passes
-            // this check; the first hit returns true, and an empty input returns false.
-            string specialChar = @"\\d#?!@$%^&*-";
+            // Every character of this literal counts as special, so a backslash or '-' passes this
+            // check; the first hit returns true, and an empty input returns false.
+            string specialChar = @"\\#?!@$%^&*-";
             foreach (var item in specialChar)
             {
                 if (input.Contains(item)) return true;

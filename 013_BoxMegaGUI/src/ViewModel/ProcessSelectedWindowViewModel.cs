@@ -262,6 +262,7 @@ namespace BoxMegaGUI.ViewModel
 
         private void OnCloseWindows(object obj)
         {
+            SelectedApp = null;
             try
             {
                 
@@ -370,6 +371,8 @@ namespace BoxMegaGUI.ViewModel
         }
         private void OnCancel(object obj)
         {
+            // Leaving without OK keeps the app chosen before the dialog opened.
+            SelectedApp = null;
             try
             {
 

@@ -1,19 +1,13 @@
 using System;
 using System.Windows.Input;
-using BoxMegaGUI.Common;
 using BoxMegaGUI.Enum;
 using BoxMegaGUI.Model;
 using MegaHelper.Model;
-using GartaNo.Net;
 using GartaNo.Util;
-using GartaNo.TFramework;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Calrero.WPFConvert;
-using BoxMegaGUI.Model.Result;
-using MegaHelper.Util;
 using System.Text.RegularExpressions;
 
 namespace BoxMegaGUI.ViewModel
@@ -34,7 +28,7 @@ namespace BoxMegaGUI.ViewModel
             set
             {
                 _revisionInpuntText = value;
-                OnPropertyChanged("RevisionInputText");
+                OnPropertyChanged("RevisionInpuntText");
             }
         }
         public string RevisionResultText
@@ -182,7 +176,7 @@ namespace BoxMegaGUI.ViewModel
         {
             RevisionInpuntText = "";
             RevisionResultText = "";
-            OnPropertyChanged("RevisionInputText");
+            OnPropertyChanged("RevisionInpuntText");
             OnPropertyChanged("RevisionResultText");
             RevisionPWD = "";
             RevisionOTP = "";
