@@ -254,6 +254,8 @@ namespace BoxMegaGUI.Model
             WriteToFile("[INFO] service is started ...... ");
             WriteToFile("======================================================= ");
 
+            // A fail count left by an earlier session would count against this one.
+            RemoveHeartBeatFile();
             _timer_CheckHeartBeat = new System.Threading.Timer(Timer_CheckHeartBeat, null, CheckInterval, CheckInterval);
             _timer_StorageOverQuota = new System.Threading.Timer(Timer_CheckStorageOverQuota, null, CheckInterval, CheckInterval);
             _timer_CheckKillMySelf = new System.Threading.Timer(Timer_CheckKillMySelf, null, CheckInterval, CheckInterval);
