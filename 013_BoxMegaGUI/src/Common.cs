@@ -47,7 +47,8 @@ namespace BoxMegaGUI
         }
 
         /// <summary>
-        /// Synchronous: callers read the result of a message box right after it returns.
+        /// Synchronous: callers read the result of a message box right after it returns. Before
+        /// Init (in tests) it runs the action in place; the Invoke overload is one Mono also has.
         /// </summary>
         public static void RunUI(Action action)
         {
