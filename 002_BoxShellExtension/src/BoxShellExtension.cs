@@ -101,13 +101,13 @@ namespace BoxShellExtension
             Common.Instance.Log.LogWrite(Ctrl.LogHelper.LogType.Debug, string.Format("Client Type [{0}]", type.ToString()));
 
 
-            // Any type other than Unmount or Box, such as BoxS, falls through and gets an empty
-            // menu here.
+            // Box and BoxS drives share the drive menu, which adds the BoxS entries itself. Any
+            // other type, such as Mini, gets an empty menu here.
             if (type == Common.MountAgentType.Unmount)
             {
                 return UnMount_ContextMenu(list, menu);
             }
-            else if (type == Common.MountAgentType.Box)
+            else if (type == Common.MountAgentType.Box || type == Common.MountAgentType.BoxS)
             {
                 return Box_ContextMenu(list, menu);
             }
@@ -247,9 +247,7 @@ namespace BoxShellExtension
                             {
                                 if (bmenuView)
                                 {
-                                    // GetClientType is asked again for this file. Since this
-                                    // method runs only for Box-type drives, the plain Open entry
-                                    // appears only if this second call answers BoxS.
+                                    // BoxS drives also get the plain Open entry.
                                     if(Common.Instance.GetClientType(list[0]) == Common.MountAgentType.BoxS)
                                     {
                                         ToolStripMenuItem openMenu = new ToolStripMenuItem { Text = LanguageResource.Open, Image = global::BoxShellExtension.Properties.Resources.OpenFile };
@@ -768,7 +766,7 @@ namespace BoxShellExtension
                         }
                     }
 
-                    bool bEnable = Common.Instance.BoxSetInfo.SendingFile;
+                    bool bEnable = !Common.Instance.BoxSetInfo.SendingFile;
 
                     ToolStripMenuItem CopyMenu = new ToolStripMenuItem { Text = LanguageResource.Copy, Image = global::BoxShellExtension.Properties.Resources.copy, Enabled = bEnable };
                     CopyMenu.Click += (sender, args) =>

@@ -9,8 +9,6 @@ using System.Windows.Forms;
 
 using Microsoft.Win32;
 using SharpShell.Attributes;
-using SharpShell.Diagnostics;
-using SharpShell.Extensions;
 using SharpShell.SharpContextMenu;
 using SharpShell.SharpIconOverlayHandler;
 using SharpShell.Interop;
@@ -139,11 +137,11 @@ namespace FBTExt
                         menu.Items.Add(toolStripSettingMenuItem);
                     }
 
-                    string exitText = LanguageResource.Exit;
+                    string exitText2 = LanguageResource.Exit;
 
                     ToolStripMenuItem toolStripCloseMenuItem2 = new ToolStripMenuItem
                     {
-                        Text = exitText,
+                        Text = exitText2,
                         Image = global::FBTExt.Properties.Resources.Exit
                     };
 

@@ -1,7 +1,14 @@
+#if FBTEXT
 using FBTExt.Ctrl;
 using FBTExt.Model;
 using FBTExt.View;
 using FBTExt.ViewModel;
+#else
+using BoxShellExtension.Ctrl;
+using BoxShellExtension.Model;
+using BoxShellExtension.View;
+using BoxShellExtension.ViewModel;
+#endif
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;
@@ -18,7 +25,11 @@ using System.Windows;
 
 using System.Net;
 
+#if FBTEXT
 namespace FBTExt
+#else
+namespace BoxShellExtension
+#endif
 {
     /// <summary>
     /// Process-wide singleton holding the helpers, settings and cached values shared by the menu
@@ -40,10 +51,12 @@ namespace FBTExt
         /// <summary>
         /// Asks the local agent once, when the singleton is built, whether the user is an admin.
         /// Only an exact "YES" body sets bIsAdmin. A failed request or any other answer leaves it
-        /// false for the life of the process.
+        /// false for the life of the process. Only the Team extension asks; the Box agent has no such
+        /// request.
         /// </summary>
         public Common()
         {
+#if FBTEXT
             try
             {
                 if (RequestHttp("http://127.0.0.1:8282/am_i_admin") == "YES")
@@ -60,6 +73,7 @@ namespace FBTExt
             }
 
             bIsAdmin = false;
+#endif
         }
 
         #region 클라이언트 타입
@@ -74,6 +88,7 @@ namespace FBTExt
 
         public enum MountAgentType
         {
+            None = 0,
             Unmount = 0,
             Box = 1,
             Mini = 2,
@@ -270,6 +285,25 @@ namespace FBTExt
             }
         }
 
+        /// <summary>
+        /// True, after showing msg, when folder is an organization folder at or above the
+        /// prohibition depth (GrpCtrl.GetOrgFolderProhibitionDepth reads it when the menu is
+        /// built), where only the organization's administrators may work. The depth counts as in
+        /// the menu's rename rule: "/a/b/.organized/G7/f1/" is depth 1.
+        /// </summary>
+        public bool CheckOrgFolderProhibition(string folder, string msg)
+        {
+            if (OrgProhibitionDepth <= 0 || isAdministratorOfOrganization)
+                return false;
+
+            string serverPath = GrpClient.GrpClientNetWrapper.getConvertServerToPath(1, (folder + "\\").Replace('/', '\\'));
+            if (string.IsNullOrEmpty(serverPath) || serverPath.IndexOf("/.organized/") < 0 || serverPath.Split('/').Length - 6 > OrgProhibitionDepth)
+                return false;
+
+            ShowMessageBox(null, MainTitle, msg, MessageViewModel.ButtonType.TYPE_OK);
+            return true;
+        }
+
         public static string LogLevel
         {
             get;
@@ -375,6 +409,12 @@ namespace FBTExt
         public bool bIsAdmin = false;
 
         public bool ValidProductKey = true;
+
+        // The organization of the signed-in user and its folder rules (GrpCtrl.GetOrgFolderProhibitionDepth).
+        public string OrgID { get; set; } = string.Empty;
+        public int OrgProhibitionDepth { get; set; }
+        public bool OrgProhibitionNamming { get; set; }
+        public bool isAdministratorOfOrganization { get; set; }
 
         public enum FakeMode
         {

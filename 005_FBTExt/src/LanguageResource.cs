@@ -1,4 +1,8 @@
+#if FBTEXT
 namespace FBTExt {
+#else
+namespace BoxShellExtension {
+#endif
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -606,6 +610,123 @@ namespace FBTExt {
             get {
                 // Pairs with No for two-button prompts.
                 return ResourceManager.GetString("Yes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Select at most 300 items.
+        /// </summary>
+        internal static string File_Over_300_Error {
+            get {
+                return ResourceManager.GetString("File_Over_300_Error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Folder
+        /// </summary>
+        internal static string Folder {
+            get {
+                return ResourceManager.GetString("Folder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   This is not allowed in this organization folder.
+        /// </summary>
+        internal static string Prohibition_folder {
+            get {
+                return ResourceManager.GetString("Prohibition_folder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Tag
+        /// </summary>
+        internal static string Tag {
+            get {
+                return ResourceManager.GetString("Tag", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Add tag
+        /// </summary>
+        internal static string Tag_Add {
+            get {
+                return ResourceManager.GetString("Tag_Add", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   The tag could not be added.
+        /// </summary>
+        internal static string Tag_Add_Error {
+            get {
+                return ResourceManager.GetString("Tag_Add_Error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   The tag was added.
+        /// </summary>
+        internal static string Tag_Add_Success {
+            get {
+                return ResourceManager.GetString("Tag_Add_Success", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Delete tag
+        /// </summary>
+        internal static string Tag_Delete {
+            get {
+                return ResourceManager.GetString("Tag_Delete", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   The tag could not be deleted.
+        /// </summary>
+        internal static string Tag_Delete_Error {
+            get {
+                return ResourceManager.GetString("Tag_Delete_Error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   The tag was deleted.
+        /// </summary>
+        internal static string Tag_Delete_Success {
+            get {
+                return ResourceManager.GetString("Tag_Delete_Success", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Please enter a tag.
+        /// </summary>
+        internal static string Tag_Input_Error {
+            get {
+                return ResourceManager.GetString("Tag_Input_Error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   The folder already has this tag.
+        /// </summary>
+        internal static string Tag_Same_Error {
+            get {
+                return ResourceManager.GetString("Tag_Same_Error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Tagged by
+        /// </summary>
+        internal static string Tag_User {
+            get {
+                return ResourceManager.GetString("Tag_User", resourceCulture);
             }
         }
     }

@@ -8,7 +8,11 @@ using System.Net;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;
 
+#if FBTEXT
 namespace FBTExt
+#else
+namespace BoxShellExtension
+#endif
 {
     class SocketHelper
     {

@@ -403,7 +403,13 @@ internal unsafe partial class Module1
 
     internal static sbyte* xfx(Client h, sbyte* serverPath) { return R(ToLocal(S(serverPath))); }
 
-    internal static string bed(Client h, string path) { return ToLocal(path); }
+    // getConvertServerToPath: the server path of a drive path, keeping a trailing separator
+    // ("X:\a\" gives "/srv/a/"), as the Box extension measures folder depths on it.
+    internal static string bed(Client h, string path)
+    {
+        string server = Use(st => { Mount m = Find(st, path, out string rel); return m == null ? "" : Server(m, rel); });
+        return server.Length > 0 && (path.EndsWith("\\") || path.EndsWith("/")) ? server.TrimEnd('/') + "/" : server;
+    }
 
     #endregion
 

@@ -32,6 +32,11 @@ namespace BoxShellExtension.Ctrl
             ServerToLocal,
             None,
         }
+
+        public enum EXPORT_STATUS
+        {
+            EXPORT_STATUS_NO_FILE = 10003,
+        }
         #endregion
 
 

@@ -1,7 +1,4 @@
-using BoxShellExtension.CharSetUtill;
-using BoxShellExtension.MessageWindow.SelBoxDlg;
 using BoxShellExtension.ViewModel;
-using BoxShellExtension.Views;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using System;
@@ -10,10 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using UserGrpcUtill;
-using static BoxShellExtension.Views.LoadingWindow;
-using static BoxShellExtension.WebApiController.RestAccessController;
-using static UserGrpcUtill.GrpClientNetController;
+using static BoxShellExtension.Ctrl.GrpClientNetController;
 
 namespace BoxShellExtension.Ctrl
 {

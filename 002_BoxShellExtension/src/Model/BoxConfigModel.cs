@@ -1,10 +1,22 @@
+#if FBTEXT
+using FBTExt.Ctrl;
+#else
 using BoxShellExtension.Ctrl;
+#endif
 using System;
 using System.IO;
 using System.Xml;
+#if FBTEXT
+using static FBTExt.Ctrl.LogHelper;
+#else
 using static BoxShellExtension.Ctrl.LogHelper;
+#endif
 
+#if FBTEXT
+namespace FBTExt.Model
+#else
 namespace BoxShellExtension.Model
+#endif
 {
     /// <summary>
     /// Feature switches from HKCU software\EldaDex\Box. Each get reads the registry again, so a

@@ -1,4 +1,8 @@
+#if FBTEXT
+namespace FBTExt.Model
+#else
 namespace BoxShellExtension.Model
+#endif
 {
     /// <summary>
     /// Server flags kept as text. bResult and bCoauthorfile are true only for "true" in any case,

@@ -1,7 +1,11 @@
 using System;
 using System.Windows.Input;
 
+#if FBTEXT
+namespace FBTExt.Model
+#else
 namespace BoxShellExtension.Model
+#endif
 {
     /// <summary>
     /// ICommand wrapping a delegate. Without a canExecute predicate, the command can always run.

@@ -1,6 +1,10 @@
 using System;
 
+#if FBTEXT
+namespace FBTExt.Model
+#else
 namespace BoxShellExtension.Model
+#endif
 {
     /// <summary>
     /// Lock, co-author and secure-document state for one file, kept as text. Each b property is

@@ -1,4 +1,8 @@
+#if FBTEXT
+namespace FBTExt.Model
+#else
 namespace BoxShellExtension.Model
+#endif
 {
     public class FilehistoryModel
     {

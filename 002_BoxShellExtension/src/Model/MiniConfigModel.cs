@@ -1,7 +1,15 @@
+#if FBTEXT
+using FBTExt.Ctrl;
+#else
 using BoxShellExtension.Ctrl;
+#endif
 using System;
 
+#if FBTEXT
+namespace FBTExt.Model
+#else
 namespace BoxShellExtension.Model
+#endif
 {
     /// <summary>
     /// Same switches as BoxConfigModel, but read from the FilingBox Team key, again on every

@@ -1,7 +1,11 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
+#if FBTEXT
+namespace FBTExt.Model
+#else
 namespace BoxShellExtension.Model
+#endif
 {
     public class TakeOutFileModel
     {

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using BoxShellExtension.Ctrl;
 using BoxShellExtension.Model;
 using BoxShellExtension.View;
 

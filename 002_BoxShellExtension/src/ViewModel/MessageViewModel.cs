@@ -1,7 +1,11 @@
 using System.Windows;
 using System.Windows.Input;
 
+#if FBTEXT
+namespace FBTExt.ViewModel
+#else
 namespace BoxShellExtension.ViewModel
+#endif
 {
     public class MessageViewModel : System.ComponentModel.INotifyPropertyChanged
     {

@@ -46,7 +46,7 @@ namespace BoxShellExtension.ViewModel
         }
 
         #region MemberProperty
-        public string Title => LanguageResource.Revision_Create;
+        public string Title => LanguageResource.Revision_History;
         public string SubMenuMemo => LanguageResource.Memo;
 
         public string BtnChange => LanguageResource.Change;
