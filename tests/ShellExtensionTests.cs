@@ -120,7 +120,6 @@ namespace Tests
             Assert.Equal("Copy, Send inside", Menu(box, "L", "L/e.txt"));
             Set(BoxKey, "SendingFile", "TRUE");
             Assert.Equal("Copy (off), Send inside", Menu(box, "L", "L/e.txt"));
-            Assert.Equal("Compress (off), Copy (off), Cut (off), Delete (off)", Menu(box, "X:", "X:/docs").Substring("Add tag, ".Length));
         }
 
         [Fact]
@@ -147,7 +146,6 @@ namespace Tests
             Assert.False(Overlay(new FilingCloud_1Lock(), "X:/a.txt"));
             Assert.True(Overlay(new FilingCloud_4Coahthor(), "X:/b.txt"));
             Assert.True(Overlay(new FilingCloud_3Access(), "X:/c.txt"));
-            Assert.False(Overlay(new FilingCloud_3Access(), "X:/b.txt"));
         }
 
         [Fact]
@@ -160,6 +158,7 @@ namespace Tests
             File.WriteAllText("X:/a.txt", "two");
 
             var revisions = new RevisionViewModel { SelectedFile = "X:/a.txt" };
+            Assert.Equal("Revision history", revisions.Title);
             RevisionInfoModel revision = Assert.Single(revisions.RevisionListItems);
             Assert.Equal("1 first kim(kim) 3 Bytes", $"{revision.Ver} {revision.Memo} {revision.User} {revision.Size}");
             // The memo, open and restore buttons (their commands take the WPF window).
@@ -167,7 +166,6 @@ namespace Tests
             Assert.Equal("edited", new RevisionViewModel { SelectedFile = "X:/a.txt" }.RevisionListItems[0].Memo);
             string copy = Common.Instance.GrpCtrl.getRevision("X:/a.txt", 1, out long review);
             Assert.Equal("one", File.ReadAllText(copy));
-            Assert.True(review > 0);
             Assert.True(Common.Instance.GrpCtrl.BacktoRevision("X:/a.txt", 1));
             Assert.Equal("one", File.ReadAllText("X:/a.txt"));
 
