@@ -32,6 +32,9 @@ namespace Tests
         [DllImport("libc")]
         static extern int symlink(string target, string link);
 
+        [DllImport("libc")]
+        static extern int unlink(string path);
+
         const string BoxKey = @"software\EldaDex\Box", TeamKey = @"software\EldaDex\FilingBox Team";
         readonly string root = Path.Combine(Path.GetTempPath(), "shell-" + Guid.NewGuid().ToString("N"));
         readonly string cwd = Environment.CurrentDirectory;
@@ -40,19 +43,25 @@ namespace Tests
         {
             Directory.CreateDirectory(root);
             Environment.SetEnvironmentVariable("GRPENGINE_ROOT", Path.Combine(root, "engine"));
-            Environment.SetEnvironmentVariable("PROGRAMDATA", root + "/");
             Environment.CurrentDirectory = root;
             foreach (var v in new[] { "UserID=kim", "Manuallockmode=TRUE", "Accessmode=FALSE", "SendingFile=FALSE", "UseWebLink=FALSE", "SendFileMenu=FALSE", "sendfileinternal=TRUE", "copy=False", "move=False" })
                 Set(BoxKey, v.Split('=')[0], v.Split('=')[1]);
             Set(TeamKey, "UserID", "kim");
             Set(TeamKey, "Mounted", "T");
+            // No log files: under Mono they are named by Windows paths in the working directory.
+            Set(BoxKey, "log_level", "CRITICAL");
+            Set(TeamKey, "log_level", "CRITICAL");
+            Common.Instance.Log.SetLogLevel("CRITICAL");
             Common.Instance.BoxSetInfo.XmlInfo = new XmlInfoConfig { CoAuthorMenu = true, FileHistoryMenu = true, LocalFileUpload = true };
         }
 
         public void Dispose()
         {
             BridgeWrapper.UnmountAll();
+            Environment.SetEnvironmentVariable("GRPENGINE_ROOT", null);
             Environment.CurrentDirectory = cwd;
+            foreach (string link in Directory.GetFileSystemEntries(root, "?:"))
+                unlink(link);
             Directory.Delete(root, true);
         }
 
