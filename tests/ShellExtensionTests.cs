@@ -124,6 +124,9 @@ namespace Tests
             string secure = Menu(box, "S:", "S:/c.txt");
             Assert.StartsWith("Open, Lock, Open with lock", secure);
             Assert.Contains("File history, Request take-out, Compress", secure);
+            Click(box, "Request take-out");
+            JToken takeout = JObject.Parse(File.ReadAllText(Path.Combine(root, "engine", "state.json")))["Takeouts"][0];
+            Assert.Equal("S:/c.txt secure request_by_shell", $"{takeout["files"]["files"][0]["path"]} {takeout["files"]["files"][0]["location"]} {takeout["command"]["command"]}");
             Assert.Equal("", Menu(box, "T:", "T:/d.txt"));
             // Outside the drives: local copy, off while a send runs.
             Assert.Equal("Copy, Send inside", Menu(box, "L", "L/e.txt"));
@@ -322,6 +325,9 @@ namespace Tests
                 Assert.Equal("Unlock, Settings, Exit", Menu(team, "T:", "T:/g.txt"));
                 Assert.True(Overlay(new FBTExt.FBT_MineLock(), "T:/g.txt"));
                 Assert.False(Overlay(new FBTExt.FBT_Lock(), "T:/g.txt"));
+                Set(TeamKey, "UserID", "lee");
+                Assert.Equal("Locked by : kim(kim), Settings, Exit", Menu(team, "T:", "T:/g.txt"));
+                Assert.True(Overlay(new FBTExt.FBT_Lock(), "T:/g.txt"));
                 Set(TeamKey, "Mounted", "Z");
                 Assert.Equal("", Menu(team, "T:", "T:/g.txt"));
             }
