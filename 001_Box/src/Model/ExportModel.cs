@@ -135,7 +135,11 @@ namespace Box.Model
         /// <param name="info"></param>
         public void Popup_OpenFileasPDF(ExportFileModel info)
         {
-            
+            if (info == null)
+                return;
+            PopupWindows.FileOpenasPDFWindow window = new PopupWindows.FileOpenasPDFWindow();
+            window.Initialize(info);
+            window.Show();
         }
 
         #endregion
