@@ -133,8 +133,6 @@ namespace Box
                         data.Code == 100 ? CIFSInfo.MountStatus.STATUS_UNMOUNTED : CIFSInfo.MountStatus.STATUS_ERROR;
                     foreach (CIFSInfo info in Common.Instance.cifsInfos.Where(i => string.Equals(i.Letter, data.Param1, StringComparison.OrdinalIgnoreCase)))
                         info.Status = status;
-                    if (data.Code == 11)
-                        Common.Instance.bIncorrentVer = true;
                 }
                 MountFoldersSort();
                 Common.Instance.RegConfig.SetRegistry_MountDriveInfo();
