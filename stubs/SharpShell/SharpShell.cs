@@ -19,19 +19,15 @@ namespace SharpShell.Attributes
     }
 
     /// <summary>
-    /// Where the server is registered: a kind of shell object, or named classes.
+    /// Where the server is registered: a kind of shell object, or named classes (the real SharpShell
+    /// registers it; this stand-in does not).
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class COMServerAssociationAttribute : Attribute
     {
         public COMServerAssociationAttribute(AssociationType associationType, params string[] associations)
         {
-            AssociationType = associationType;
-            Associations = associations;
         }
-
-        public AssociationType AssociationType { get; }
-        public string[] Associations { get; }
     }
 }
 
