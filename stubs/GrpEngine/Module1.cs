@@ -1020,7 +1020,16 @@ internal unsafe partial class Module1
 
     internal static bool bct(Client c, string file) { return false; }
 
-    internal static string bcu(Client c, string file) { return "INVALID"; }
+    /// <summary>
+    /// The Team agent's extension (client type 2) reads the status as JSON, the Box agent's as a word.
+    /// </summary>
+    internal static string bcu(Client c, string file)
+    {
+        bool team;
+        lock (agents)
+            team = agents.TryGetValue(2, out Client t) && t == c;
+        return team ? Json(new { ValidProductKey = false, LicenseStatus = "INVALID" }) : "INVALID";
+    }
 
     internal static sbyte* BoxApplianceVerificationProductKey(Client h, sbyte* productKey, sbyte* verifyAddress)
     {
