@@ -40,8 +40,9 @@ namespace BoxMegaGUI.View
 
             if (e.Key == Key.Return)
             {
-                // Enter submits, with the password box passed as sender.
-                vm.DoLogin(sender);
+                // Enter submits like the button, which passes its window (DoLogin owns its
+                // message boxes by it).
+                vm.DoLogin(Window.GetWindow(this));
             }
         }
 
