@@ -47,6 +47,9 @@ namespace GartaNo.Util
         {
             // First registration wins; a later call with the same key is silently ignored rather
             // than replacing the image.
+            // The UI thread shows these images whichever thread made them, so they are frozen
+            // (an unfrozen image can only be used by its own thread).
+            if (src is Freezable image && image.CanFreeze) image.Freeze();
             if (!_dicImage.ContainsKey(key))
             {
                 _dicImage.Add(key, src);
