@@ -196,9 +196,7 @@ namespace BoxMegaGUI.ViewModel
             CyraVan.Trace("Enter");
             await Task.Run(() => { });
 
-            // Upload also calls this method but returns here, so for Upload the drive list stays
-            // as it was.
-            if ( PopupType != POPUP_TYPE.Copy && PopupType != POPUP_TYPE.Move && PopupType != POPUP_TYPE.Download)
+            if ( PopupType != POPUP_TYPE.Copy && PopupType != POPUP_TYPE.Move && PopupType != POPUP_TYPE.Download && PopupType != POPUP_TYPE.Upload)
             {
                 CyraVan.Trace("Leave");
                 return;
@@ -228,9 +226,9 @@ namespace BoxMegaGUI.ViewModel
             CyraVan.Debug($"Start Foreach Loop. Total {nTotal}");
             ObservableCollection<DriveInfoModel> temp = new ObservableCollection<DriveInfoModel>();
 
-            // Download gets the desktop, documents and downloads shortcuts first, in that order,
-            // ahead of any drive.
-            if (PopupType == POPUP_TYPE.Download)
+            // Download and folder upload get the desktop, documents and downloads shortcuts first,
+            // in that order, ahead of any drive.
+            if (PopupType == POPUP_TYPE.Download || PopupType == POPUP_TYPE.Upload)
             {
                 DriveInfoModel desktopModel = new DriveInfoModel();
                 desktopModel.SetShourtCut(DriveInfoModel.Type.Shortcut_Desktop);
@@ -268,10 +266,10 @@ namespace BoxMegaGUI.ViewModel
                         temp.Add(model);
                         model = null;
                     }
-                    else if (PopupType == POPUP_TYPE.Download)
+                    else if (PopupType == POPUP_TYPE.Download || PopupType == POPUP_TYPE.Upload)
                     {
-                        // Download targets are local, so the mounted drive itself is left out and
-                        // every other drive is listed.
+                        // Download targets and upload sources are local, so the mounted drive
+                        // itself is left out and every other drive is listed.
                         if (drive.Name.Equals(m_rootPath, StringComparison.OrdinalIgnoreCase))
                             continue;
 
@@ -294,7 +292,7 @@ namespace BoxMegaGUI.ViewModel
                 }
             }
 
-            if (PopupType == POPUP_TYPE.Copy || PopupType == POPUP_TYPE.Move || PopupType == POPUP_TYPE.Download)
+            if (PopupType == POPUP_TYPE.Copy || PopupType == POPUP_TYPE.Move || PopupType == POPUP_TYPE.Download || PopupType == POPUP_TYPE.Upload)
             {
                 // The filled list is assigned once at the end, so the view gets a single change
                 // notification instead of one per item.
@@ -585,9 +583,9 @@ namespace BoxMegaGUI.ViewModel
                         return;
                     }
 
-                    // The new name is joined to InputDataArray[0], the full path of the folder
-                    // being renamed, and checked for an existing entry at that spot.
-                    string fullPath = Path.Combine(path, value);
+                    // The new name is joined to the parent of InputDataArray[0], the folder being
+                    // renamed, where the rename puts it, and checked for an existing entry there.
+                    string fullPath = Path.Combine(Path.GetDirectoryName(path), value);
                     if (NMFile.Exist(fullPath))
                     {
                         Common.RunUI(new System.Action(() =>
@@ -660,8 +658,7 @@ namespace BoxMegaGUI.ViewModel
 
         public bool IsShowTreeView
         {
-            // Upload shows the tree but gets no drives from InitializePopupTree, which returns
-            // early for that type.
+            // Folder upload picks its source folder in the tree of local drives.
             get
             {
                 if (PopupModel.PopupType == POPUP_TYPE.Upload ||

@@ -255,8 +255,7 @@ namespace BoxMegaGUI.ViewModel{
             Engine.FolderManagerPopupModel.PopupType = POPUP_TYPE.Upload_File;
             Engine.FolderManagerPopupModel.PopupTitle = Common.GetResString("Label_Upload_File");
             Engine.FolderManagerPopupViewState = FolderManagerPopupViewStates.Explorer_Operation;
-            // File upload passes the destination as TargetData, while folder upload below passes
-            // it as InputDataArray; the popup reads whichever field matches the type.
+            // The destination goes in as TargetData, which the popup reads for both upload types.
             Engine.FolderManagerPopupModel.TargetData = dstPath.Clone() as string;
             Engine.FolderManagerProcessingModel.OnProcessingError -= FolderManagerProcessingModel_OnProcessingError;
             Engine.FolderManagerProcessingModel.OnProcessingError += FolderManagerProcessingModel_OnProcessingError;
@@ -286,9 +285,10 @@ namespace BoxMegaGUI.ViewModel{
             Engine.FolderManagerPopupModel.PopupType = POPUP_TYPE.Upload;
             Engine.FolderManagerPopupModel.PopupTitle = Common.GetResString("Label_Upload_Folder");
             Engine.FolderManagerPopupViewState = FolderManagerPopupViewStates.Explorer_Operation;
-            // Here the destination goes in as a one-element InputDataArray, the same shape as
-            // Create Folder.
-            Engine.FolderManagerPopupModel.InputDataArray = new string[1] { dstPath.Clone() as string };
+            // As for file upload, the destination is TargetData, which the popup reads; the
+            // folder to upload is picked in the popup's tree, so no source is set yet.
+            Engine.FolderManagerPopupModel.InputDataArray = new string[0];
+            Engine.FolderManagerPopupModel.TargetData = dstPath.Clone() as string;
             Engine.FolderManagerProcessingModel.OnProcessingError -= FolderManagerProcessingModel_OnProcessingError;
             Engine.FolderManagerProcessingModel.OnProcessingError += FolderManagerProcessingModel_OnProcessingError;
             Engine.FolderManagerProcessingModel.OnProcessingCompleted -= FolderManagerProcessingModel_OnProcessingCompleted;
