@@ -36,12 +36,14 @@ namespace BoxMini
             Common.Instance.AdminSetupWindow = this;
 
             LoadingCtrl(false);
+            cbxFakeFileMode.IsChecked = Common.Instance.checkFakeFileMode;
 
             Common.BringToFront(Process.GetCurrentProcess().MainWindowHandle);
 
             if (Common.Instance.IsMounted)
             {
                 DeviceNameHint.Visibility = Visibility.Hidden;
+                DeviceName.Text = Common.Instance.DeviceName;
 
                 // The period is read from the device only while mounted. OnKeyUp_UnlockPeriod
                 // compares the box against this stored value to decide whether it changed.
