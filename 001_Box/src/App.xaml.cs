@@ -21,29 +21,22 @@ namespace Box
 
         private void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
-            Exception exp = (Exception)e.ExceptionObject;
-            StringBuilder builder = new StringBuilder();
-
-            builder.AppendLine("CurrentDomain_UnhandledException");
-            builder.AppendLine("===================================================");
-            builder.AppendLine(exp.Message);
-            builder.AppendLine("===================================================");
-            builder.AppendLine(exp.StackTrace);
-
-            CyraVan.Exception(builder.ToString());
+            LogUnhandled("CurrentDomain_UnhandledException", (Exception)e.ExceptionObject);
         }
 
         private void Current_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            Exception exp = e.Exception;
-            StringBuilder builder = new StringBuilder();
+            LogUnhandled("Current_DispatcherUnhandledException", e.Exception);
+        }
 
-            builder.AppendLine("Current_DispatcherUnhandledException");
+        private static void LogUnhandled(string source, Exception exp)
+        {
+            StringBuilder builder = new StringBuilder();
+            builder.AppendLine(source);
             builder.AppendLine("===================================================");
             builder.AppendLine(exp.Message);
             builder.AppendLine("===================================================");
             builder.AppendLine(exp.StackTrace);
-
             CyraVan.Exception(builder.ToString());
         }
 
