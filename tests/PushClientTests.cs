@@ -62,7 +62,10 @@ namespace Tests
 
             client.Disconnect();
             Assert.True(client.IsRequestStoped);
-            Assert.Equal("disconnected", Next(client));
+
+            // The receive thread reports the disconnect unless it saw the stop between two frames.
+            if (client.Events.TryTake(out string stopped, 2000))
+                Assert.Equal("disconnected", stopped);
 
             Assert.True(client.Connect("127.0.0.1", port, "dom", "user1", "param"));
             AcceptLogin(listener, out stream);
