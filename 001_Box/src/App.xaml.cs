@@ -85,12 +85,14 @@ namespace Box
         /// <summary>
         /// The arguments Box is started with: "CALNORO_SSO[:id]" and "CALNORO_TEMPORARYUSE[:id]"
         /// from the launcher and the updater, "ExternalExecuteBox:id" from the launcher's sign-in,
-        /// "/data:base64" from the ezMaru agent and "/TaskAutoRun" from the scheduled task.
+        /// "/data:base64" from the ezMaru agent, "/TaskAutoRun" from the scheduled task and "U"
+        /// (before the updater's own argument) once the updater has updated Box.
         /// </summary>
         private static void ReadArgs()
         {
             Common box = Common.Instance;
             string value;
+            box.SkipUpdate = box.Args.ContainsKey("U");
             if (box.Args.TryGetValue("CALNORO_SSO", out value))
             {
                 box.bNCSSOLogin = true;
