@@ -391,7 +391,8 @@ namespace Box.ViewModel
                         || Common.Instance.bCmdLine_SSOLogin
                         || Common.Instance.UIThema.Autologin_AM
                         || Common.Instance.bNCSSOLogin
-                        || Common.Instance.EzmaruLogin)
+                        || Common.Instance.EzmaruLogin
+                        || Common.Instance.bCALNORO_TemporaryUse)
                     {
                         DoLogin(null);
                     }
