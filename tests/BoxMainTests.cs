@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Box's local listener (127.0.0.1:10085 in the program; here a port of the test's own). Its
+    /// Box's local listener (127.0.0.1:10085; the requests test uses a port of its own). Its
     /// requests' jobs need WPF (Common), which cannot load under Mono: the first method Mono
     /// compiles that names Common fails as a whole, later ones fail only where they reach it.
     /// </summary>
@@ -53,6 +53,24 @@ namespace Tests
             }
             server.Join(10000);
             listener.Stop();
+        }
+
+        [Fact]
+        public void ListenerEndsWhenItsPortIsTaken()
+        {
+            TcpListener taken = new TcpListener(IPAddress.Loopback, 10085);
+            taken.Start();
+            try
+            {
+                Type type = typeof(Box.Ctrl.RegstrCtrl).Assembly.GetType("Box.Ctrl.InterprocListener");
+                Thread listener = new Thread(() => type.GetMethod("createListener").Invoke(Activator.CreateInstance(type), null)) { IsBackground = true };
+                listener.Start();
+                Assert.True(listener.Join(10000));
+            }
+            finally
+            {
+                taken.Stop();
+            }
         }
 
         static string Read(NetworkStream stream)

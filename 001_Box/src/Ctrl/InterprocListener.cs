@@ -39,6 +39,8 @@ namespace Box.Ctrl
             catch (Exception e)
             {
                 GartaNo.Util.CyraVan.Exception(e.ToString(), "createListener");
+                // Not listening (the port is taken): no accept loop.
+                _tcpListener = null;
             }
 
 
