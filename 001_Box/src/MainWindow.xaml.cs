@@ -49,6 +49,9 @@ namespace Box
             LockFileList.DataContext = _LockFileViewModel;
             _MainViewModel.Tab5_BtnCollector_Visibility = common.UIThema.Tab_CollectorList && common.WebPolicy.UseCollectorlist ? Visibility.Visible : Visibility.Collapsed;
             _MainViewModel.Tab6_BtnDwonloadLink_Visibility = common.WebPolicy.UseDownloadLinklist ? Visibility.Visible : Visibility.Collapsed;
+            // Loaded, the list requests the server's download links: it is hosted only when they are used.
+            if (!common.WebPolicy.UseDownloadLinklist)
+                ((Panel)DownLoadLinkList.Parent).Children.Remove(DownLoadLinkList);
             _MainViewModel.ShowCollectedLogMenu_Visibility = common.WebPolicy.CollectedLog ? Visibility.Visible : Visibility.Collapsed;
 
             // The tray icon comes with the main view model; its exit item closes this window.
