@@ -337,14 +337,15 @@ namespace Box
         /// </summary>
         public void Logoff_MainWindow(bool bExit, bool bSessionExpired, string msg)
         {
-            // Every request failing on an expired session reports it; one logoff is enough.
+            // Every request failing on an expired session reports it; one logoff is enough: the
+            // session (bLoginState) ends before the modal message, so none passes while it is open.
             if (!Common.Instance.bLoginState)
                 return;
             CyraVan.Info($"Logoff exit={bExit}, expired={bSessionExpired}, msg={msg}");
+            EndSession();
             if (!string.IsNullOrEmpty(msg))
                 Common.Instance.ShowMessageBox(msg, this);
 
-            EndSession();
             if (bExit)
             {
                 Common.Instance.Shutdown();
