@@ -23,7 +23,6 @@ namespace Box
     public partial class MainWindow : Window
     {
         public bool bExitProgram = false;
-        public OfflineDrvieModel OffLineDrive = new OfflineDrvieModel();
 
         private readonly MainViewModel _MainViewModel = new MainViewModel();
         private readonly LockFile_ViewModel _LockFileViewModel = new LockFile_ViewModel();
@@ -122,12 +121,6 @@ namespace Box
         public void Report_MainviewEvent(object sender, EventArgs e)
         {
             ReportData data = (e as ReportEventArg)?.Data;
-            // On the engine's thread: the offline drive's mount holds its lock while it reports.
-            if (data != null && data.Code == 1)
-                OffLineDrive.SetMountedCompleted(data.Param1);
-            if (data != null && data.Code == 100)
-                OffLineDrive.SetUnMountedCompleted(data.Param1);
-
             Common.RunUI(() =>
             {
                 if (data != null)
@@ -139,7 +132,6 @@ namespace Box
                 }
                 MountFoldersSort();
                 Common.Instance.RegConfig.SetRegistry_MountDriveInfo();
-                OffLineDrive.SetRegistry_MountDriveInfo();
             });
         }
         #endregion
@@ -299,25 +291,6 @@ namespace Box
             new CollectedLogWindow().Show();
         }
 
-        private async void OffLineDrive_Click(object sender, RoutedEventArgs e)
-        {
-            string letter = string.Empty;
-            OfflineDrvieModel.MountResult result = OfflineDrvieModel.MountResult.False;
-            await Task.Run(() =>
-            {
-                OffLineDrive.Init();
-                OffLineDrive.RegisterUser(Common.Instance.LoginID, Common.Instance.WebPolicy.Name);
-                result = OffLineDrive.MountDrive(Common.Instance.GetString("OffLineDrive"), Common.Instance.OffLineDriveSize, out letter, false);
-            });
-            if (result != OfflineDrvieModel.MountResult.Success)
-                Common.Instance.ShowMessageBox(Common.Instance.GetString("Mount error"), this);
-        }
-
-        private void OffLineSetting_Click(object sender, RoutedEventArgs e)
-        {
-            new OffLineSettingWindow { Owner = this }.ShowDialog();
-        }
-
         private void Logout_Click(object sender, RoutedEventArgs e)
         {
             if (CheckOpenDocuments())
@@ -407,7 +380,6 @@ namespace Box
             common.OnEvent_CloseMainWindow -= Tray_Exit;
             common.OnEvent_CollectorListRefresh -= CollectorList_Refresh;
 
-            OffLineDrive.UnMountDriveAll();
             common.BridgeWrapperController.UnmountAll();
             common.cifsInfos.Clear();
             common.ResetAvailableDrivers();

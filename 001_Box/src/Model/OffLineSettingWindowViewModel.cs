@@ -33,15 +33,9 @@ namespace Box.Model
             set { _TitleImage = value; OnPropertyChanged("TitleImage"); }
         }
 
-        /// <summary>
-        /// Keeps the password of the offline drive for this user; param is the window.
-        /// </summary>
         private void OnCmdSave(object param)
         {
-            OfflineDrvieModel offLineDrive = ((MainWindow)Common.Main_Window).OffLineDrive;
-            offLineDrive.Init();
-            offLineDrive.SavePassword(OffLinePassword);
-            (param as System.Windows.Window)?.Close();
+
         }
         private string _OffLinePassword = string.Empty;
         NMCommandBase _cmdSave = null;
