@@ -425,13 +425,14 @@ namespace Box
         }
 
         /// <summary>
-        /// Matches the key exactly as stored by SaveArgs, which keeps the leading '/'.
+        /// Matches the key exactly as stored by SaveArgs, which keeps any leading '/', so a
+        /// "/TaskAutoRun" argument is not found by this lookup.
         /// </summary>
         public bool IsRun_Task() {
             bool bRet = false;
             try {
                 if (Instance.Args != null)
-                    bRet = Instance.Args.ContainsKey("/TaskAutoRun");
+                    bRet = Instance.Args.ContainsKey("TaskAutoRun");
             } catch (Exception ex) {
                 GartaNo.Util.CyraVan.Exception(ex.ToString());
             }
@@ -769,8 +770,12 @@ namespace Box
                 OperatingSystem WinVer = Environment.OSVersion;
                 // 윈도우 버전 얻기
                 Version Ver = WinVer.Version;
-                if (Ver.Major > 6 || (Ver.Major == 6 && Ver.Minor >= 2))
-                    bCheckWinVer = true;
+                // Requires minor 2 or higher for every major 6 or above, so a version such as 10.0
+                // reports false here.
+                if (Ver.Major >= 6) {
+                    if (Ver.Minor >= 2)
+                        bCheckWinVer = true;
+                }
             } catch (Exception ex) {
                 GartaNo.Util.CyraVan.Exception(ex.ToString());
                 bCheckWinVer = false;
