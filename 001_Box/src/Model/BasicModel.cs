@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using GartaNo.Projects.Member;
 using System;
 using System.Windows;
 using System.Windows.Input;

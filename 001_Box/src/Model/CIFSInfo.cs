@@ -1,3 +1,4 @@
+using GartaNo.Projects.Member;
 using System;
 using System.Windows;
 

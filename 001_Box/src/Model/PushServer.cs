@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.Runtime.Serialization.Json;
 using static Box.Common;
 using Newtonsoft.Json;
+using GartaNo.Security;
 using GartaNo.Util;
 
 namespace Box.Model
