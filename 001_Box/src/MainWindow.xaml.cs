@@ -23,7 +23,6 @@ namespace Box
     public partial class MainWindow : Window
     {
         public bool bExitProgram = false;
-        public OfflineDrvieModel OffLineDrive = new OfflineDrvieModel();
 
         private readonly MainViewModel _MainViewModel = new MainViewModel();
         private readonly LockFile_ViewModel _LockFileViewModel = new LockFile_ViewModel();
@@ -49,6 +48,9 @@ namespace Box
             LockFileList.DataContext = _LockFileViewModel;
             _MainViewModel.Tab5_BtnCollector_Visibility = common.UIThema.Tab_CollectorList && common.WebPolicy.UseCollectorlist ? Visibility.Visible : Visibility.Collapsed;
             _MainViewModel.Tab6_BtnDwonloadLink_Visibility = common.WebPolicy.UseDownloadLinklist ? Visibility.Visible : Visibility.Collapsed;
+            // Loaded, the list requests the server's download links: it is hosted only when they are used.
+            if (!common.WebPolicy.UseDownloadLinklist)
+                ((Panel)DownLoadLinkList.Parent).Children.Remove(DownLoadLinkList);
             _MainViewModel.ShowCollectedLogMenu_Visibility = common.WebPolicy.CollectedLog ? Visibility.Visible : Visibility.Collapsed;
 
             // The tray icon comes with the main view model; its exit item closes this window.
@@ -119,12 +121,6 @@ namespace Box
         public void Report_MainviewEvent(object sender, EventArgs e)
         {
             ReportData data = (e as ReportEventArg)?.Data;
-            // On the engine's thread: the offline drive's mount holds its lock while it reports.
-            if (data != null && data.Code == 1)
-                OffLineDrive.SetMountedCompleted(data.Param1);
-            if (data != null && data.Code == 100)
-                OffLineDrive.SetUnMountedCompleted(data.Param1);
-
             Common.RunUI(() =>
             {
                 if (data != null)
@@ -136,7 +132,6 @@ namespace Box
                 }
                 MountFoldersSort();
                 Common.Instance.RegConfig.SetRegistry_MountDriveInfo();
-                OffLineDrive.SetRegistry_MountDriveInfo();
             });
         }
         #endregion
@@ -296,25 +291,6 @@ namespace Box
             new CollectedLogWindow().Show();
         }
 
-        private async void OffLineDrive_Click(object sender, RoutedEventArgs e)
-        {
-            string letter = string.Empty;
-            OfflineDrvieModel.MountResult result = OfflineDrvieModel.MountResult.False;
-            await Task.Run(() =>
-            {
-                OffLineDrive.Init();
-                OffLineDrive.RegisterUser(Common.Instance.LoginID, Common.Instance.WebPolicy.Name);
-                result = OffLineDrive.MountDrive(Common.Instance.GetString("OffLineDrive"), Common.Instance.OffLineDriveSize, out letter, false);
-            });
-            if (result != OfflineDrvieModel.MountResult.Success)
-                Common.Instance.ShowMessageBox(Common.Instance.GetString("Mount error"), this);
-        }
-
-        private void OffLineSetting_Click(object sender, RoutedEventArgs e)
-        {
-            new OffLineSettingWindow { Owner = this }.ShowDialog();
-        }
-
         private void Logout_Click(object sender, RoutedEventArgs e)
         {
             if (CheckOpenDocuments())
@@ -334,14 +310,15 @@ namespace Box
         /// </summary>
         public void Logoff_MainWindow(bool bExit, bool bSessionExpired, string msg)
         {
-            // Every request failing on an expired session reports it; one logoff is enough.
+            // Every request failing on an expired session reports it; one logoff is enough: the
+            // session (bLoginState) ends before the modal message, so none passes while it is open.
             if (!Common.Instance.bLoginState)
                 return;
             CyraVan.Info($"Logoff exit={bExit}, expired={bSessionExpired}, msg={msg}");
+            EndSession();
             if (!string.IsNullOrEmpty(msg))
                 Common.Instance.ShowMessageBox(msg, this);
 
-            EndSession();
             if (bExit)
             {
                 Common.Instance.Shutdown();
@@ -403,7 +380,6 @@ namespace Box
             common.OnEvent_CloseMainWindow -= Tray_Exit;
             common.OnEvent_CollectorListRefresh -= CollectorList_Refresh;
 
-            OffLineDrive.UnMountDriveAll();
             common.BridgeWrapperController.UnmountAll();
             common.cifsInfos.Clear();
             common.ResetAvailableDrivers();
