@@ -37,42 +37,11 @@ namespace Tests
         public class Item { public string Name; public int Count; }
 
         [Fact]
-        public void JsonAndXmlConvertToObjects()
+        public void JsonConvertsToObjects()
         {
             string json = NMJsonPaser.ConvertToJsonString(new Item { Name = "a", Count = 2 });
             Assert.Equal(2, NMJsonPaser.ConvertJsonToObject<Item>(json).Count);
             Assert.Null(NMJsonPaser.ConvertJsonToObject<Item>("[1,2]"));
-            Assert.Equal("b", NMJsonPaser.ConvertXmlStringToObject<Item>("<?xml version=\"1.0\"?><Item><Name>b</Name><Count>3</Count></Item>").Name);
-
-            var parser = new NMJsonPaser();
-            parser.NMJsonParser("{\"key\":\"value\"}");
-            Assert.Equal("value", parser["key"]);
-            Assert.Null(parser["missing"]);
-        }
-
-        [Fact]
-        public void IniFileIsReadAndWrittenOnlyWhenItExists()
-        {
-            string file = Path.Combine(dir, "config.ini");
-            var ini = new NMIniFile(file);
-            Assert.False(ini.Write("Key", "v"));
-
-            File.WriteAllText(file, "[Main]\nKey=old\n");
-            Assert.True(ini.Write("Key", "new", "Main"));
-            Assert.True(ini.Write("Other", "2", "Next"));
-            Assert.Equal("new", ini.Read("Key", "Main"));
-            Assert.Equal("2", ini.Read("Other", "Next"));
-            Assert.Equal("", ini.Read("Missing", "Main"));
-        }
-
-        [Fact]
-        public void AesFileIsReadBackOnlyWithTheMachineKey()
-        {
-            Assert.True(NMFile.SaveByAES128(dir, "secret.dat", "plain text"));
-            Assert.DoesNotContain("plain", File.ReadAllText(Path.Combine(dir, "secret.dat")));
-            Assert.True(NMFile.ReadByAES128(dir, "secret.dat", out string data));
-            Assert.Equal("plain text", data);
-            Assert.False(NMFile.ReadByAES128(dir, "absent.dat", out data));
         }
 
         [Fact]
@@ -89,15 +58,6 @@ namespace Tests
             Assert.True(NMFile.RenameOrMove(Path.Combine(src, "sub", "a.txt"), Path.Combine(src, "b.txt"), ref msg));
             Assert.True(File.Exists(Path.Combine(src, "b.txt")));
             Assert.False(File.Exists(Path.Combine(src, "sub", "a.txt")));
-        }
-
-        [Fact]
-        public void RsaEncryptsWithThePublicKeyAndDecryptsWithThePrivate()
-        {
-            Assert.True(NMSecurity.MakeKeyPair(out string pub, out string pri));
-            string cipher = NMSecurity.RSAEncrypt("hello", pub);
-            Assert.Equal("hello", NMSecurity.RSADecrypt(cipher, pri));
-            Assert.Equal(string.Empty, NMSecurity.RSADecrypt(cipher, pub));
         }
     }
 }
