@@ -22,6 +22,7 @@ using System.Xml;
 using Box.UserControls;
 using Box.ViewModel;
 using FBUpdate.Controls;
+using RegstrCtrl = Box.Ctrl.RegstrCtrl;
 using System.ServiceProcess;
 using Application = System.Windows.Application;
 
