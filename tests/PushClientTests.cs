@@ -16,7 +16,13 @@ namespace Tests
             public readonly BlockingCollection<string> Events = new BlockingCollection<string>();
             public override void OnReceive(string message) { Events.Add("msg " + message); }
             public override void OnAuthResult(bool passed, string token) { Events.Add("auth " + passed + " " + token); }
-            public override void OnDisconnected() { Events.Add("disconnected"); }
+            public bool ReconnectOnDrop;
+            public override void OnDisconnected()
+            {
+                Events.Add("disconnected");
+                // As 007's Push does: reconnect on the receive thread that reports the drop.
+                if (ReconnectOnDrop) { ReconnectOnDrop = false; Reconnect(); }
+            }
         }
 
         static string Next(Client client)
@@ -73,8 +79,13 @@ namespace Tests
             Send(stream, PushMessage.TASKCODE_MESSAGE, "again");
             Assert.Equal("msg again", Next(client));
 
+            client.ReconnectOnDrop = true;
             stream.Close();
             Assert.Equal("disconnected", Next(client));
+            AcceptLogin(listener, out stream);
+            Send(stream, PushMessage.TASKCODE_MESSAGE, "after the drop");
+            Assert.Equal("msg after the drop", Next(client));
+            client.Disconnect();
             listener.Stop();
         }
 

@@ -212,7 +212,8 @@ namespace FilingPushClient
         }
 
         /// <summary>
-        /// Waits for any previous receive thread to finish before starting a new one. If that
+        /// Waits for any previous receive thread to finish before starting a new one, unless this is
+        /// that thread (a reconnect from OnDisconnected), which ends once the handler returns. If that
         /// thread is blocked in Read, Join returns only after the read ends or the stream is
         /// closed.
         /// </summary>
@@ -222,7 +223,8 @@ namespace FilingPushClient
             if (recvThread != null)
             {
                 forceTheadStop = true;
-                recvThread.Join();
+                if (recvThread != Thread.CurrentThread)
+                    recvThread.Join();
                 recvThread = null;
             }
             forceTheadStop = false;
