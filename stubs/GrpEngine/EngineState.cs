@@ -105,22 +105,21 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Runs op on the state, loaded and saved under the state lock file, which other processes
-    /// wait for.
+    /// Runs op on the state, loaded and saved under a byte-range lock on the state lock file, which
+    /// other processes wait for (under Mono a share mode excludes only within its own process).
     /// </summary>
     static T Use<T>(Func<EngineState, T> op)
     {
         lock (Gate)
         {
             Directory.CreateDirectory(Root);
-            FileStream guard = null;
-            while (guard == null)
+            using (FileStream guard = new FileStream(Path.Combine(Root, "state.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
             {
-                try { guard = new FileStream(Path.Combine(Root, "state.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None); }
-                catch (IOException) { Thread.Sleep(10); }
-            }
-            using (guard)
-            {
+                while (true)
+                {
+                    try { guard.Lock(0, 1); break; }
+                    catch (IOException) { Thread.Sleep(10); }
+                }
                 string file = Path.Combine(Root, "state.json");
                 EngineState st = File.Exists(file) ? JsonConvert.DeserializeObject<EngineState>(File.ReadAllText(file)) : new EngineState();
                 // Drives of agents that have ended went with them.
