@@ -1,9 +1,11 @@
 // Stand-in for the native drive engine behind GrpClient (its file-system driver and the server link):
 // the Module1 entry points that BridgeWrapper and GrpClientNetWrapper call, under the names they call.
 // The engine's server is this machine; drives are local folders (see EngineState.cs). It raises the
-// report callback for mount (1), unmount (100), folder refresh (1017) and live update (920-934).
+// report callback for mount (1), unmount (100), folder refresh (1017) and live update (920-934) from its
+// own thread, in order, after the call that caused the report.
 // Its licence and product-key answers always refuse.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -13,6 +15,7 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading;
 using GrpClient;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
@@ -119,10 +122,28 @@ internal unsafe partial class Module1
 
     static sbyte* R(string value) { return Temp(value); }
 
+    static readonly BlockingCollection<Tuple<uint, string>> reports = new BlockingCollection<Tuple<uint, string>>();
+    static Thread reporter;
+
+    /// <summary>
+    /// Queues a report; the engine's own thread raises the reports in order, after the call returns.
+    /// </summary>
     static void Report(uint code, string param1)
     {
-        if (BridgeWrapper.reportCallbackFunc != null)
-            BridgeWrapper.CallReport(code, param1, "");
+        lock (reports)
+        {
+            if (reporter == null)
+            {
+                reporter = new Thread(() =>
+                {
+                    foreach (Tuple<uint, string> r in reports.GetConsumingEnumerable())
+                        if (BridgeWrapper.reportCallbackFunc != null)
+                            BridgeWrapper.CallReport(r.Item1, r.Item2, "");
+                }) { IsBackground = true };
+                reporter.Start();
+            }
+            reports.Add(Tuple.Create(code, param1));
+        }
     }
 
     #endregion
