@@ -128,5 +128,39 @@ namespace Tests
             Assert.Equal("0", File.ReadAllText(heartbeat));
             Assert.True(File.Exists("M:/__heartbeat_check__.dat"));
         }
+
+        [Fact]
+        public void MegaServiceCountsARefusedProbeAsAFailedPassNotAFullDisk()
+        {
+            string device = SignIn().Split(',')[1].Split(':')[1];
+            Directory.CreateDirectory("M:/__heartbeat_check__.dat"); // a folder in the probe's place: the write is refused
+            const string heartbeat = "C:/Windows/Temp/heartbeat.txt";
+            using (Process service = MegaService($"13459705 127.0.0.1 9000 admin secret {device} M"))
+            {
+                for (int i = 0; i < 300 && !(File.Exists(heartbeat) && File.ReadAllText(heartbeat) != ""); i++)
+                    Thread.Sleep(100);
+                Assert.False(service.HasExited);
+                service.Kill();
+                service.WaitForExit();
+            }
+            Assert.Equal("1", File.ReadAllText(heartbeat));
+            Assert.False(File.Exists("C:/Windows/Temp/mega_wfail.txt"));
+        }
+
+        [Fact]
+        public void MegaServiceTellsTheControllerToStopWhenFbmegasCannotStart()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(InstallKey); // no fbmegas.exe in the working directory either
+            using (Process service = MegaService("13459705 127.0.0.1 9000 admin secret 0A1B2C M"))
+            {
+                Assert.True(service.WaitForExit(30000));
+                Assert.Equal(2, service.ExitCode);
+            }
+            string fail = File.ReadAllText("C:/Windows/Temp/megaservicefail.txt");
+            Assert.StartsWith("Failed to exec.", fail);
+            Assert.DoesNotContain("secret", fail);
+            foreach (string log in Directory.GetFiles("%PROGRAMDATA%/Namusoft/FilingBox Mega"))
+                Assert.DoesNotContain("secret", File.ReadAllText(log));
+        }
     }
 }

@@ -46,16 +46,18 @@ namespace MegaService
             bool? healthy = null;
             while (true)
             {
-                // The heartbeat goes through fbmegas: if it cannot run at all, the controller is told to stop.
+                // The heartbeat goes through fbmegas: if it cannot start at all ("Failed to exec."), the controller
+                // is told to stop. A heartbeat ended by the controller's logout is only a failed pass.
                 ResponseModel beat = Helper.HeartBeat(ip, port, id, pw, device);
-                if (beat.ExitCode < 0)
+                string msg = NoCmdLine(beat.Msg);
+                if (msg.StartsWith("Failed to exec."))
                 {
-                    Log.Log_Critical(beat.Msg);
-                    File.WriteAllText(ServiceFailFile, beat.Msg);
+                    Log.Log_Critical(msg);
+                    File.WriteAllText(ServiceFailFile, msg);
                     return 2;
                 }
 
-                string fault = !CheckDrive() ? $"Drive {drive}: is not mounted or not writable." : beat.Result ? null : beat.Msg;
+                string fault = !CheckDrive() ? $"Drive {drive}: is not mounted or not writable." : beat.Result ? null : msg;
                 bool ok = fault == null;
                 failCount = ok ? 0 : failCount + 1;
                 if (!ok)
@@ -70,8 +72,8 @@ namespace MegaService
         }
 
         /// <summary>
-        /// The drive must be mounted and take the probe file the controller deletes. A failed write
-        /// leaves mega_wfail.txt for the controller's storage-full notice.
+        /// The drive must be mounted and take the probe file the controller deletes. A write refused
+        /// for a full disk leaves mega_wfail.txt for the controller's storage-full notice.
         /// </summary>
         private static bool CheckDrive()
         {
@@ -82,10 +84,12 @@ namespace MegaService
                 File.WriteAllText(drive + @":\__heartbeat_check__.dat", DateTime.Now.ToString("o"));
                 return true;
             }
-            catch (IOException ex)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 Log.Log_Error(ex.Message);
-                File.WriteAllText(StorageFailFile, ex.Message);
+                // A full disk: ERROR_DISK_FULL (0x70) or ERROR_HANDLE_DISK_FULL (0x27, what Mono gives for it).
+                if (ex.HResult == unchecked((int)0x80070070) || ex.HResult == unchecked((int)0x80070027))
+                    File.WriteAllText(StorageFailFile, ex.Message);
                 return false;
             }
         }
@@ -94,7 +98,12 @@ namespace MegaService
         {
             ResponseModel ret = Helper.AddEvent(type, localIp, drive, value, ip, port, id, pw, device);
             if (!ret.Result)
-                Log.Log_Warnning($"Event {type} not reported: {ret.Msg}");
+                Log.Log_Warnning($"Event {type} not reported: {NoCmdLine(ret.Msg)}");
         }
+
+        /// <summary>
+        /// The helper's messages end with the fbmegas command line, password included; it stays out.
+        /// </summary>
+        private static string NoCmdLine(string msg) => msg.Split(new[] { ", CmdLine=" }, StringSplitOptions.None)[0];
     }
 }
