@@ -40,7 +40,6 @@ namespace MegaService
             ip = args[1]; port = args[2]; id = args[3]; pw = args[4]; device = args[5]; drive = args[6];
             localIp = Dns.GetHostAddresses(Dns.GetHostName()).FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork)?.ToString();
             Log.Log_Info($"MegaService started. Server={ip}:{port} Device={device} Drive={drive}");
-            Report(Constants.CLIENT_SELF_INTEGRITY_PASS, "MegaService started.");
 
             int failCount = 0;
             bool? healthy = null;
