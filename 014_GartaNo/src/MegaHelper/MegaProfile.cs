@@ -1,8 +1,8 @@
 namespace MegaHelper
 {
     /// <summary>
-    /// Setup steps in order. Values run from 0 to 4 as declared, so a later step always compares
-    /// greater.
+    /// Setup steps in order. The steps run from 0 to 4 as declared, so a later step always compares
+    /// greater; the start-and-mount states after them run from 5 to 8.
     /// </summary>
     public enum MegaState
     {
