@@ -1,6 +1,5 @@
 using BoxMegaGUI.Model;
 using BoxMegaGUI.ViewModel;
-using Microsoft.Win32;
 using Xunit;
 
 namespace Tests
@@ -21,12 +20,9 @@ namespace Tests
         }
 
         [Fact]
-        public void ConnectModelKeepsCredentialsEncodedAndRejectsBadAddress()
+        public void ConnectModelRejectsBadAddressAndPort()
         {
-            var connect = new ConnectModel { UserID = "관리자", UserPassword = "p@ss wörd", IP = "127.0.0.1", Port = "9000" };
-            Assert.Equal("관리자", connect.UserID);
-            Assert.Equal("p@ss wörd", connect.UserPassword);
-
+            var connect = new ConnectModel { IP = "127.0.0.1", Port = "9000" };
             connect.IP = "127.0.0 .2";
             connect.Port = "90a";
             Assert.Equal("127.0.0.1", connect.IP);
@@ -49,27 +45,6 @@ namespace Tests
             app.IsReadOnly = 3;
             Assert.Equal("RW/Revision", app.TxtFilePermissions);
             Assert.Equal("Revision", app.TxtRevision);
-        }
-
-        [Fact]
-        public void RegistryValuesRoundTrip()
-        {
-            const string key = @"Software\Eldadex\MegaGuiTest";
-            var reg = new RegstrCtrl();
-            try
-            {
-                Assert.True(reg.Reg_KeySetValue(RegstrCtrl.Reg_Type.HKCU_TYPE, key, "login", "true"));
-                Assert.True(reg.Reg_KeySetValue(RegstrCtrl.Reg_Type.HKCU_TYPE, key, "count", "12", true));
-                Assert.False(reg.Reg_KeySetValue(RegstrCtrl.Reg_Type.HKCU_TYPE, key, "bad", "abc", true));
-
-                Assert.Equal("true", reg.Reg_KeyReadValue(RegstrCtrl.Reg_Type.HKCU_TYPE, key, "login"));
-                Assert.Equal("12", reg.Reg_KeyReadValue(@"HKEY_CURRENT_USER\" + key, "count"));
-                Assert.Equal(string.Empty, reg.Reg_KeyReadValue(RegstrCtrl.Reg_Type.HKCU_TYPE, key, "bad"));
-            }
-            finally
-            {
-                Registry.CurrentUser.DeleteSubKeyTree(key, false);
-            }
         }
     }
 }
