@@ -4,6 +4,7 @@
 // registry key, the account, session and device id, the mounted drive (a local folder named like the
 // drive root), allowed apps and reported events. It talks to no server. Output: the first line is the
 // answer ("error: ..." on failure, exit code 1); no blank lines, since MegaHelper stops reading at one.
+// One run at a time holds the state.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +13,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using System.Xml.Serialization;
 using Microsoft.Win32;
 
@@ -48,14 +50,26 @@ namespace Fbmegas
                 opts[args[i].Substring(1)] = hasValue ? args[++i] : "";
             }
             var xs = new XmlSerializer(typeof(State));
-            if (File.Exists(StateFile))
-                using (var f = File.OpenRead(StateFile)) s = (State)xs.Deserialize(f);
-            else
-                s = new State();
+            // The run holds the state from read to write: a byte-range lock on a file beside it, which
+            // the system drops when the process ends. A run that finds it taken waits its turn.
+            using (var held = new FileStream(StateFile + ".lock", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+            {
+                while (true)
+                    try { held.Lock(0, 1); break; }
+                    catch (IOException) { Thread.Sleep(20); }
+                if (File.Exists(StateFile))
+                    using (var f = File.OpenRead(StateFile)) s = (State)xs.Deserialize(f);
+                else
+                    s = new State();
 
-            int exit = Run();
-            using (var f = File.Create(StateFile)) xs.Serialize(f, s);
-            return exit;
+                int exit = Run();
+                // Written whole beside it, then put in its place.
+                string tmp = StateFile + ".tmp";
+                using (var f = File.Create(tmp)) xs.Serialize(f, s);
+                if (File.Exists(StateFile)) File.Replace(tmp, StateFile, null);
+                else File.Move(tmp, StateFile);
+                return exit;
+            }
         }
 
         static string Arg(string key) => opts.TryGetValue(key, out string v) ? v : null;
