@@ -201,6 +201,8 @@ namespace Fbmegas
             string folder = Arg("d");
             if (!OnDrive(folder)) return Fail("folder is not on the mounted drive");
             if (s.Otp && !SixDigits(Arg("otp"))) return Fail("invalid otp");
+            // The helper sends rw, r, ao or rwv; the list names read-only "ro".
+            if (!Has("rm") && !new[] { "rw", "r", "ao", "rwv" }.Contains(Arg("o"))) return Fail("unknown mode " + Arg("o"));
             App app = s.Apps.FirstOrDefault(a => a.Path.Equals(Arg("p"), StringComparison.OrdinalIgnoreCase)
                 && a.Folder.Equals(folder, StringComparison.OrdinalIgnoreCase));
             if (Has("add"))
@@ -216,7 +218,7 @@ namespace Fbmegas
                 s.Apps.Remove(app);
                 return Ok("alwapp rm: success");
             }
-            app.Mode = Arg("o");
+            app.Mode = Arg("o") == "r" ? "ro" : Arg("o");
             app.Active = Arg("active") == "true";
             return Ok("alwapp: success");
         }

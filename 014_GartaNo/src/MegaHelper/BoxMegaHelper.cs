@@ -662,7 +662,7 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-pwd {0}", accountPwd));
             sb.Append(" ");
-            sb.Append(string.Format(@"-q {0}", qrcodeFile));
+            sb.Append(string.Format(@"-q ""{0}""", qrcodeFile));
 
             string szCmd = sb.ToString();
             Dictionary<int, string> messages = new Dictionary<int, string>();
@@ -926,7 +926,7 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-d ""{0}""", alwFolder));
             sb.Append(" ");
-            sb.Append(string.Format(@"-o {0}", mode == 0 ? "rw" : (mode == 1 ? "ro" : (mode == 2 ? "ao" : "rwv"))));
+            sb.Append(string.Format(@"-o {0}", mode == 0 ? "rw" : (mode == 1 ? "r" : (mode == 2 ? "ao" : "rwv"))));
             sb.Append(" ");
             sb.Append(string.Format(@"-active {0}", isActive == true ? "true" : "false"));
             sb.Append(" ");
@@ -995,7 +995,7 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-d ""{0}""", alwFolder));
             sb.Append(" ");
-            sb.Append(string.Format(@"-o {0}", mode == 0 ? "rw" : (mode == 1 ? "ro" : (mode == 2 ? "ao" : "rwv"))));
+            sb.Append(string.Format(@"-o {0}", mode == 0 ? "rw" : (mode == 1 ? "r" : (mode == 2 ? "ao" : "rwv"))));
             sb.Append(" ");
             sb.Append(string.Format(@"-active {0}", isActive == true ? "true" : "false"));
             sb.Append(" ");
@@ -1305,7 +1305,7 @@ namespace MegaHelper
             ConsoleExcute ce = new ConsoleExcute();
 
             StringBuilder sb = new StringBuilder();
-            string befProcess = dir.Replace(" ", "");
+            string befProcess = dir.Trim();
 
             sb.Append(" ");
             if (cmd.Equals("rrm"))
@@ -1315,7 +1315,7 @@ namespace MegaHelper
             else
                 sb.Append("-rls");
             sb.Append(" ");
-            sb.Append(string.Format(@"-path {0}", befProcess));
+            sb.Append(string.Format(@"-path ""{0}""", befProcess));
             sb.Append(" ");
             sb.Append(string.Format(@"-server {0}", server));
             sb.Append(" ");
@@ -1722,7 +1722,7 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-pwd {0}", accountPwd));
             sb.Append(" ");
-            sb.Append(string.Format(@"-q {0}", qrcodeFile));
+            sb.Append(string.Format(@"-q ""{0}""", qrcodeFile));
             sb.Append(" ");
             sb.Append(string.Format(@"-drive {0}", drive));
 
