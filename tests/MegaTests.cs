@@ -97,6 +97,25 @@ namespace Tests
             Assert.Equal((false, "error: app is not allowed on the folder"), (again.Result, again.Msg));
         }
 
+        [Fact]
+        public void RevisionsOfAFileAreListedRestoredAndRemoved()
+        {
+            SignIn();
+            Assert.True(helper.add_AlwApp(@"C:\Program Files\Cad\cad.exe", @"M:\work\", 3, true, "127.0.0.1", 9000, "admin", "secret", "", "M").Result);
+            Directory.CreateDirectory("M:/work");
+            File.WriteAllText("M:/work/my plan.dwg", "first");
+            // The controller passes the text after the command, its leading space included.
+            const string file = @" M:\work\my plan.dwg";
+            Assert.StartsWith(@"M:\work\my plan.dwg: 1 revisions", helper.revision_Command("rls", file, "127.0.0.1", 9000, "admin", "secret", "123456", "M").Msg);
+
+            File.WriteAllText("M:/work/my plan.dwg", "damaged");
+            Assert.Equal(@"M:\work\my plan.dwg: 1 files restored", helper.revision_Command("rrs", file, "127.0.0.1", 9000, "admin", "secret", "123456", "M").Msg);
+            Assert.Equal("first", File.ReadAllText("M:/work/my plan.dwg"));
+
+            Assert.Equal("error: Invalid a passcode", helper.revision_Command("rrm", file, "127.0.0.1", 9000, "admin", "secret", "12345x", "M").Msg);
+            Assert.Equal(@"M:\work\my plan.dwg: 3 revisions removed", helper.revision_Command("rrm", file, "127.0.0.1", 9000, "admin", "secret", "654321", "M").Msg);
+        }
+
         static Process MegaService(string args)
         {
             var p = new Process();

@@ -2,12 +2,13 @@
 // which MegaHelper (014) runs hidden and reads line by line. It answers the verbs MegaHelper sends from
 // its arguments and its own state file (fbmegas.state.xml beside it): the installed service and its
 // registry key, the account, session and device id, the mounted drive (a local folder named like the
-// drive root), allowed apps and reported events. It talks to no server. Output: the first line is the
-// answer ("error: ..." on failure, exit code 1); no blank lines, since MegaHelper stops reading at one.
-// One run at a time holds the state.
+// drive root), allowed apps, revisions, Mega Explorer apps and reported events. It talks to no server.
+// One run at a time holds the state. Output: the first line is the answer ("error: ..." on failure,
+// exit code 1); no blank lines, since MegaHelper stops reading at one.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -25,12 +26,20 @@ namespace Fbmegas
         public bool Active;
     }
 
+    // A kept content of a file: its drive path, when it was kept, its MD5 and the copy that holds it.
+    public class Rev
+    {
+        public string Path, Time, Hash, Copy;
+    }
+
     public class State
     {
         public bool Installed, Mounted, Otp;
         public string Letter, Server, Drive, Id, Pw, Setup, SessionId, DeviceId;
         public int Port;
         public List<App> Apps = new List<App>();
+        public List<Rev> Revisions = new List<Rev>();
+        public List<string> Explorer = new List<string>();
         public List<string> Events = new List<string>();
     }
 
@@ -38,6 +47,7 @@ namespace Fbmegas
     {
         const string ServiceKey = @"SYSTEM\CurrentControlSet\Services\FBMEGAS";
         static readonly string StateFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "fbmegas.state.xml");
+        static readonly string RevisionDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "fbmegas.revisions");
         static readonly Dictionary<string, string> opts = new Dictionary<string, string>();
         static State s;
 
@@ -78,6 +88,8 @@ namespace Fbmegas
         static bool Known(string id, string pw) => s.Id != null && s.Id == id && s.Pw == pw;
         static bool SixDigits(string otp) => otp != null && otp.Length == 6 && otp.All(char.IsDigit);
         static bool OnDrive(string path) => s.Mounted && path != null && path.StartsWith(s.Letter + ":", StringComparison.OrdinalIgnoreCase);
+        // A drive path (M:\a\b) as this system names it: the drive root is a folder named "M:".
+        static string Local(string path) => path.Replace('\\', Path.DirectorySeparatorChar);
 
         static int Ok(string line)
         {
@@ -93,6 +105,7 @@ namespace Fbmegas
 
         static int Run()
         {
+            if (s.Mounted) KeepRevisions();
             if (Has("mega2")) return Mega2();
             if (Has("alwapp")) return AlwApp();
             if (Has("verify"))
@@ -139,12 +152,8 @@ namespace Fbmegas
                 Mount(false);
                 return Ok("stop: " + s.Letter + ": unmounted");
             }
-            if (Has("makezip")) return Ok("makezip: success");
-            if (Has("explorer"))
-            {
-                if (s.Pw == null || s.Pw != Pw) return Fail("invalid password");
-                return Ok("explorer " + Arg("explorer") + "d for " + Arg("p"));
-            }
+            if (Has("makezip")) return MakeZip();
+            if (Has("explorer")) return Explorer();
             string verb = new[] { "rls", "rrm", "rrs" }.FirstOrDefault(Has);
             if (verb != null) return Revision(verb);
             return Fail("unknown command");
@@ -188,6 +197,41 @@ namespace Fbmegas
                 bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
         }
 
+        // The program's package: its .exe and .dll files (the files the controller's own package copy
+        // takes), zipped beside it.
+        static int MakeZip()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory, zip = Path.Combine(dir, "fbmegas.zip");
+            string[] files = Directory.GetFiles(dir, "*.exe").Concat(Directory.GetFiles(dir, "*.dll")).ToArray();
+            File.Delete(zip);
+            using (ZipArchive z = ZipFile.Open(zip, ZipArchiveMode.Create))
+                foreach (string f in files)
+                    z.CreateEntryFromFile(f, Path.GetFileName(f));
+            return Ok("makezip: " + zip + " (" + files.Length + " files)");
+        }
+
+        // Mega Explorer is switched on (with a one-time code) and off for each app.
+        static int Explorer()
+        {
+            if (s.Pw == null || s.Pw != Pw) return Fail("invalid password");
+            string app = Arg("p");
+            bool on = s.Explorer.Contains(app, StringComparer.OrdinalIgnoreCase);
+            if (Arg("explorer") == "enable")
+            {
+                if (!SixDigits(Arg("otp"))) return Fail("invalid otp");
+                if (on) return Fail("explorer is already enabled for " + app);
+                s.Explorer.Add(app);
+            }
+            else if (Arg("explorer") == "disable")
+            {
+                if (!on) return Fail("explorer is not enabled for " + app);
+                s.Explorer.RemoveAll(a => a.Equals(app, StringComparison.OrdinalIgnoreCase));
+            }
+            else
+                return Fail("unknown explorer action " + Arg("explorer"));
+            return Ok("explorer " + Arg("explorer") + "d for " + app);
+        }
+
         static int AlwApp()
         {
             if (!Known(Arg("id"), Pw)) return Fail("invalid id or password");
@@ -226,17 +270,66 @@ namespace Fbmegas
         static string LocalIp() => Dns.GetHostAddresses(Dns.GetHostName())
             .FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork)?.ToString() ?? IPAddress.Loopback.ToString();
 
-        // Revisions are kept under allowed apps in the "rwv" (read, write, version) mode.
+        static string Hash(string file)
+        {
+            using (var md5 = MD5.Create())
+                return BitConverter.ToString(md5.ComputeHash(File.ReadAllBytes(file)));
+        }
+
+        // The engine keeps revisions of the files in the folders of apps allowed in the "rwv" (read,
+        // write, version) mode. With no file-system driver to see a write, the stand-in looks at those
+        // folders on each run and keeps the content of each file that changed since its last revision.
+        static void KeepRevisions()
+        {
+            var files = s.Apps.Where(a => a.Mode == "rwv" && Directory.Exists(Local(a.Folder)))
+                .SelectMany(a => Directory.GetFiles(Local(a.Folder), "*", SearchOption.AllDirectories))
+                .Select(f => f.Replace(Path.DirectorySeparatorChar, '\\')).Distinct(StringComparer.OrdinalIgnoreCase);
+            foreach (string file in files)
+            {
+                string hash = Hash(Local(file));
+                if (s.Revisions.LastOrDefault(r => r.Path.Equals(file, StringComparison.OrdinalIgnoreCase))?.Hash == hash) continue;
+                Directory.CreateDirectory(RevisionDir);
+                string copy = Path.Combine(RevisionDir, Guid.NewGuid().ToString("N"));
+                File.Copy(Local(file), copy);
+                s.Revisions.Add(new Rev { Path = file, Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Hash = hash, Copy = copy });
+            }
+        }
+
+        // rls lists the revisions of a file or of the files under a folder (or of paths starting with
+        // what comes before a "*"), rrm removes them, rrs puts each file back to its newest revision
+        // that differs from it. The controller shows "login fail" and "Invalid a passcode" as such.
         static int Revision(string verb)
         {
-            if (!Known(Arg("id"), Pw)) return Fail("invalid id or password");
+            if (!Known(Arg("id"), Pw)) return Fail("login fail");
             string path = Arg("path");
             if (!OnDrive(path)) return Fail("path is not on the mounted drive");
-            if (verb == "rrm" && !SixDigits(Arg("otp"))) return Fail("invalid otp");
-            var apps = s.Apps.Where(a => a.Mode == "rwv" && path.StartsWith(a.Folder, StringComparison.OrdinalIgnoreCase)).ToList();
-            if (apps.Count == 0) return Fail("no revisions are kept on " + path);
-            if (verb == "rls") return Ok(path + ": revisions kept for$" + string.Join("$", apps.Select(a => a.Path)));
-            return Ok(path + (verb == "rrm" ? ": revisions removed" : ": revisions restored"));
+            if (verb == "rrm" && !SixDigits(Arg("otp"))) return Fail("Invalid a passcode");
+            string under = path.EndsWith("*") ? path.TrimEnd('*') : path.TrimEnd('\\') + "\\";
+            var revs = s.Revisions.Where(r => r.Path.Equals(path, StringComparison.OrdinalIgnoreCase)
+                || r.Path.StartsWith(under, StringComparison.OrdinalIgnoreCase)).ToList();
+            if (revs.Count == 0) return Fail("no revisions are kept on " + path);
+            if (verb == "rls")
+                return Ok(path + ": " + revs.Count + " revisions$" + string.Join("$", revs.Select(r => r.Time + " " + r.Path)));
+            if (verb == "rrm")
+            {
+                foreach (Rev r in revs)
+                {
+                    File.Delete(r.Copy);
+                    s.Revisions.Remove(r);
+                }
+                return Ok(path + ": " + revs.Count + " revisions removed");
+            }
+            int restored = 0;
+            foreach (var file in revs.GroupBy(r => r.Path, StringComparer.OrdinalIgnoreCase))
+            {
+                string local = Local(file.Key), hash = File.Exists(local) ? Hash(local) : null;
+                Rev back = file.LastOrDefault(r => r.Hash != hash);
+                if (back == null) continue;
+                Directory.CreateDirectory(Path.GetDirectoryName(local));
+                File.Copy(back.Copy, local, true);
+                restored++;
+            }
+            return restored == 0 ? Fail(path + " is as its revisions") : Ok(path + ": " + restored + " files restored");
         }
 
         static int Mega2()
