@@ -7,6 +7,8 @@
 // exit code 1); no blank lines, since MegaHelper stops reading at one.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -34,8 +36,10 @@ namespace Fbmegas
 
     public class State
     {
-        public bool Installed, Mounted, Otp;
-        public string Letter, Server, Drive, Id, Pw, Setup, SessionId, DeviceId;
+        // Otp: the one-time code is set up (confirmed). OtpOff and NewPw are the account's settings on
+        // the server (no verb sets them): it signs in without one-time codes; it must set a new password.
+        public bool Installed, Mounted, Otp, OtpOff, NewPw;
+        public string Letter, Server, Drive, Id, Pw, Setup, SessionId, DeviceId, OtpSecret;
         public int Port;
         public List<App> Apps = new List<App>();
         public List<Rev> Revisions = new List<Rev>();
@@ -139,7 +143,11 @@ namespace Fbmegas
             {
                 if (!s.Installed) return Fail("service FBMEGAS is not installed");
                 if (!Known(Arg("id"), Pw)) return Fail("invalid id or password");
-                if (!string.IsNullOrEmpty(Arg("npw"))) s.Pw = Arg("npw");
+                if (!string.IsNullOrEmpty(Arg("npw")))
+                {
+                    s.NewPw &= Arg("npw") == s.Pw;
+                    s.Pw = Arg("npw");
+                }
                 if (Arg("notp") == "true") s.Otp = true;
                 Directory.CreateDirectory(s.Letter + @":\");
                 Mount(true);
@@ -189,12 +197,30 @@ namespace Fbmegas
             return Ok("setup: registered " + s.Id);
         }
 
-        // A blank placeholder image where the real engine draws the OTP QR code.
+        // The one-time code's set-up image at the path asked for. It carries the otpauth URI of the
+        // account's secret, each bit a black or white square, 8 bytes a row (not a QR code).
         static void QRCode(string file)
         {
             if (string.IsNullOrEmpty(file)) return;
-            using (var bmp = new System.Drawing.Bitmap(21, 21))
-                bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            if (s.OtpSecret == null)
+            {
+                var b = new byte[10];
+                using (var rng = RandomNumberGenerator.Create()) rng.GetBytes(b);
+                const string base32 = "ABCDEFGHIJKLMNOPQRSTUVWXYZ234567";
+                s.OtpSecret = new string(Enumerable.Range(0, 16).Select(c => base32[Enumerable.Range(c * 5, 5)
+                    .Aggregate(0, (v, i) => (v << 1) | ((b[i / 8] >> (7 - i % 8)) & 1))]).ToArray());
+            }
+            byte[] uri = Encoding.ASCII.GetBytes("otpauth://totp/" + Uri.EscapeDataString(s.Id ?? "") + "?secret=" + s.OtpSecret);
+            const int m = 4;
+            using (var bmp = new Bitmap(64 * m, (uri.Length + 7) / 8 * m))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                for (int i = 0; i < uri.Length * 8; i++)
+                    if (((uri[i / 8] >> (7 - i % 8)) & 1) == 1)
+                        g.FillRectangle(Brushes.Black, i % 64 * m, i / 64 * m, m, m);
+                bmp.Save(file, ImageFormat.Png);
+            }
         }
 
         // The program's package: its .exe and .dll files (the files the controller's own package copy
@@ -342,8 +368,16 @@ namespace Fbmegas
                 s.Pw = Pw;
             }
             if (!Known(id, Pw)) return Fail("invalid id or password");
-            if (Has("account"))
-                return Has("two") ? Ok(s.Otp ? "useotp=1" : "result=1 useotp=0") : Ok("account: success");
+            if (Has("account") && Has("two"))
+            {
+                // While the one-time code is to be set up, its set-up image. The answer: "useotp=1"
+                // alone when the account signs in with its code; else result=1 (password kept), 2 (new
+                // password) or 3 (new password, code not set up), with useotp=1 if it uses codes.
+                if (!s.OtpOff && !s.Otp) QRCode(Arg("q"));
+                if (!s.OtpOff && s.Otp && !s.NewPw) return Ok("useotp=1");
+                return Ok("result=" + (!s.NewPw ? 1 : s.Otp ? 2 : 3) + " useotp=" + (s.OtpOff ? 0 : 1));
+            }
+            if (Has("account")) return Ok("account: success");
             if (Has("session"))
             {
                 if (!Has("release"))
@@ -360,7 +394,9 @@ namespace Fbmegas
             if (Has("totp"))
             {
                 if (!SixDigits(Arg("otp"))) return Fail("invalid otp");
-                if (Arg("setupconfirm") == "1") s.Otp = true;
+                if (Arg("setupconfirm") != "1" && !s.Otp) return Fail("the one-time code is not set up");
+                if (Arg("setupconfirm") == "1" && s.OtpSecret == null) return Fail("no one-time code set-up was given");
+                s.Otp = true;
                 return Ok("totp: success");
             }
             if (s.SessionId == null) return Fail("not logged in");
