@@ -1890,6 +1890,8 @@ namespace BoxMini
                 if (process.Id != Process.GetCurrentProcess().Id)
                 {
                     process.Kill();
+                    // Ended, so its port 8282 is free for this copy's web server.
+                    process.WaitForExit();
                     Thread.Sleep(100);
                 }
             }
