@@ -134,13 +134,14 @@ namespace BoxMini
                     }
                     else
                     {
-                        Application.Current.Shutdown();
+                        // Ends here: a queued Shutdown would still let StartupUri open MainWindow and its start flow.
+                        Environment.Exit(0);
                         return;
                     }
                 }
                 else
                 {
-                    Application.Current.Shutdown();
+                    Environment.Exit(0);
                     return;
                 }
             }
