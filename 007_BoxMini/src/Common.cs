@@ -204,7 +204,7 @@ namespace BoxMini
             string sFile = string.Format(@"{0}Resources\Info.xml", AppDomain.CurrentDomain.BaseDirectory);
             if (!string.IsNullOrWhiteSpace(sFile) && File.Exists(sFile))
             {
-                Instance.Info = GartaNo.Util.NMXmlHelper.DeserializeFromFile<InfoXmlModel>(sFile) ?? Instance.Info;
+                Instance.Info = GartaNo.Util.NMXmlHelper.DeserializeFromFile<InfoXmlModel>(sFile);
             }
 
             if (Instance.Info.IsAutoSearchServer)
@@ -532,8 +532,17 @@ namespace BoxMini
                         {
                             Console.WriteLine("close_app received");
 
-                            // Answered at once; the exit asks and runs on its own thread, as from the tray menu.
-                            Instance.exitEvent.Trigger();
+                            if (ExitApplication(ShowExitMsg: true) == true)
+                            {
+                                Instance.webthread.Abort();
+
+                                //webthread 의 서버 소켓을 닫는 것만으로는 webthread 가 죽지 않는 경우가 있다. 그래서 sleep 하여 자연적으로 죽도록 한 뒤 프로세스를 자살시킨다.
+                                Thread.Sleep(300);
+                                StopCheckConnection();
+                                Environment.Exit(0);
+
+                                Instance.gCloseWaitWin.Close();
+                            }
 
                             return new HttpResponse()
                             {
@@ -656,7 +665,7 @@ namespace BoxMini
                         case "ko-KR":
                             msg = pushMessage.korean_message;
                             break;
-                        default:
+                        case "en-US":
                             msg = pushMessage.english_message;
                             break;
                     }
