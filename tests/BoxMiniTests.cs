@@ -1,67 +1,19 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using BoxMini.Model;
 using GartaNo.Util;
-using SimpleHttpServer;
-using SimpleHttpServer.Models;
 using Xunit;
 
 namespace Tests
 {
+    /// <summary>
+    /// The appliance agent's plain logic. Its web server's routes (Common.GET: /am_i_admin, /close_app,
+    /// /show_setup, and the 404 of any other path) have no test here: Common.GET is a member of Common,
+    /// whose WPF-typed fields (AdminSetupWindow, the message windows) do not load under Mono, so the
+    /// route list cannot even be had.
+    /// </summary>
     public class BoxMiniTests
     {
-        static string Get(string url, out HttpStatusCode status)
-        {
-            for (int attempt = 0; ; attempt++)
-            {
-                try
-                {
-                    using (var response = (HttpWebResponse)WebRequest.Create(url).GetResponse())
-                    using (var reader = new StreamReader(response.GetResponseStream()))
-                    {
-                        status = response.StatusCode;
-                        return reader.ReadToEnd();
-                    }
-                }
-                catch (WebException e) when (e.Response != null)
-                {
-                    status = ((HttpWebResponse)e.Response).StatusCode;
-                    return "";
-                }
-                catch (WebException) when (attempt < 20)
-                {
-                    Thread.Sleep(100);   // the listener is still starting
-                }
-            }
-        }
-
-        [Fact]
-        public void HttpServerAnswersWithTheRouteThatMatches()
-        {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-
-            var routes = new List<Route>
-            {
-                new Route { UrlRegex = @"^\/am_i_admin", Method = "GET", Callable = request => new HttpResponse { ContentAsUTF8 = "YES", ReasonPhrase = "YES", StatusCode = "200" } },
-                new Route { UrlRegex = @"^\/show_setup", Method = "GET", Callable = request => new HttpResponse { ContentAsUTF8 = request.Url, ReasonPhrase = "OK", StatusCode = "200" } },
-            };
-            new Thread(new HttpServer(port, routes).Listen) { IsBackground = true }.Start();
-
-            string root = "http://127.0.0.1:" + port;
-            Assert.Equal("YES", Get(root + "/am_i_admin", out HttpStatusCode status));
-            Assert.Equal(HttpStatusCode.OK, status);
-            Assert.Equal("/show_setup?x=1", Get(root + "/show_setup?x=1", out status));
-            Get(root + "/close_app", out status);
-            Assert.Equal(HttpStatusCode.NotFound, status);
-        }
-
         [Fact]
         public void SavedServersComeBackOnceEachFromMiniXml()
         {

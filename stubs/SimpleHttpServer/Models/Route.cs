@@ -1,3 +1,5 @@
+// Stand-in for SimpleHttpServer (outside library, served by no package source): its Route model, a
+// route of the appliance agent's web server (see HttpServer.cs).
 using System;
 
 namespace SimpleHttpServer.Models

@@ -1,3 +1,6 @@
+// Stand-in for SimpleHttpServer, the small outside HTTP server library the appliance agent (007) names
+// (SimpleHttpServer, .Models, .RouteHandlers) and no package source serves: the HttpServer it starts on
+// port 8282 with its routes (Common.GET). Only the members 007 calls.
 using System;
 using System.Collections.Generic;
 using System.IO;
