@@ -104,6 +104,8 @@ namespace BoxMini.Model
                 // 드라이브가 마운트 되었을 때 호출
                 case BRIDGE_REPORT_MOUNT:
 
+                    // The Team overlays ahead of the others, before the explorer below restarts and reads them.
+                    Common.CheckShellIconOverlay();
                     // 탐색기 종료
                     Common.Instance.KillProcess("explorer");
                     // The unmount code value is reused as a 100 ms pause after killing the
