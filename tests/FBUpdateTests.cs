@@ -133,6 +133,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ARebootKillFileIsLeftForTheRunAfterTheReboot()
+        {
+            var model = new UpdateModel();
+            model.FilesInfo.Add(new UpdateFileModel { FileName = "a.exe", Path = "App", Etc = "7,NoSuchProcess" });
+            model.UpdateFileApply();
+
+            Assert.False(model.FilesInfo[0].UpdateSuccess);
+            Assert.True(props.reboot);
+        }
+
+        [Fact]
         public void EtcGivesCommandAndOptions()
         {
             var file = new UpdateFileModel { Etc = "6,Box, BoxMini" };

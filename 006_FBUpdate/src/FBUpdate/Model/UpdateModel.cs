@@ -427,7 +427,7 @@ namespace FBUpdate.Model
                             ServiceHelper.StartServiceApi(filainfo.Option[i], true, ServiceStartMode.Automatic, String.Format(@"{0}\{1}\{2}", Common.Instance.Props.ProgramFilesDir, filainfo.Path, filainfo.FileName));
                         }
                     }
-                    if (filainfo.Command == UpdateCMD.CMD_REBOOT_SERVICE && !Common.Instance.Props.reUpdate)
+                    if ((filainfo.Command == UpdateCMD.CMD_REBOOT_SERVICE || filainfo.Command == UpdateCMD.CMD_REBOOT_KILL) && !Common.Instance.Props.reUpdate)
                     {
                         Common.Instance.Props.reboot = true;
                     }
