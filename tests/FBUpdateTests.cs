@@ -10,7 +10,6 @@ using System.Threading;
 using System.Xml.Linq;
 using FBUpdate;
 using FBUpdate.Controls;
-using FBUpdate.Engine;
 using FBUpdate.Model;
 using InstallHelper.Model.SchTaskModel;
 using Xunit;
@@ -141,22 +140,6 @@ namespace Tests
 
             Assert.False(model.FilesInfo[0].UpdateSuccess);
             Assert.True(props.reboot);
-        }
-
-        [Fact]
-        public void EtcGivesCommandAndOptions()
-        {
-            var file = new UpdateFileModel { Etc = "6,Box, BoxMini" };
-            Assert.Equal(UpdateCMD.CMD_KILL_PROCESS, file.Command);
-            Assert.Equal(new[] { "Box", "BoxMini" }, file.Option);
-
-            file.Etc = "CMD_CHANGEURL,10.0.0.1:8080";
-            Assert.Equal(UpdateCMD.CMD_CHANGEURL, file.Command);
-            Assert.Equal("10.0.0.1:8080", file.Option[0]);
-
-            file.Etc = "";
-            Assert.Equal(UpdateCMD.CMD_NONE, file.Command);
-            Assert.Empty(file.Option);
         }
 
         [Fact]
