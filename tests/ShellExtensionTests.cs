@@ -128,8 +128,9 @@ namespace Tests
             JToken takeout = JObject.Parse(File.ReadAllText(Path.Combine(root, "engine", "state.json")))["Takeouts"][0];
             Assert.Equal("S:/c.txt secure request_by_shell", $"{takeout["files"]["files"][0]["path"]} {takeout["files"]["files"][0]["location"]} {takeout["command"]["command"]}");
             Assert.Equal("", Menu(box, "T:", "T:/d.txt"));
-            // Outside the drives: local copy, off while a send runs.
+            // Outside the drives: local copy of files, off while a send runs; nothing on the background.
             Assert.Equal("Copy, Send inside", Menu(box, "L", "L/e.txt"));
+            Assert.Equal("", Menu(box, "L"));
             Set(BoxKey, "SendingFile", "TRUE");
             Assert.Equal("Copy (off), Send inside", Menu(box, "L", "L/e.txt"));
         }

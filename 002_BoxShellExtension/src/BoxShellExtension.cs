@@ -740,8 +740,8 @@ namespace BoxShellExtension
 
 
         /// <summary>
-        /// Menu for paths outside a mounted drive: copy and internal send only, and only when no
-        /// folder is selected.
+        /// Menu for paths outside a mounted drive: copy and internal send only, and only when files
+        /// alone are selected (no folder, not the background).
         /// </summary>
         private ContextMenuStrip UnMount_ContextMenu(List<string> list, ContextMenuStrip menu)
         {
@@ -751,7 +751,7 @@ namespace BoxShellExtension
             }
 
             menu.Items.Add(new ToolStripSeparator());
-            if (Common.Instance.BoxSetInfo.XmlInfo != null)
+            if (Common.Instance.BoxSetInfo.XmlInfo != null && list.Count > 0)
             {
                 if (Common.Instance.BoxSetInfo.XmlInfo.LocalFileUpload)
                 {
