@@ -295,7 +295,7 @@ namespace FBUpdate.Model
                     if (filainfo.Command == UpdateCMD.CMD_KILL_PROCESS || filainfo.Command == UpdateCMD.CMD_KILL_START || filainfo.Command == UpdateCMD.CMD_REBOOT_KILL)
                     {
 
-                        TotalProgress.Log = string.Format("프로세스 종료 [{0}]", filainfo.Option);
+                        TotalProgress.Log = string.Format("프로세스 종료 [{0}]", string.Join(",", filainfo.Option));
                         for (int i = 0; i < filainfo.Option.Length; i++)
                         {
                             Common.ProcessCtrl.KilltoProcess(filainfo.Option[i]);
@@ -319,7 +319,7 @@ namespace FBUpdate.Model
                 {
                     if (filainfo.Command == UpdateCMD.CMD_SERVICE || filainfo.Command == UpdateCMD.CMD_REBOOT_SERVICE)
                     {
-                        TotalProgress.Log = string.Format("서비스 중지 [{0}]", filainfo.Option);
+                        TotalProgress.Log = string.Format("서비스 중지 [{0}]", string.Join(",", filainfo.Option));
                         for (int i = 0; i < filainfo.Option.Length; i++)
                         {
                             if (!ServiceHelper.StopServiceApi(filainfo.Option[i], true, ServiceStartMode.Manual))
@@ -331,7 +331,7 @@ namespace FBUpdate.Model
                     }
                     else if (filainfo.Command == UpdateCMD.CMD_DELETE_SERVICE)
                     {
-                        TotalProgress.Log = string.Format("서비스 삭제 [{0}]", filainfo.Option);
+                        TotalProgress.Log = string.Format("서비스 삭제 [{0}]", string.Join(",", filainfo.Option));
 
                         Common.ProcessCtrl.StarttoProcess(String.Format(@"{0}\{1}\{2}", Common.Instance.Props.ProgramFilesDir, filainfo.Path, filainfo.FileName), filainfo.Option[0]);
                     }
