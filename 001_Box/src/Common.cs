@@ -643,6 +643,7 @@ namespace Box
                     System.Windows.Controls.TreeViewItem found = prt as System.Windows.Controls.TreeViewItem;
 
                     pNode = found;
+                    break;
                 } else if (prt == tv) {
                     return;
                 }
@@ -771,10 +772,9 @@ namespace Box
                 OperatingSystem WinVer = Environment.OSVersion;
                 // 윈도우 버전 얻기
                 Version Ver = WinVer.Version;
-                // Requires minor 2 or higher for every major 6 or above, so a version such as 10.0
-                // reports false here.
+                // Any major above 6 qualifies; major 6 requires minor 2 or higher.
                 if (Ver.Major >= 6) {
-                    if (Ver.Minor >= 2)
+                    if (Ver.Major > 6 || Ver.Minor >= 2)
                         bCheckWinVer = true;
                 }
             } catch (Exception ex) {
@@ -895,7 +895,7 @@ namespace Box
                 info.WorkingDirectory = WorkingDir;
                 info.WindowStyle = ProcessWindowStyle.Normal;
                 info.Arguments = Arg;
-                info.RedirectStandardOutput = true;
+                info.RedirectStandardOutput = false;
 
                 var process = System.Diagnostics.Process.Start(info);
                 int nCount = 0;
