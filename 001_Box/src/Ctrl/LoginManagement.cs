@@ -225,9 +225,9 @@ namespace Box.Ctrl
                 postData.Append(string.Format("version={0}&", Common.Instance.ClientVersion));
                 postData.Append(string.Format("Language={0}", Common.Instance.bOsCurrentCultureKR == true ? "ko" : "en"));
                 // With the fingerprint theme the stored LoginPassword is sent as the fingerprint
-                // value and, unlike the other fields, is not URL-encoded.
+                // value and, like the other fields, is URL-encoded.
                 if (Common.Instance.UIThema.Autologin_Fingerprint)
-                    postData.Append(string.Format("&fingerprint={0}", Common.Instance.LoginPassword));
+                    postData.Append(string.Format("&fingerprint={0}", WebUtility.UrlEncode(Common.Instance.LoginPassword)));
 
                 bLoginSecond = UserLogin("cifsClientLoginWithoutPW.jsp", postData, out WebResponse);
             }
