@@ -114,11 +114,11 @@ namespace Box.Model
                     }
                 }
 
-                address = sp[0];
+                sPort = sp[0];
             }
 
-            // Address is overwritten with the whole input, so a host:port input keeps the port
-            // inside the IP text.
+            // Address is the input without any port text, so a host:port input keeps only the
+            // host as the IP.
             address = sPort;
             tPort = (port > 0) ? port : 80;
             // Entries already present are kept, so calling this again does not replace an earlier
