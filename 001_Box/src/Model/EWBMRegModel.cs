@@ -54,7 +54,7 @@ namespace Box.Model
                 Buffer.BlockCopy(Convert.FromBase64String(authBase64), 0, authData.data, 0, Convert.FromBase64String(authBase64).Length);
                 // The length must be the decoded byte count, not the Base64 text length.
                 authData.length = (uint)Convert.FromBase64String(authBase64).Length;
-                int authRet = EWBMAPI.eWBM_AuthenticateDevice(DeviceName, RpId, ref authData);
+                int authRet = EWBMAPI.eWBM_AuthenticateDevice(DeviceName, rpid, ref authData);
 
                 if (authRet == 0)
                 {
