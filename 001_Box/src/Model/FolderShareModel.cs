@@ -78,6 +78,7 @@ namespace Box.Model
         public Dictionary<string, FolderShareDataModel> OrgUserList = new Dictionary<string, FolderShareDataModel>();
         
         private MountableFolder folder = new MountableFolder();
+        private Task loadTask;
         public MountableFolder Folder
         {
             get
@@ -95,7 +96,9 @@ namespace Box.Model
                 ListViewData.Clear();
                 SearchData.Clear();
 
-                SetTreeviewData();
+                // The tree is built on the UI thread once the lists have loaded; waiting here would
+                // block the message boxes that the loading thread shows on the UI thread.
+                loadTask.ContinueWith(t => SetTreeviewData(), TaskScheduler.FromCurrentSynchronizationContext());
 
                 // Existing permissions are only read for folders with Auth set. They go through
                 // AddListViewItem, so they share its duplicate check.
@@ -136,7 +139,7 @@ namespace Box.Model
         /// </summary>
         public FolderShareModel()
         {
-            Task.Run(() =>
+            loadTask = Task.Run(() =>
             {
                 // Organisations are keyed by Href and users by Userid, so GetList(true) fills the
                 // keys that the user pass below checks against.
@@ -410,7 +413,7 @@ namespace Box.Model
         /// </summary>
         public void AddListViewItem(string Search)
         {
-            foreach(var item in OrgUserList.Where(item => ((item.Value.Name == Search && item.Value.Obj_Type == OrgObjectType ) || ((item.Value.Name == Search || item.Value.Userid == Search) && item.Value.Obj_Type == UserObjectType))).ToList())
+            foreach(var item in OrgUserList.Where(item => ((item.Value.Name == Search && item.Value.Obj_Type == OrgObjectType ) || ((item.Value.Name == Search || item.Value.Userid == Search) && item.Value.Obj_Type == UserObjectType)) && !IsOutsideSecretOrg(item.Value)).ToList())
             {
                 AddListViewItem(item.Value);
                 break;
@@ -422,10 +425,15 @@ namespace Box.Model
             SearchData.Clear();
             // IndexOf here is case-sensitive and culture-sensitive. An empty search matches every
             // entry, because IndexOf of an empty string returns 0.
-            foreach (var item in OrgUserList.Where(item => ((item.Value.Name.IndexOf(search) > -1 && item.Value.Obj_Type == OrgObjectType) || ((item.Value.Name.IndexOf(search) > -1 || item.Value.Userid.IndexOf(search) > -1) && item.Value.Obj_Type == UserObjectType))).ToList())
+            foreach (var item in OrgUserList.Where(item => ((item.Value.Name.IndexOf(search) > -1 && item.Value.Obj_Type == OrgObjectType) || ((item.Value.Name.IndexOf(search) > -1 || item.Value.Userid.IndexOf(search) > -1) && item.Value.Obj_Type == UserObjectType)) && !IsOutsideSecretOrg(item.Value)).ToList())
             {
                 SearchData.Add(item.Value);
             }
+        }
+
+        private bool IsOutsideSecretOrg(FolderShareDataModel item)
+        {
+            return (Folder.ShareType == ShareType.Secret_Auth || Folder.ShareType == ShareType.Secret) && item.Orgid != Common.Instance.WebPolicy.Org;
         }
 
         public bool CreateShareFolder(string FolderName, string Date, Window win)
