@@ -47,11 +47,12 @@ namespace Box.Model
                 var nCount = Common.Instance.BridgeWrapperController.GetOpenedDocumentCount();
                 CyraVan.Info(string.Format("Lock file count : {0}", nCount.ToString()));
 
-                // When the count is zero the list is not cleared, so stale entries stay.
+                // The list is cleared even when the count is zero, so stale entries do not stay.
+                // Clear runs on the calling thread while the Adds are queued to the UI thread.
+                LockFileList.Clear();
+                LockFileCount = LockFileList.Count;
                 if (nCount != 0)
                 {
-                    // Clear runs on the calling thread while the Adds are queued to the UI thread.
-                    LockFileList.Clear();
                     for (uint i = 0; i < nCount; i++)
                     {
                         var localname = Common.Instance.BridgeWrapperController.GetOpenedDocumentFileName(i);
@@ -187,8 +188,7 @@ namespace Box.Model
         }
 
         /// <summary>
-        /// If no entry matches, nPos equals the count and RemoveAt throws on the UI thread, outside
-        /// this try.
+        /// If no entry matches, nPos equals the count and nothing is removed from the list.
         /// </summary>
         public void UnLockFile(LockFileData item)
         {
@@ -206,7 +206,8 @@ namespace Box.Model
                     }
                     Common.RunUI(() =>
                     {
-                        LockFileList.RemoveAt(nPos);
+                        if (nPos < LockFileList.Count)
+                            LockFileList.RemoveAt(nPos);
                         LockFileCount = LockFileList.Count;
                     });
                 }
