@@ -69,7 +69,12 @@ namespace Box.Model
                     _checkThread.Name = "Check_ServiceNetwork";
                 }
 
-                if (!_checkThread.IsAlive) _checkThread.Start();
+                if (!_checkThread.IsAlive)
+                {
+                    // Reset before start so a stop left from an earlier run does not end this run at once.
+                    _stop = false;
+                    _checkThread.Start();
+                }
 
                 startingResult = _checkThread.IsAlive;
             }
@@ -96,9 +101,6 @@ namespace Box.Model
 
         private void Check_ServiceNetwork()
         {
-            // Reset on entry so a stop left from an earlier run does not end this run at once.
-            IsStop = false;
-
             System.Diagnostics.Stopwatch sw = new System.Diagnostics.Stopwatch();
             sw.Start();
 
