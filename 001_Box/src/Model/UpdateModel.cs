@@ -15,6 +15,8 @@ namespace Box.Model
         public string UpdateFolderPath { get; set; } =
             string.Format(@"{0}\UPDATE", AppDomain.CurrentDomain.BaseDirectory) + @"\UPDATE";
 
+        private string expectedFileMD5;
+
         public UpdateModel()
         {
             DirectoryInfo dirInfo = new DirectoryInfo(UpdateFolderPath);
@@ -64,7 +66,10 @@ namespace Box.Model
                         if (!finfo.Exists)
                         {
                             if (FileN.Equals(@"FBUpdate.exe"))
+                            {
+                                expectedFileMD5 = FileM;
                                 UpdateFileDownload(FileNum, FileN, FilePath, FileEtc);
+                            }
                             else
                             {
                                 string newmsg = string.Format(@"업데이트 파일 [추가 {0}]", file);
@@ -75,7 +80,10 @@ namespace Box.Model
                         else if (FileM.ToUpper().Equals(GetMD5HashFromFile(file)) == false) // 해쉬값 비교
                         {
                             if (FileN.Equals(@"FBUpdate.exe"))
+                            {
+                                expectedFileMD5 = FileM;
                                 UpdateFileDownload(FileNum, FileN, FilePath, FileEtc);
+                            }
                             else
                             {
                                 string changemsg = string.Format(@"업데이트 파일 [변경 {0}]", file);
@@ -102,6 +110,8 @@ namespace Box.Model
         public void UpdateFileDownload(string FileNum, string FileName, string FilePath, string Etc)
         {
             bool isDownload = false;
+            string expectedMD5 = expectedFileMD5;
+            expectedFileMD5 = null;
 
             try
             {
@@ -155,6 +165,11 @@ namespace Box.Model
 
                     file.Close();
                     wbRes.Close();
+                    if (!string.IsNullOrEmpty(expectedMD5) && !expectedMD5.ToUpper().Equals(GetMD5HashFromFile(downloadPath)))
+                    {
+                        File.Delete(downloadPath);
+                        throw new IOException(string.Format("Update file hash mismatch: {0}", FileName));
+                    }
                     isDownload = true;
                 }
             }
