@@ -110,6 +110,12 @@ namespace Box.PopupWindows
                             {
                                 GartaNo.Util.CyraVan.Warrning(string.Format("PC관리 이동 : code({0}) - 사용자 인증 실패", result.Code));
                             }
+
+                            if (!result.Code.Equals("000"))
+                            {
+                                Common.Instance.ShowMessageBox(Common.Instance.GetString("MsgErr_ChangePCinfo"), this,
+                                    Box.ViewModel.Message_ViewModel.ButtonType.TYPE_OK, "");
+                            }
                         }
                     }
                     catch (Exception ex)
