@@ -294,6 +294,12 @@ namespace Box
             try
             {
                 string PensivePath = WebData.Replace(@"\\", @"\");
+                if (!IsInMountedShare(PensivePath))
+                {
+                    CyraVan.Warrning(string.Format("Search file is not in a mounted share : {0}", PensivePath));
+                    CyraVan.Trace2("Leave", MethodBase.GetCurrentMethod().Name);
+                    return;
+                }
                 string Lock = GrpClient.BridgeWrapper.IsLocked(PensivePath);
 
                 var jsonParse = JObject.Parse(Lock);
