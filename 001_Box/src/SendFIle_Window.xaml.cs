@@ -46,6 +46,8 @@ namespace Box
 
         public ObservableCollection<PartnerUser> SelectedUserIDList = new ObservableCollection<PartnerUser>();
 
+        private volatile bool isSending = false;
+
         private void OnLoad(object sender, RoutedEventArgs e)
         {
             HTTP_GetPartnerList();
@@ -137,11 +139,9 @@ namespace Box
                         foreach (var item in JArray.Parse(userList.data.guest_list.ToString()))
                         {
                             partnerRoot.Partners.Add(new PartnerUser() { UserName = item.userid.ToString(), corpid = item.corpid.ToString()});
-                            // Dictionary.Add throws on a key that is already present. If a user id
-                            // matches a company id or a user from another partner, the catch below
-                            // skips the rest of this partner, and partnerRoot is never added to
-                            // the tree.
-                            partnerKeyList.Add(item.userid.ToString(), item.corpid.ToString());
+                            // A user id that matches a company id or a user from another partner
+                            // replaces the earlier entry, so the partner is still added to the tree.
+                            partnerKeyList[item.userid.ToString()] = item.corpid.ToString();
                         }
                     }
                 }
@@ -268,8 +268,11 @@ namespace Box
             string comment = Comment_TextBox.Text;
 
 
-            // The transfer runs off the UI thread. The window stays open and the OK button stays
-            // enabled while it runs, so pressing OK again starts another pass over the same files.
+            // The transfer runs off the UI thread. Pressing OK again while it runs is ignored.
+            if (isSending)
+                return;
+            isSending = true;
+
             Task.Run(() =>
             {
                 try
@@ -339,13 +342,26 @@ namespace Box
                         {
                             string response = String.Empty;
 
-                            Common.Instance.HttpRequester.HttpRequestFunc(string.Format("{0}{1}/boxBroker/requestFileTransmit", Common.Instance.WebProtocal, Common.Instance.RegConfig.WebServerIP), sb.ToString(), out response);
+                            bool sent = Common.Instance.HttpRequester.HttpRequestFunc(string.Format("{0}{1}/boxBroker/requestFileTransmit", Common.Instance.WebProtocal, Common.Instance.RegConfig.WebServerIP), sb.ToString(), out response);
 
-                            // Any non-empty response counts as success. The success message box
-                            // appears once for each file, and the reply's content is not checked.
-                            if (!String.IsNullOrEmpty(response))
+                            if (sent && !String.IsNullOrEmpty(response))
+                            {
+                                dynamic reply = JObject.Parse(response);
+                                sent = reply != null && reply.result == "true";
+                            }
+                            else
+                            {
+                                sent = false;
+                            }
+
+                            // The message box appears once for each file, following the reply's result.
+                            if (sent)
                             {
                                 Common.Instance.ShowMessageBox(Common.Instance.GetString("Msg_SendFileSuccess"), null, Message_ViewModel.ButtonType.TYPE_OK);
+                            }
+                            else
+                            {
+                                Common.Instance.ShowMessageBox(Common.Instance.GetString("Msg_SendFileError"), null, Message_ViewModel.ButtonType.TYPE_OK);
                             }
                         }
                     }
@@ -357,6 +373,7 @@ namespace Box
                 {
                     // An exception stops the loop, so later files are not sent and the window
                     // stays open.
+                    isSending = false;
                     Common.Instance.ShowMessageBox(Common.Instance.GetString("Msg_SendFileError"), null, Message_ViewModel.ButtonType.TYPE_OK);
 
                     CyraVan.Exception(ex.ToString());
