@@ -28,6 +28,7 @@ namespace Box.UserControls
             // Items is cleared before ItemsSource is set because WPF throws if ItemsSource is
             // assigned while Items still holds entries. GetListInfo returns at once, so the grid
             // is bound to ListInfo while it is still empty and fills later.
+            DownLoadLink_ListView.ItemsSource = null;
             DownLoadLink_ListView.Items.Clear();
             DownLoadLink_ListView.ItemsSource = ListInfo;
 
@@ -52,11 +53,17 @@ namespace Box.UserControls
                         if (JsonData.result != null && JsonData.result == "true")
                         {
                             dynamic Approval_List = JArray.Parse(JsonData.data.approval_list.ToString());
+                            List<DownLoadLinkInfo> items = new List<DownLoadLinkInfo>();
                             foreach (var menu in Approval_List)
                             {
                                 DownLoadLinkInfo rarry = JsonConvert.DeserializeObject<DownLoadLinkInfo>(menu.ToString());
-                                ListInfo.Add(rarry);
+                                items.Add(rarry);
                             }
+                            Common.RunUI(() =>
+                            {
+                                ListInfo.Clear();
+                                ListInfo.AddRange(items);
+                            });
                             RefreshListView();
 
                         }
@@ -79,7 +86,7 @@ namespace Box.UserControls
         }
         void RefreshListView()
         {
-            // List<T> raises no change notifications, so rows added on the worker thread appear
+            // List<T> raises no change notifications, so rows copied into it appear
             // only after this Refresh of the default view, which runs on the UI thread.
             Common.RunUI(() =>
             {
@@ -98,8 +105,8 @@ namespace Box.UserControls
                 {
                     AniBorder.Visibility = System.Windows.Visibility.Visible;
                 });
-                // GetListInfo only appends, so the list is emptied first to keep a reload from
-                // showing every row twice.
+                // The list is emptied first; GetListInfo then replaces its contents on the UI
+                // thread, so a reload does not show every row twice.
                 ListInfo.Clear();
                 GetListInfo();
 
