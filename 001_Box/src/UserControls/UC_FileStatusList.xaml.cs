@@ -51,7 +51,7 @@ namespace Box.UserControls
         private void OnLoad(object sender, RoutedEventArgs e)
         {
             // Items must be empty before ItemsSource is assigned, or WPF throws.
-            FileUseList_DataGrid.Items.Clear();
+            if (FileUseList_DataGrid.ItemsSource == null) FileUseList_DataGrid.Items.Clear();
 
             OriginFileStatusItems.Clear();
             FileStatusItems.Clear();
