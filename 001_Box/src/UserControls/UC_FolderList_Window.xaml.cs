@@ -42,6 +42,8 @@ namespace Box.UserControls
 
         private bool bStopMessage = false;
 
+        private int fileRequestSeq = 0;
+
         public UC_FolderList_Window()
         {
             InitializeComponent();
@@ -1133,6 +1135,7 @@ namespace Box.UserControls
             CyraVan.Trace2("Enter");
             string response = string.Empty;
             string hrefTemp = string.Empty;
+            int seq = ++fileRequestSeq;
             Common.Instance.mountableFolderFiles.Clear();
 
             // Keeps only the part of Href before the first ':'. For example, "120:3" becomes
@@ -1169,6 +1172,7 @@ namespace Box.UserControls
                 });
                 
 
+                if (seq != fileRequestSeq) return;
                 if (!string.IsNullOrEmpty(response))
                 {
                     JArray results = JArray.Parse(response);
@@ -1744,6 +1748,7 @@ namespace Box.UserControls
                         }
                     }
 
+                    bool bRegistered = true;
                     await Task.Run(() =>
                     {
                         try
@@ -1756,6 +1761,7 @@ namespace Box.UserControls
                                 data.Append("label=" + WebUtility.UrlEncode(info.Label) + "&");
                                 data.Append("parent=" + WebUtility.UrlEncode(info.Parent));
                                 bool res = Common.Instance.HttpRequester.HttpRequestFunc(string.Format("{0}{1}/cifsMount.jsp", Common.Instance.WebProtocal, Common.Instance.RegConfig.WebServerIP), data.ToString(), out response);
+                                if (!res) throw new Exception("cifsMount request returned false");
                                 JObject mountObj = JObject.Parse(response);
                                 info.MountId = (string)mountObj["mountid"];
                                 if (string.IsNullOrEmpty((string)mountObj["orgid"])) info.OrgId = "";
@@ -1766,6 +1772,7 @@ namespace Box.UserControls
                         }
                         catch (Exception e)
                         {
+                            bRegistered = false;
                             CyraVan.Exception(e.ToString());
                             Common.RunUI(delegate ()
                             {
@@ -1774,6 +1781,8 @@ namespace Box.UserControls
                         }
                     });
 
+
+                    if (!bRegistered) throw new Exception("cifsMount registration not completed");
 
                     int nPos = 0;
                     if (!string.IsNullOrEmpty(info.Letter))
@@ -1890,9 +1899,9 @@ namespace Box.UserControls
                         string response = string.Empty;
                         bool res = Common.Instance.HttpRequester.HttpRequestFunc(string.Format("{0}{1}/cifsUnmount.jsp", Common.Instance.WebProtocal, Common.Instance.RegConfig.WebServerIP), data.ToString(), out response);
 
-                        // Local state is changed only if the server request succeeded. The drive
-                        // letter then goes back to the free pool.
-                        if (res)
+                        // Local state is changed once the local unmount has run, and the drive
+                        // letter goes back to the free pool. A failed server request is reported.
+                        if (!res) Common.RunUI(delegate () { Common.Instance.ShowMessageBox(Application.Current.Resources["UnMount error"] as string, Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OK, $"", false); });
                         {
                             Common.RunUI(delegate ()
                             {
