@@ -49,6 +49,8 @@ namespace Box.UserControls
         public List<ORGHistoryViewModel> FileHistoryData = new List<ORGHistoryViewModel>();
         public List<ORGHistoryViewModel> FileHistoryOrgInfo = new List<ORGHistoryViewModel>();
         public List<ORGHistoryViewModel> FileHistoryPersonalInfo = new List<ORGHistoryViewModel>();
+        private readonly object cacheLock = new object();
+        private readonly object refreshLock = new object();
 
         public historyListWindow()
         {
@@ -113,10 +115,17 @@ namespace Box.UserControls
         private void ShowHistoryList()
         {
             //조회 
-            if (PersonalType)
-                FileHistoryData.AddRange(FileHistoryPersonalInfo);
-            else
-                FileHistoryData.AddRange(FileHistoryOrgInfo);
+            Common.RunUI(() =>
+            {
+                lock (cacheLock)
+                {
+                    FileHistoryData.Clear();
+                    if (PersonalType)
+                        FileHistoryData.AddRange(FileHistoryPersonalInfo);
+                    else
+                        FileHistoryData.AddRange(FileHistoryOrgInfo);
+                }
+            });
             // ShowHistoryList may run on the background task from GetFileHistory, so every UI
             // change goes through Common.RunUI.
             RefreshListView();
@@ -133,24 +142,30 @@ namespace Box.UserControls
         /// </summary>
         private void GetFileHistory()
         {
-            // Cleared before the task starts, so until it finishes a switch shows empty lists.
-            FileHistoryPersonalInfo.Clear();
-            FileHistoryOrgInfo.Clear();
-
             Task.Run(() =>
             {
                 CyraVan.Trace2("Enter");
                 try
                 {
-                    //개인자료함 이력
-                    GetPersonalHistoryList();
+                    lock (refreshLock)
+                    {
+                        // Cleared when the task starts, so until it finishes a switch shows empty or partial lists.
+                        lock (cacheLock)
+                        {
+                            FileHistoryPersonalInfo.Clear();
+                            FileHistoryOrgInfo.Clear();
+                        }
 
-                    //조직 이력
-                    GetOrgHistoryList();
+                        //개인자료함 이력
+                        GetPersonalHistoryList();
 
-                    // Runs after both fetches, so both caches are filled before display. Each
-                    // fetch catches its own errors, so a failure in one still shows the other.
-                    ShowHistoryList();
+                        //조직 이력
+                        GetOrgHistoryList();
+
+                        // Runs after both fetches, so both caches are filled before display. Each
+                        // fetch catches its own errors, so a failure in one still shows the other.
+                        ShowHistoryList();
+                    }
                 }
                 catch (Exception e)
                 {
@@ -255,7 +270,7 @@ namespace Box.UserControls
                         orgModel.Last_updated_at = "";
                     }
 
-                    FileHistoryPersonalInfo.Add(orgModel);
+                    lock (cacheLock) FileHistoryPersonalInfo.Add(orgModel);
                 }
 
             }
@@ -359,7 +374,7 @@ namespace Box.UserControls
                         {
                             orgModel.Last_updated_at = "";
                         }
-                        FileHistoryOrgInfo.Add(orgModel);
+                        lock (cacheLock) FileHistoryOrgInfo.Add(orgModel);
                     }
                 }
             }
