@@ -137,11 +137,12 @@ namespace Box.ViewModel
                 await Task.Run(() =>
                 {
                     string sIP, sPort;
-                    // The address is split into host and port; Int32.Parse throws if the port part
-                    // is not numeric, and that exception escapes the awaited task.
+                    // The address is split into host and port; a port part that is not numeric
+                    // counts as a failed connection.
                     Common.Instance.InputIPParsing(Convert.ToString(this.IP), out sIP, out sPort);
 
-                    Connect = Common.Instance.CheckconnecttoServer(sIP, Int32.Parse(sPort));
+                    int nPort;
+                    Connect = Int32.TryParse(sPort, out nPort) && Common.Instance.CheckconnecttoServer(sIP, nPort);
                     if(!Connect)
                         Common.Instance.ShowMessageBox(Common.Instance.GetString("Error_ServerIp"), Common.Instance.InformationWindow, Message_ViewModel.ButtonType.TYPE_OK, "", false);
                     else
