@@ -323,9 +323,9 @@ namespace Box.ViewModel
                                     var cifs = str.Substring(0, num);
                                     var lab = $"{Common.Instance.WrapupDriveMount_Letter}:/{info.Label}";
 
-                                    // Prefix match means a label that starts with another label's
-                                    // name can match the first of them found in cifsInfos.
-                                    if (lab.StartsWith(cifs))
+                                    // Whole-label match, so a label that starts with another
+                                    // label's name matches only its own share.
+                                    if (lab.Equals(cifs))
                                     {
                                         var path2 = Common.Instance.ExtractPath(str, num);
                                         isMount = true;
