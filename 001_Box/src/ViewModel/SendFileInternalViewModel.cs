@@ -111,10 +111,18 @@ namespace Box.ViewModel
             }
             // The transfer runs off the UI thread so the dialog stays responsive; the completion
             // message is shown only after it returns.
-            await Task.Run(() =>
+            try
             {
-                MData.SendFiletoPrivateFolder(SelectedUser);
-            });
+                await Task.Run(() =>
+                {
+                    MData.SendFiletoPrivateFolder(SelectedUser);
+                });
+            }
+            catch (Exception ex)
+            {
+                Common.Instance.ShowMessageBox("파일 전송에 실패하였습니다.\n" + ex.Message, win, Message_ViewModel.ButtonType.TYPE_OK, "", false);
+                return;
+            }
 
             Common.Instance.ShowMessageBox("파일 전송을 완료하였습니다.", win, Message_ViewModel.ButtonType.TYPE_OK, "", false);
 
