@@ -230,10 +230,16 @@ namespace BoxShellExtension.Ctrl
              * 드라이브 마운트 여부에 따라 모드에서 사용할 경로를 다르게 한다.
              * 드라이브 마운트 하지 않은 경우 '\가 / 로 변환되고 맨앞의 2개의 /는 제거된 경로'를 사용하지만 드라이브 마운트 하는 경우는 원본 경로를 사용한다.
              * */
-            int length = SelectedItemPath.IndexOf("\\", 0);
+            int length = SelectedItemPath.IndexOf("\\", 1);
             string filePath1 = SelectedItemPath.Substring(0);
             // Same server prefix rule as Compress: @"\\box\G\a.zip" gives @"\\box".
-            driveLetter = filePath1.Substring(0, filePath1.IndexOf('\\', 3));
+            int driveEnd = filePath1.IndexOf('\\', 3);
+            if (driveEnd < 0)
+            {
+                Common.Instance.Log.LogWrite(LogHelper.LogType.Info, $"\nDeCompress =>>>> no server prefix, SelectedItemPath={SelectedItemPath}");
+                return;
+            }
+            driveLetter = filePath1.Substring(0, driveEnd);
             if (0 <= length)
             {
                 jsonSub["input"] = $"/{strFileName}";
@@ -397,12 +403,12 @@ namespace BoxShellExtension.Ctrl
 
             try
             {
-                // The selection is copied into the shared list before the task starts, because the
+                // The selection is copied into a local list before the task starts, because the
                 // task reads item [0] from it to get the server prefix.
-                Common.Instance.SelectedItemPath.Clear();
+                list.Clear();
                 foreach (var selected in SelectedItemPaths)
                 {
-                    Common.Instance.SelectedItemPath.Add(selected);
+                    list.Add(selected);
                 }
             }
             catch (Exception err)
@@ -425,7 +431,7 @@ namespace BoxShellExtension.Ctrl
                    * Multiple selection 할 경우가 있으므로 SelectedItemPaths 의 첫번째(firxt)를 대상으로 함
                    * 드라이브 마운트를 할 경우와 하지 않을 경우의 경로 차이를 해결하기 위해 미리 'driveLetter'를 구해놓는다.
                    * */
-                    string filePath1 = Common.Instance.SelectedItemPath[0].Substring(0);
+                    string filePath1 = list[0].Substring(0);
                     driveLetter = filePath1.Substring(0, filePath1.IndexOf('\\', 3));
                     
                     foreach (var item in SelectedItemPaths)
@@ -841,13 +847,12 @@ namespace BoxShellExtension.Ctrl
         {
             bool filecheck = false;
 
-            // Decides by extension alone. A folder whose name has a dot is checked as a file, and
-            // a file with no extension is checked as a folder, so either may be reported as
-            // missing.
+            // The extension decides which kind is checked first; the other kind is checked as
+            // well, so a folder with a dot or a file without an extension is still found.
             if (string.IsNullOrEmpty(Path.GetExtension(path)))
             {
                 var dirInfo = new DirectoryInfo(path);
-                if (dirInfo.Exists)
+                if (dirInfo.Exists || File.Exists(path))
                 {
                     filecheck = true;
                 }
@@ -855,7 +860,7 @@ namespace BoxShellExtension.Ctrl
             else
             {
                 var fileInfo = new FileInfo(path);
-                if (fileInfo.Exists)
+                if (fileInfo.Exists || Directory.Exists(path))
                 {
                     filecheck = true;
                 }
