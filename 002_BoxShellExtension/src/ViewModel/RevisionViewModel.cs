@@ -83,7 +83,7 @@ namespace BoxShellExtension.ViewModel
             // setter raises no change notification for SelectedItem itself.
             set { 
                 _SelectedItem = value;
-                RevisionMemo = _SelectedItem.Memo;
+                RevisionMemo = _SelectedItem?.Memo ?? string.Empty;
                 BtnOpenEnable = true;
                 BtnRestoreEnable = true;
             }
