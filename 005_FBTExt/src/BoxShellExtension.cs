@@ -112,8 +112,8 @@ namespace FBTExt
                 string openText = LanguageResource.Edit_Open;
 
                 // An empty selection means the background was clicked. A single item with the
-                // Device attribute is treated the same way, and gets only Setting and Exit.
-                if (list.Count == 0 || (list.Count == 1 && (File.GetAttributes(list[0]) & FileAttributes.Device) == FileAttributes.Device))
+                // Device attribute, or a drive root, is treated the same way, and gets only Setting and Exit.
+                if (list.Count == 0 || (list.Count == 1 && ((File.GetAttributes(list[0]) & FileAttributes.Device) == FileAttributes.Device || new DirectoryInfo(list[0]).Parent == null)))
                 {
                     // Only users that the local agent reported as admins, when Common was built,
                     // see Setting.
