@@ -734,8 +734,9 @@ namespace FBTExt.Ctrl
                 jsonFiles = JsonConvert.SerializeObject(takeOut);
                 jsonCommand = JsonConvert.SerializeObject(command);
 
-                // The drive client type is taken from the first file in the list.
-                result = GrpClientNetWrapper.requestTakeoutDocuments((int)Common.Instance.GetClientType(takeOut.files[0].path), jsonFiles, jsonCommand);
+                // The drive client type is taken from the first file in the list, or from the first
+                // selected item when the list is empty.
+                result = GrpClientNetWrapper.requestTakeoutDocuments((int)Common.Instance.GetClientType(takeOut.files.Count > 0 ? takeOut.files[0].path : List[0]), jsonFiles, jsonCommand);
                 
                 // The serialized file list and command are logged after the request, whatever its
                 // result.
