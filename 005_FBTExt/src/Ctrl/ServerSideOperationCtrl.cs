@@ -179,8 +179,16 @@ namespace FBTExt.Ctrl
             if (nPos >= 0)
             {
                 jsonObj["input"] = string.Format("/{0}", selectedItemFileName);
-                jsonObj["output"] = this.ExtractPath(directoryName.Replace('\\', '/'), nPos);
-                driveLetter = SelectedItemPath.Substring(0, nPos);
+                if (Common.Instance.BoxSetInfo.XmlInfo.WrapupDriveMount == true)
+                {
+                    jsonObj["output"] = this.ExtractPath(directoryName.Replace('\\', '/'), nPos);
+                    driveLetter = SelectedItemPath.Substring(0, nPos);
+                }
+                else
+                {
+                    jsonObj["output"] = this.ExtractPath(directoryName.Replace('\\', '/'), 2);
+                    driveLetter = SelectedItemPath.Substring(0, 1);
+                }
             }
             else
             {
@@ -293,10 +301,10 @@ namespace FBTExt.Ctrl
                             }
                             else
                             {
-                                // When the item has no second-level folder, the drive from the
-                                // previous item is reused; for the first item it is empty.
+                                // When the item has no second-level folder, the item's own drive
+                                // letter is used.
                                 filePath = this.ExtractPath(itemPath.Replace('\\', '/'), 2);
-                                driveLetter = srcDriveLetter;
+                                driveLetter = itemPath.Substring(0, 1);
                             }
                         }
                         else
@@ -674,16 +682,15 @@ namespace FBTExt.Ctrl
             // 입력받은 경로가 파일명인지 폴더명 만을 가지는지 확인
             bool bExitsMoveFolder = false;
             string strExtension = Path.GetExtension(path);
-            // A folder whose name has a dot is checked as a file, and a file without an extension
-            // as a folder, so either may read as missing.
+            // Both a folder and a file are checked, whether or not the name has an extension.
             if (string.IsNullOrEmpty(strExtension))
             {
-                if (new DirectoryInfo(path).Exists == true)
+                if (new DirectoryInfo(path).Exists == true || new FileInfo(path).Exists == true)
                     bExitsMoveFolder = true;
             }
             else
             {
-                if (new FileInfo(path).Exists == true)
+                if (new FileInfo(path).Exists == true || new DirectoryInfo(path).Exists == true)
                     bExitsMoveFolder = true;
             }
             return bExitsMoveFolder;
