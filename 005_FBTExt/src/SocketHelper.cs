@@ -59,6 +59,7 @@ namespace BoxShellExtension
             }
             catch (Exception exception)
             {
+                flag = false;
                 Common.Instance.Log.LogWrite(Ctrl.LogHelper.LogType.Exception, exception.ToString());
             }
             return flag;
@@ -154,7 +155,7 @@ namespace BoxShellExtension
         public void process(TcpClient client)
         {
             mscClient = client;
-            stream = client.GetStream();
+            NetworkStream stream = client.GetStream();
             while (!stopRequested)
             {
                 // Framing is a 4-byte decimal text length followed by that many payload bytes. For
