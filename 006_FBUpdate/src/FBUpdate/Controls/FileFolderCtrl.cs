@@ -39,7 +39,7 @@ namespace FBUpdate.Controls
                     CyraVan.Debug("currentPath - " + currentPath + " / UpdatePath - " + UpdatePath);
                     if (Directory.Exists(UpdatePath))
                     {
-                        Directory.Delete(UpdatePath);
+                        Directory.Delete(UpdatePath, true);
                     }
 
                     Directory.Move(currentPath, UpdatePath);
