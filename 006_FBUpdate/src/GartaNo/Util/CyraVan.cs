@@ -446,7 +446,8 @@ namespace GartaNo.Util
                         File.Delete(strLogFileName);
                     }
                     // 만료일 이전 날짜 파일 지우기
-                    else if (string.Compare(Path.GetFileName(strLogFileName), str_todayFile, StringComparison.OrdinalIgnoreCase) < 0)
+                    else if (Path.GetFileName(strLogFileName).Length == str_todayFile.Length
+                        && string.Compare(Path.GetFileName(strLogFileName), str_todayFile, StringComparison.OrdinalIgnoreCase) < 0)
                     {
                         File.Delete(strLogFileName);
                     }
