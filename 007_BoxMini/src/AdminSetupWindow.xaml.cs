@@ -408,9 +408,9 @@ namespace BoxMini
         private void OnUnlockPeriodPreviewKeyDown(object sender, KeyEventArgs e)
         {
             Key key = e.Key;
-            // Only 1 to 9 on either key row can be typed, plus editing keys and Space. Any text
+            // Only 0 to 9 on either key row can be typed, plus editing keys and Space. Any text
             // that does not parse is cleared in OnUnlockPeriodTextChanged.
-            if ((Key.D1 <= key && key <= Key.D9) || (Key.NumPad1 <= key && key <= Key.NumPad9) ||
+            if ((Key.D0 <= key && key <= Key.D9) || (Key.NumPad0 <= key && key <= Key.NumPad9) ||
                 key == Key.Back || (Key.End <= key && key <= Key.Down) || key == Key.Tab || key == Key.Delete || key == Key.Space )
             {
                 e.Handled = false;
