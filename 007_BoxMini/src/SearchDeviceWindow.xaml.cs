@@ -107,13 +107,12 @@ namespace BoxMini
         }
         private void SearchDevices()
         {
-            // Cleared here on the caller's thread, but refilled from a worker thread while the
-            // ListView is bound to the same list; the view is only refreshed on the UI thread once
-            // the worker finishes.
-            Devices.Clear();
+            // Gathered into a separate list on a worker thread; the bound list is cleared and
+            // refilled on the UI thread once the worker finishes, and the view refreshed then.
             // Found servers are gathered first and saved servers second, so when both share an
             // address the found entry wins and stays LocalSever.
             new System.Threading.Thread(()=> {
+                List<DeviceInfo> found = new List<DeviceInfo>();
                 //////////////////////////////////////////////////////////////////////
                 //E Local 서버
                 string json = BridgeWrapper.BoxApplianceFoundServers();
@@ -125,7 +124,7 @@ namespace BoxMini
                         // Duplicates are judged by address alone, so two servers on one address
                         // but different ports show as one entry, the first one seen.
                         bool bDuplicated = false;
-                        foreach(var device in Devices)
+                        foreach(var device in found)
                         {
                             if (device.Address.Equals((string)servers["servers"][i]["address"]))
                             {
@@ -141,7 +140,7 @@ namespace BoxMini
                             // A server that reports an empty name gets the localized default name
                             // instead.
                             device.Name = string.IsNullOrEmpty(servers["servers"][i]["name"].ToString()) ? Common.GetString("MiniCloudServer") : servers["servers"][i]["name"];
-                            Devices.Add(device);
+                            found.Add(device);
                         }
                     }
                 }
@@ -160,7 +159,7 @@ namespace BoxMini
                         device.Type = DeviceInfo.ServerType.CloudServer;
 
                         bool bDuplicated = false;
-                        foreach (var d in Devices)
+                        foreach (var d in found)
                         {
                             if (d.Address.Equals(device.Address))
                             {
@@ -182,7 +181,7 @@ namespace BoxMini
                                 server_name = check_json["server_name"];
                             }
                             device.Name = string.IsNullOrWhiteSpace(server_name) ? Common.GetString("MiniCloudServer") : server_name;
-                            Devices.Add(device);
+                            found.Add(device);
                         }
                     }
                 }
@@ -190,6 +189,8 @@ namespace BoxMini
                 // The busy flag is cleared only after the list refresh, so OnRefresh cannot start
                 // a second search while this one is still running.
                 Common.RunUI(() => {
+                    Devices.Clear();
+                    Devices.AddRange(found);
                     LoadingControl.Visibility = Visibility.Collapsed;
                     RefreshListView();
                     bSearching = false;
@@ -306,6 +307,7 @@ namespace BoxMini
                 checkAutoServerConnect.IsChecked = true;
             }
 
+            bSearching = true;
             SearchDevices();
         }
 
