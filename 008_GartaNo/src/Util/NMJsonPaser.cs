@@ -27,9 +27,8 @@ namespace GartaNo.Util
                 if (JsonObject != null &&
                     !string.IsNullOrWhiteSpace(index))
                 {
-                    // Throws NullReferenceException when the key is absent, because
-                    // JsonObject[index] is null.
-                    result = JsonObject[index].Value<string>();
+                    // The explicit cast returns null for a missing key instead of throwing.
+                    result = (string)JsonObject[index];
                 }
 
                 return result;
@@ -153,11 +152,11 @@ namespace GartaNo.Util
                     xd.LoadXml(xmlString);
 
                     // When the document has more than one top-level node, such as an XML
-                    // declaration followed by the root, it is reloaded from the second node only.
+                    // declaration followed by the root, it is reloaded from the root element only.
                     if (xd.ChildNodes.Count > 1)
                     {
                         string strInner = string.Empty;
-                        strInner = xd.ChildNodes[1].OuterXml;
+                        strInner = xd.DocumentElement.OuterXml;
                         xd.LoadXml(strInner);
                     }
 
