@@ -48,9 +48,9 @@ namespace GartaNo.Util
 
                 // When the process identity name does not contain the user name, the active
                 // session user's path is used as the base instead.
-                if(System.Security.Principal.WindowsIdentity.GetCurrent().Name.Contains(curUser) == false)
+                if(System.Security.Principal.WindowsIdentity.GetCurrent().Name.ToLower().Contains(curUser) == false)
                 {
-                    strHomepath = NMWTSApi.GetActiveSessionUserPath(false);
+                    strHomepath = System.IO.Path.Combine( NMWTSApi.GetActiveSessionUserPath(false), @"AppData\Roaming");
                 }
 
                 string strDir = System.IO.Path.Combine( strHomepath, @"Microsoft\Windows\Libraries");
