@@ -620,9 +620,42 @@ internal partial class Module1 {
 		return defaultValue;
 	}
 	internal unsafe static void JsonPrint(cutie.json* obj, sbyte* prompt) {
-		// The text produced is passed to printf as the format string, so a '%' in the JSON is
-		// interpreted as a format directive.
-		printf(ToText(obj, prompt));
+		// The text produced is printed literally; any '%' in the JSON is doubled before it reaches
+		// printf.
+		PrintLiteral(ToText(obj, prompt));
+	}
+	private unsafe static void PrintLiteral(sbyte* text) {
+		int length = 0;
+		int percents = 0;
+		if (text != null) {
+			for (sbyte* p = text; *p != 0; p++) {
+				length++;
+				if (*p == '%') {
+					percents++;
+				}
+			}
+		}
+
+		if (percents == 0) {
+			printf(text);
+			return;
+		}
+
+		sbyte* copy = (sbyte*)Marshal.AllocHGlobal(length + percents + 1);
+		sbyte* d = copy;
+		for (sbyte* p = text; *p != 0; p++) {
+			*d++ = *p;
+			if (*p == '%') {
+				*d++ = (sbyte)'%';
+			}
+		}
+
+		*d = 0;
+		try {
+			printf(copy);
+		} finally {
+			Marshal.FreeHGlobal((System.IntPtr)copy);
+		}
 	}
 	internal unsafe static sbyte* JsonToString(cutie.json* obj) {
 		return ToText(obj, null);
