@@ -526,7 +526,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int TryAddInt32(int* ptResult, int tLeft, int tRight)
     {
-        if (int.MaxValue - tLeft < tRight)
+        if ((long)int.MaxValue - tLeft < tRight)
         {
             return ArithmeticOverflow;
         }
