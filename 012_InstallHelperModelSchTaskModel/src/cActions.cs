@@ -14,7 +14,7 @@ namespace InstallHelper.Model.SchTaskModel
   public class cActions
   {
     [XmlAttribute]
-    string Context = "Author";
+    public string Context = "Author";
     public cExec Exec = new cExec();
   }
 }
