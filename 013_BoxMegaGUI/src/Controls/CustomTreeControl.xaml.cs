@@ -105,12 +105,12 @@ namespace BoxMegaGUI.Controls
             CustomTreeControl tvc = (CustomTreeControl)d;
             var newValue = (ObservableCollection<DriveInfoModel>)e.NewValue;
             var oldValue = (ObservableCollection<DriveInfoModel>)e.OldValue;
-            var cnt = tvc.DriveItems.Count;
+            var cnt = tvc.DriveItems?.Count ?? 0;
             // A binding writes through SetValue and never calls the DriveItems CLR setter.
             // Reassigning through the setter here is what triggers LoadTreeItems for a bound
             // collection. A new collection with the same count as the old one does not reach this
             // path.
-            if (newValue.Count != oldValue.Count)
+            if (newValue is not null && newValue.Count != oldValue?.Count)
             {
                 tvc.DriveItems = tvc.DriveItems;
             }
@@ -159,8 +159,8 @@ namespace BoxMegaGUI.Controls
 
         #region Property_TreeItems
         /// <summary>
-        /// As with DriveItems, this default collection is shared by all instances until each one
-        /// assigns its own. Loaded clears whatever collection is current.
+        /// Each instance assigns its own collection in the constructor. Loaded clears whatever
+        /// collection is current.
         /// </summary>
         public static readonly DependencyProperty Property_TreeItems =
                     DependencyProperty.Register("TreeItems", typeof(ObservableCollection<PathModel>), typeof(CustomTreeControl), new UIPropertyMetadata(new ObservableCollection<PathModel>()));
@@ -228,6 +228,7 @@ namespace BoxMegaGUI.Controls
         public CustomTreeControl()
         {
             InitializeComponent();
+            TreeItems = new ObservableCollection<PathModel>();
         }
         ~CustomTreeControl()
         {
@@ -245,6 +246,7 @@ namespace BoxMegaGUI.Controls
             if (TreeItems == null)
                 TreeItems = new ObservableCollection<PathModel>();
             TreeItems.Clear();
+            _treeDB_ByPath.Clear();
 
             //TreeLoadEvent 이벤트 발생
             var args = new RoutedEventArgs(CustomTreeControl.TreeLoadEventRoutedEvent);
@@ -404,7 +406,7 @@ namespace BoxMegaGUI.Controls
                     // through ParentPath when it is added.
                     var seed = new PathModel(PathType.Dir, true, false, false) { Name = name, Path = fullpath };
 
-                    if (seed.Type == PathType.Dir)
+                    if (seed.Type == PathType.Dir && Directory.Exists(fullpath))
                     {//Dir 인 경우
 
                         Common.RunUI(() =>
@@ -939,6 +941,17 @@ namespace BoxMegaGUI.Controls
                 var model = _treeDB_ByPath[srcPath];
                 _treeDB_ByPath.Remove(srcPath);
                 model.Path = dstPath;
+                foreach (var key in _treeDB_ByPath.Keys.Where(k => k.StartsWith(srcPath + Path.DirectorySeparatorChar, StringComparison.Ordinal)).ToList())
+                {
+                    var child = _treeDB_ByPath[key];
+                    _treeDB_ByPath.Remove(key);
+                    if (child is null) continue;
+                    child.Path = dstPath + key.Substring(srcPath.Length);
+                    if (!_treeDB_ByPath.ContainsKey(child.Path))
+                    {
+                        _treeDB_ByPath.Add(child.Path, child);
+                    }
+                }
                 if (!_treeDB_ByPath.ContainsKey(dstPath))
                 {
                     _treeDB_ByPath.Add(model.Path, model);
