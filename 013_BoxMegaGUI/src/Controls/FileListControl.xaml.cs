@@ -23,6 +23,7 @@ namespace BoxMegaGUI.Controls
     {
         #region [Property]
         private object _syncLock = new object();
+        private object _loadLock = new object();
         private FileSystemWatcher _FileSystemWatcher = null;
         private Dictionary<string, bool> _dicExceptDrive = new Dictionary<string, bool>();
         private string _driveLetter = string.Empty;
@@ -168,6 +169,20 @@ namespace BoxMegaGUI.Controls
         }
         private void MyFileListControl_Loaded(object sender, RoutedEventArgs e)
         {
+            CurrentPath.OnGoTo -= CurrentPath_OnGoTo;
+            CurrentPath.OnGoTo += CurrentPath_OnGoTo;
+            string curPath = CurrentPath.CurrentFolderPath;
+            if (!string.IsNullOrWhiteSpace(curPath))
+            {
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    lock (_loadLock)
+                    {
+                        CurrentPath.SetCurrentPath(curPath);
+                        Start_FileSystemWatcher(curPath);
+                    }
+                });
+            }
             // The short delay and the dispatcher call defer drive selection and the Loaded event
             // until after the current layout pass. Selecting the first drive triggers SetDrive and
             // the first load.
@@ -359,7 +374,7 @@ namespace BoxMegaGUI.Controls
                 // Selecting a drive with the same name, ignoring case, is a no-op, so rebinding
                 // the same drive does not reload the list. A null value is accepted and stored,
                 // but it skips SetDrive.
-                if ((value != null) && (_SelectedDrive.Name.Equals(value.Name, StringComparison.OrdinalIgnoreCase)))
+                if ((value != null) && (_SelectedDrive != null) && (_SelectedDrive.Name.Equals(value.Name, StringComparison.OrdinalIgnoreCase)))
                     return;
 
                 _SelectedDrive = value;
@@ -411,7 +426,7 @@ namespace BoxMegaGUI.Controls
 
             _driveLetter = driveLetter;
 
-            Load(driveLetter);
+            Task.Run(() => Load(driveLetter));
             return bRet;
         }
         public bool IsLoadding
@@ -434,6 +449,7 @@ namespace BoxMegaGUI.Controls
         /// </summary>
         private void Load(string path)
         {
+            System.Threading.Monitor.Enter(_loadLock);
             try
             {
                 IsLoadding = true;
@@ -447,12 +463,12 @@ namespace BoxMegaGUI.Controls
                     IsLoadding = false;
                     return;
                 }
+                var directories = Directory.EnumerateDirectories(path, "*").ToList();
+                var files = Directory.EnumerateFiles(path, "*").ToList();
                 // Clearing also drops every checked path, so moving to another folder resets the
                 // selection state for the new listing.
                 ClearListItem();
                 bool isCheck = false;
-                var directories = Directory.EnumerateDirectories(path, "*");
-                var files = Directory.EnumerateFiles(path, "*");
                 bool isRootPath = NMFile.IsRootPath(path);
                 // A root path has no "go to parent" row. Elsewhere that row is added directly
                 // rather than through AddListItem, so it is not entered into _dicListItem and
@@ -503,6 +519,7 @@ namespace BoxMegaGUI.Controls
             finally
             {
                 IsLoadding = false;
+                System.Threading.Monitor.Exit(_loadLock);
             }
         }
 
@@ -515,7 +532,17 @@ namespace BoxMegaGUI.Controls
                     ListItem.Clear();
                 });
                 _dicListItem.Clear();
+                bool hadCheck = _checkItem.Count > 0;
                 _checkItem.Clear();
+                if (hadCheck)
+                {
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        SelectItems = new ObservableCollection<string>();
+                        CommandSelectedChanged?.Execute(null);
+                        this.RaiseEvent(new RoutedEventArgs(RoutedEvent_OnSelectedChanged));
+                    });
+                }
             }
         }
    
@@ -788,7 +815,7 @@ namespace BoxMegaGUI.Controls
             {
                 CyraVan.Trace("Enter");
                 // Setting the same folder again, ignoring case, leaves the breadcrumbs untouched.
-                if (!string.IsNullOrWhiteSpace(CurrentFolderPath) && CurrentFolderPath.Equals(currectDirectoryPath, StringComparison.OrdinalIgnoreCase))
+                if (!string.IsNullOrWhiteSpace(CurrentFolderPath) && CurrentFolderPath.Equals(currectDirectoryPath, StringComparison.OrdinalIgnoreCase) && CurrentFolder_DeptItems.Count > 0)
                 {
                     CyraVan.Trace("Leave");
                     return;
