@@ -399,7 +399,7 @@ namespace BoxMegaGUI.Model
             }
         }
 
-        // Example : delete all files ending in .exe and .dll
+        // Example : delete the .exe and .dll files that the package copy brings from the current folder
         public void DeleteTempExecFile()
         {
             DirectoryInfo di = new DirectoryInfo(@"C:\Windows\Temp");
@@ -412,6 +412,7 @@ namespace BoxMegaGUI.Model
 
             foreach (FileInfo fi in fileList)
             {
+                if (!File.Exists(Path.Combine(Directory.GetCurrentDirectory(), fi.Name))) continue;
                 wlog = "[INFO] delete temp operation file ("
                             + fi.Name + ") !";
                 WriteToFile(wlog);
@@ -430,6 +431,7 @@ namespace BoxMegaGUI.Model
             fileList = di.GetFiles("*.dll");
             foreach (FileInfo fi in fileList)
             {
+                if (!File.Exists(Path.Combine(Directory.GetCurrentDirectory(), fi.Name))) continue;
                 wlog = "[INFO] delete temp operation file ("
                             + fi.Name + ") !";
                 WriteToFile(wlog);
@@ -1600,13 +1602,18 @@ namespace BoxMegaGUI.Model
                 wlog = "[WARN] heartbeat checking : " + e.FileName + "is not found";
                 WriteToFile(wlog);
             }
+            catch (IOException e)
+            {
+                WriteToFile("[WARN] heartbeat checking : " + e.Message);
+            }
             finally
             {
                 if (sr != null)
                     sr.Close();
             }
 
-            return int.Parse(line);
+            int count;
+            return int.TryParse(line, out count) ? count : 0;
 
         }
 
