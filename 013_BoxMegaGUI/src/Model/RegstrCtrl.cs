@@ -252,9 +252,8 @@ namespace BoxMegaGUI.Model
         /// <param name="reName">신규키 이름</param>
         public void reNameRegKey(Reg_Type RegType, string name, string reName)
         {
-            // Renaming is done by copying only the default (unnamed) value into a new key and
-            // deleting the old one. Other named values and subkeys are not carried over, and
-            // DeleteSubKey throws if the old key has children.
+            // Renaming is done by copying all values and subkeys into a new key and deleting
+            // the old key tree.
             try
             {
                 RegistryKey rkey = null;
@@ -269,7 +268,7 @@ namespace BoxMegaGUI.Model
                     string value = "";
 
                     // 기존 레지스트리 값 가져오기
-                    value = rkey.GetValue(null).ToString();
+                    value = rkey.GetValue(null)?.ToString() ?? "";
 
                     CyraVan.Debug($"value {value.ToString()}");
 
@@ -279,12 +278,12 @@ namespace BoxMegaGUI.Model
                     RegistryKey copyKey = rootKey.CreateSubKey(reName);
                     CyraVan.Debug($"SetCopyKey {copyKey.ToString()}");
 
-                    copyKey.SetValue(null, value);
+                    CopyRegKey(rkey, copyKey);
                     CyraVan.Debug($"2 SetCopyKey {copyKey.ToString()}");
 
                     // The old key is deleted only after the copy is written, so a failure here
                     // leaves both keys present.
-                    rootKey.DeleteSubKey(name);
+                    rootKey.DeleteSubKeyTree(name);
                     CyraVan.Debug($"DeleteSubKey");
 
                     copyKey.Close();
@@ -296,6 +295,19 @@ namespace BoxMegaGUI.Model
             catch (Exception ex)
             {
                 CyraVan.Exception(ex.ToString());
+            }
+        }
+
+        private void CopyRegKey(RegistryKey source, RegistryKey target)
+        {
+            foreach (string valueName in source.GetValueNames())
+                target.SetValue(valueName, source.GetValue(valueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames), source.GetValueKind(valueName));
+
+            foreach (string subKeyName in source.GetSubKeyNames())
+            {
+                using (RegistryKey src = source.OpenSubKey(subKeyName, false))
+                using (RegistryKey dst = target.CreateSubKey(subKeyName))
+                    CopyRegKey(src, dst);
             }
         }
     }
