@@ -17,7 +17,8 @@ namespace BoxMegaGUI.View
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             this.btnApp.Focus();
-            // The four access modes are added in this fixed order each time the control loads.
+            // The four access modes are added in this fixed order the first time the control loads.
+            if (this.comboReadOnly.Items.Count > 0) return;
             this.comboReadOnly.Items.Add("ReadOnly");
             this.comboReadOnly.Items.Add("ReadWrite");
             this.comboReadOnly.Items.Add("AddOnly");
