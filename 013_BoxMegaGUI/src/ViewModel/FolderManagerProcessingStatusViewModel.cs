@@ -235,7 +235,7 @@ namespace BoxMegaGUI.ViewModel
 				// value.Target.
 				string azT1 = string.Format("{0} {1}: {2}",
 					Common.GetResString("Label_Delete"),
-					value.FileType == GartaNo.Util.PathType.File ? Common.GetResString("Label_Folder") : Common.GetResString("Label_File"),
+					value.FileType == GartaNo.Util.PathType.File ? Common.GetResString("Label_File") : Common.GetResString("Label_Folder"),
 					System.IO.Path.GetFileName(value.Target));
 				string path = System.IO.Path.GetDirectoryName(value.Target);
 				string azT2 = string.Format("{0}: {1}", Common.GetResString("Label_Position"), path);
@@ -248,7 +248,7 @@ namespace BoxMegaGUI.ViewModel
 				// then the directories of Src and Target.
 				string azT1 = string.Format("{0} {1} : {2}",
 					Common.GetResString("Label_Target"),
-					value.FileType == GartaNo.Util.PathType.File ? Common.GetResString("Label_Folder") : Common.GetResString("Label_File"),
+					value.FileType == GartaNo.Util.PathType.File ? Common.GetResString("Label_File") : Common.GetResString("Label_Folder"),
 					System.IO.Path.GetFileName(value.Src));
 				string srcPath = System.IO.Path.GetDirectoryName(value.Src);
 				string azT2 = string.Format("{0} : {1}", Common.GetResString("Label_Source_Position"), srcPath);
@@ -263,7 +263,7 @@ namespace BoxMegaGUI.ViewModel
 			{
 				string azT1 = string.Format("{0} {1} : {2}",
 					Common.GetResString("Label_Target"),
-					value.FileType == GartaNo.Util.PathType.File ? Common.GetResString("Label_Folder") : Common.GetResString("Label_File"),
+					value.FileType == GartaNo.Util.PathType.File ? Common.GetResString("Label_File") : Common.GetResString("Label_Folder"),
 					System.IO.Path.GetFileName(value.Src));
 
 				string srcPath = System.IO.Path.GetDirectoryName(value.Src);
@@ -281,7 +281,7 @@ namespace BoxMegaGUI.ViewModel
 			{
 				string azT1 = string.Format("{0} {1} : {2}",
 					Common.GetResString("Label_Target"),
-					value.FileType == GartaNo.Util.PathType.File ? Common.GetResString("Label_Folder") : Common.GetResString("Label_File"),
+					value.FileType == GartaNo.Util.PathType.File ? Common.GetResString("Label_File") : Common.GetResString("Label_Folder"),
 					System.IO.Path.GetFileName(value.Src));
 
 				string srcPath = System.IO.Path.GetDirectoryName(value.Src);
@@ -299,7 +299,7 @@ namespace BoxMegaGUI.ViewModel
 			{
 				string azT1 = string.Format("{0} {1} : {2}",
 					Common.GetResString("Label_Target"),
-					value.FileType == GartaNo.Util.PathType.File ? Common.GetResString("Label_Folder") : Common.GetResString("Label_File"),
+					value.FileType == GartaNo.Util.PathType.File ? Common.GetResString("Label_File") : Common.GetResString("Label_Folder"),
 					System.IO.Path.GetFileName(value.Src));
 
 				string srcPath = System.IO.Path.GetDirectoryName(value.Src);
