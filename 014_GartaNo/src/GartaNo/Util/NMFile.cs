@@ -471,9 +471,9 @@ namespace GartaNo.Util
                 if (arrDirs.Length == 0 && arrFiles.Length == 0)
                 {
                     //empty folder
-                    if (!Exist(dst))
+                    if (!Exist(Path.Combine(dst, srcFileName)))
                     {
-                        result = CreateDirectory(dst, true);
+                        result = CreateDirectory(Path.Combine(dst, srcFileName), true);
                     }
                 }
 
@@ -746,9 +746,8 @@ namespace GartaNo.Util
                 #endregion
 
                 DirectoryInfo info = Directory.CreateDirectory(dirPath);
-                // The create event always reports false and passes folderName as target, which is
-                // empty when a default name was chosen.
-                FireProcessing(PathType.Folder, "create", false, parentPath, folderName);
+                // The create event reports success and passes the created folder's name as target.
+                FireProcessing(PathType.Folder, "create", true, parentPath, Path.GetFileName(dirPath));
                 CyraVan.Debug(String.Format("CreateDirectory {0}", dirPath));
 
 
@@ -790,6 +789,7 @@ namespace GartaNo.Util
                     {
                         //sepcial case path[\\]
                         if(string.IsNullOrWhiteSpace(d)) {
+                            sb.Append("\\");
                             continue;
                         }
                         
