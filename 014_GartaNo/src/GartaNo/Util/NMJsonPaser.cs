@@ -67,7 +67,7 @@ namespace GartaNo.Util
         public string GetJsonKeyValue(string key)
         {
             string strRet = null;
-            if (!string.IsNullOrWhiteSpace(key))
+            if ((null != JsonObject) && (!string.IsNullOrWhiteSpace(key)))
                 strRet = (string)JsonObject[key];
             return strRet;
         }
