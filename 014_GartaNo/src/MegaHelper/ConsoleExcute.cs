@@ -69,7 +69,11 @@ namespace MegaHelper
                         {
                             // Reading stops at end of stream (null) or at the first blank or
                             // whitespace-only line, so any output after that line is not captured.
-                            if (string.IsNullOrWhiteSpace(line)) break;
+                            if (string.IsNullOrWhiteSpace(line))
+                            {
+                                p.StandardOutput.ReadToEnd();
+                                break;
+                            }
                         }
                         else
                         {
