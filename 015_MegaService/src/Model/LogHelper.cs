@@ -179,7 +179,7 @@ namespace MegaService.Model
         public string GetDateTime()
         {
             DateTime now = DateTime.Now;
-            return now.ToString("yyyy-MM-dd hh:mm:ss") + ":" + now.Millisecond.ToString("000");
+            return now.ToString("yyyy-MM-dd HH:mm:ss") + ":" + now.Millisecond.ToString("000");
         }
     }
 }
