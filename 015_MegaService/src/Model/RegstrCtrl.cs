@@ -188,9 +188,9 @@ namespace MegaService.Model
 
                 if (rKey != null)
                 {
-                    // Only a value named "0" is removed, and only when it is present, so
+                    // Only the value with the given name is removed, and only when it is present, so
                     // DeleteValue never throws for a missing name here.
-                    string defalutValue = "0";
+                    string defalutValue = value;
                     string[] valueNames = rKey.GetValueNames();
                     foreach (string name in valueNames)
                     {
