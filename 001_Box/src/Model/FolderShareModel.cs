@@ -265,7 +265,7 @@ namespace Box.Model
                 // Only the root's direct children are attached: sub-organisations by Parentid and
                 // users by Orgid. Deeper levels wait for ExpandTreeview.
                 root.ExpandData.Clear();
-                foreach (var item in OrgUserList.Where(subItem => (subItem.Value.Parentid == root.Orgid && subItem.Value.Obj_Type == OrgObjectType || (subItem.Value.Orgid == root.Orgid && subItem.Value.Obj_Type == UserObjectType))).ToList())
+                foreach (var item in OrgUserList.Where(subItem => (subItem.Value.Parentid == root.Orgid && subItem.Value.Obj_Type == OrgObjectType || (subItem.Value.Orgid == root.Orgid && subItem.Value.Obj_Type == UserObjectType)) && !IsOutsideSecretOrg(subItem.Value)).ToList())
                 {
                     root.ExpandData.Add(item.Value);
                 }
