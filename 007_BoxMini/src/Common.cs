@@ -1853,7 +1853,7 @@ namespace BoxMini
                     WorkingDirectory = WorkingDir,
                     WindowStyle = ProcessWindowStyle.Normal,
                     Arguments = Arg,
-                    RedirectStandardOutput = true,
+                    RedirectStandardOutput = false,
                 });
 
                 int nWaitExitCount = 0;
