@@ -52,7 +52,7 @@ namespace FBUpdate.Controls
                     WorkingDirectory = WorkingDir,
                     WindowStyle = ProcessWindowStyle.Normal,
                     Arguments = Arg,
-                    RedirectStandardOutput = true
+                    RedirectStandardOutput = false
                 });
                 int nExitLoop = 0;
                 if (bWait)
