@@ -262,9 +262,18 @@ namespace FBUpdate.Model
                 {
                     TotalProgress.Log = string.Format("{0} [{1}]", Common.Instance.Props.GetString("StatusLog_Download"), FilesInfo[i].FileName);
                     string downURL = string.Format("{0}{1}{2}{3}", Common.Instance.Props.HttpProtocol, Common.Instance.Props.ServerIP, Common.Instance.Props.UpdateFileDownURL, FilesInfo[i].FileNo);
-                    if (Common.HttpRequester.HttpFileDownload(String.Format(@"{0}\{1}", updateDir, FilesInfo[i].FileName), downURL, string.Empty, FilesInfo[i]))
+                    string downPath = String.Format(@"{0}\{1}", updateDir, FilesInfo[i].FileName);
+                    if (Common.HttpRequester.HttpFileDownload(downPath, downURL, string.Empty, FilesInfo[i]))
                     {
-                        CyraVan.Info(string.Format("file download success: {0}", FilesInfo[i].FileName));
+                        // A file whose MD5 differs from the list's is deleted, so it is not applied
+                        // (a file listed for deletion is compared with nothing).
+                        if (FilesInfo[i].Command != UpdateCMD.CMD_DELETE && !string.IsNullOrEmpty(FilesInfo[i].Md5) && !FilesInfo[i].Md5.ToUpper().Equals(Common.MD5Ctrl.GetMD5HashFromFile(downPath)))
+                        {
+                            File.Delete(downPath);
+                            CyraVan.Warrning(string.Format("file hash mismatch: {0}", FilesInfo[i].FileName));
+                        }
+                        else
+                            CyraVan.Info(string.Format("file download success: {0}", FilesInfo[i].FileName));
                     }
                     else
                     {
