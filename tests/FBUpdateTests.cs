@@ -116,6 +116,20 @@ namespace Tests
         }
 
         [Fact]
+        public void DownloadDropsAFileWhoseMd5IsNotTheListedOne()
+        {
+            replies["/admin/jsp/smartupdate/download.jsp?no=8"] = Encoding.UTF8.GetBytes("new");
+            replies["/admin/jsp/smartupdate/download.jsp?no=9"] = Encoding.UTF8.GetBytes("new");
+            var model = new UpdateModel();
+            model.FilesInfo.Add(new UpdateFileModel { FileNo = "8", FileName = "a.dll", Byte = "3", Md5 = Md5("new") });
+            model.FilesInfo.Add(new UpdateFileModel { FileNo = "9", FileName = "b.dll", Byte = "3", Md5 = Md5("old") });
+            model.UpdateFileDownload();
+
+            Assert.True(File.Exists(Path.Combine(dir, "UPDATE", "a.dll")));
+            Assert.False(File.Exists(Path.Combine(dir, "UPDATE", "b.dll")));
+        }
+
+        [Fact]
         public void AfterARebootTheSavedListIsReadBackAndThenDeleted()
         {
             props.RegKey = props.RegKey_Box;
