@@ -125,7 +125,7 @@ namespace Box
                 // Company ids and user ids share this one dictionary. A company id maps to itself,
                 // so searching for a company name passes the ContainsKey check and adds the
                 // company as a recipient whose corpid equals its name.
-                partnerKeyList.Add(corpid.ToString(), corpid.ToString());
+                partnerKeyList[corpid.ToString()] = corpid.ToString();
 
                 string response = String.Empty;
                 if (Common.Instance.HttpRequester.HttpRequestFunc(string.Format("{0}{1}/boxBroker/partnerUserList", Common.Instance.WebProtocal, Common.Instance.RegConfig.WebServerIP), sb.ToString(), out response))
