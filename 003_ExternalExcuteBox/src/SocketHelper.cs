@@ -148,8 +148,7 @@ namespace ExternalExcuteBox
                     break;
                 }
 
-                // One thread per connection; mscClient and stream are instance fields, so a newer
-                // connection overwrites them.
+                // One thread per connection; each reads its own client's stream.
                 Thread t = new Thread(new ThreadStart(() => { process(newClient); }));
                 t.Start();
             }
@@ -161,7 +160,7 @@ namespace ExternalExcuteBox
         {
             mscClient = client;
 
-            stream = client.GetStream();
+            NetworkStream stream = client.GetStream();
             while (stopRequested == false)
             {
                 // first packet is packet header
