@@ -241,6 +241,9 @@ namespace Tests
             Registry.LocalMachine.DeleteSubKeyTree(@"software\EldaDex\Box\Mounted", false);
             Assert.True(ctrl.GeneralRequest(prefix, prefix, "copy", Guid.NewGuid(), "{\"source_path\":\"/docs/a.zip\",\"dest_path\":\"/b/a.zip\",\"total\":\"1\",\"count\":\"1\"}", flag));
             Assert.True(File.Exists("X:/b/a.zip"));
+            // Paste finds an existing target folder whose name has a dot.
+            Directory.CreateDirectory("X:/b/v1.2");
+            Assert.True(Common.Instance.SSOCtrl.CheckFileorFolderExists("X:/b/v1.2"));
         }
 
         [Fact]
