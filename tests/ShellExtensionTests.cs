@@ -249,6 +249,9 @@ namespace Tests
         [Fact]
         public async Task SendRequestReachesTheBoxAgentFramed()
         {
+            Type helper = typeof(Common).Assembly.GetType("BoxShellExtension.SocketHelper");
+            // With no agent listening, no connection is reported.
+            Assert.False((bool)helper.GetMethod("connectsoket").Invoke(Activator.CreateInstance(helper, true), null));
             var agent = new TcpListener(IPAddress.Loopback, 10085);
             agent.Start();
             try
@@ -268,7 +271,6 @@ namespace Tests
                 // The frame SendInfotoBox sends after its licence check, through the extension's SocketHelper.
                 string json = new JObject { ["request_type"] = "Send_Files", ["files"] = new JArray(new JObject { ["file"] = @"X:\a.txt" }) }.ToString();
                 string frame = string.Format("{0,10}{1}", Encoding.UTF8.GetByteCount(json), json);
-                Type helper = typeof(Common).Assembly.GetType("BoxShellExtension.SocketHelper");
                 object socket = Activator.CreateInstance(helper, true);
                 Assert.True((bool)helper.GetMethod("connectsoket").Invoke(socket, null));
                 Assert.Equal("OK", ((string)helper.GetMethod("createListener").Invoke(socket, new object[] { frame })).TrimEnd('\0'));
