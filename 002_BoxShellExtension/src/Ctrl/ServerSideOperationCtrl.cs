@@ -446,7 +446,7 @@ namespace BoxShellExtension.Ctrl
                          * */
                         if (Common.Instance.BoxSetInfo.XmlInfo.WrapupDriveMount)
                         {
-                            int length = item.IndexOf("\\", 0);
+                            int length = item.IndexOf("\\", 1);
                             if (0 <= length)
                             {
                                 filePath = ExtractPath(item.Replace('\\', '/'), length);
