@@ -4,6 +4,8 @@ namespace InstallHelper.Model.SchTaskModel
 {
   public class cPrincipal
   {
+    [XmlAttribute("id")]
+    public string ID = "Author";
     public string LogonType = "InteractiveToken";
     /// <summary>
     /// XmlSerializer writes the fields of this class as child elements, in the order they are
@@ -14,8 +16,6 @@ namespace InstallHelper.Model.SchTaskModel
 
   public class cPrincipals
   {
-    [XmlAttribute("id")]
-    string ID = "Author";
     public cPrincipal Principal = new cPrincipal();
   }
 }
