@@ -149,13 +149,12 @@ namespace GartaNo.Util
                     // entities or DTDs while loading.
                     doc.XmlResolver = null;
                     doc.LoadXml(xmlString);
-                    // When there is more than one top-level node, the second is taken as the real
-                    // document, as after an XML declaration; other leading nodes like comments
-                    // would select the wrong node.
+                    // When there is more than one top-level node, such as an XML declaration
+                    // followed by the root, it is reloaded from the root element only.
                     if(doc.ChildNodes.Count>1)
                     {
                         string realXml = string.Empty;
-                        realXml = doc.ChildNodes[1].OuterXml;
+                        realXml = doc.DocumentElement.OuterXml;
                         doc.LoadXml(realXml);
                     }
 
