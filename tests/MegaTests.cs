@@ -116,6 +116,16 @@ namespace Tests
             Assert.Equal(@"M:\work\my plan.dwg: 3 revisions removed", helper.revision_Command("rrm", file, "127.0.0.1", 9000, "admin", "secret", "654321", "M").Msg);
         }
 
+        [Fact]
+        public void ExecReturnsWhenAChildWritesMuchAfterABlankLine()
+        {
+            bool ok = false;
+            var run = new Thread(() => ok = new ConsoleExcute().Exec("/bin/sh", "-c \"echo; seq 100000\"", out var lines, out int code) && code == 0) { IsBackground = true };
+            run.Start();
+            Assert.True(run.Join(30000), "Exec hangs");
+            Assert.True(ok);
+        }
+
         static Process MegaService(string args)
         {
             var p = new Process();
