@@ -34,6 +34,16 @@ namespace Tests
             Assert.Contains("traced", File.ReadAllText(Path.Combine(dir, "Co_Prod_Other_" + today + ".log")));
         }
 
+        [Fact]
+        public void ClearingOldLogsKeepsTodaysLogOfALongerTitle()
+        {
+            CyraVan.Init("Co", "Prod", "Test", dir, "info");
+            string other = Path.Combine(dir, "Co_Prod_Tests_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+            File.WriteAllText(other, "");
+            CyraVan.ClearLogFiles();
+            Assert.True(File.Exists(other));
+        }
+
         public class Item { public string Name; public int Count; }
 
         [Fact]
