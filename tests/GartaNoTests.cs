@@ -69,5 +69,18 @@ namespace Tests
             Assert.True(File.Exists(Path.Combine(src, "b.txt")));
             Assert.False(File.Exists(Path.Combine(src, "sub", "a.txt")));
         }
+
+        [Fact]
+        public void AnEmptyFolderIsCopiedIntoTheTargetAndNothingIntoTheWorkingFolder()
+        {
+            string cwd = Environment.CurrentDirectory, work = Path.Combine(dir, "work"), msg = string.Empty;
+            Directory.CreateDirectory(Path.Combine(dir, "empty"));
+            Directory.CreateDirectory(work);
+            Environment.CurrentDirectory = work;
+            try { Assert.True(NMFile.Copy(Path.Combine(dir, "empty"), Path.Combine(dir, "copy"), ref msg)); }
+            finally { Environment.CurrentDirectory = cwd; }
+            Assert.True(Directory.Exists(Path.Combine(dir, "copy", "empty")));
+            Assert.Empty(Directory.GetFileSystemEntries(work));
+        }
     }
 }
