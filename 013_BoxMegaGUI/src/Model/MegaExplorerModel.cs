@@ -839,7 +839,7 @@ namespace BoxMegaGUI.Model
                     // For a folder the named subfolder is created up front, and dstName stays the
                     // parent destination path given to NMFile.Copy.
                     NMFile.CreateDirectory(newDir, true);
-                    NMFile.FireProcessing(PathType.File, "copy", true, src, newDir, "");
+                    NMFile.FireProcessing(PathType.Folder, "copy", true, src, newDir, "");
                 }
                 else
                 {
