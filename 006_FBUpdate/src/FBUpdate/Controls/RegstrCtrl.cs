@@ -266,13 +266,13 @@ namespace FBUpdate.Controls
                 if (RegKey != null)
                 {
                     string strValue = "";
-                    strValue = RegKey.GetValue(null).ToString(); //해당키의 defalt invinsibel값(첫번째공백)을 출력
+                    strValue = RegKey.GetValue(null)?.ToString() ?? ""; //해당키의 defalt invinsibel값(첫번째공백)을 출력
                     CyraVan.Debug(string.Format("value {0}", strValue.ToString()));
                     RegistryKey SetCopyKey = Registry.LocalMachine.CreateSubKey(reName);//regBox.type
                     CyraVan.Debug(string.Format("SetCopyKey {0}", SetCopyKey.ToString()));
-                    SetCopyKey.SetValue(null, strValue); //해당키의 defalt invinsibel값을 SetCopyKey의 defalt값으로 입력
+                    CopyRegKey(RegKey, SetCopyKey); //all values and subkeys of the key go to SetCopyKey
                     CyraVan.Debug(string.Format("2 SetCopyKey {0}", SetCopyKey.ToString()));
-                    Registry.LocalMachine.DeleteSubKey(name); //현재키를 지움
+                    Registry.LocalMachine.DeleteSubKeyTree(name); //현재키를 지움
                     CyraVan.Debug("DeleteSubKey");
                     SetCopyKey.Close();
                 }
@@ -283,6 +283,19 @@ namespace FBUpdate.Controls
                 CyraVan.Exception(ee.ToString());
             }
 
+        }
+
+        private void CopyRegKey(RegistryKey source, RegistryKey target)
+        {
+            foreach (string valueName in source.GetValueNames())
+                target.SetValue(valueName, source.GetValue(valueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames), source.GetValueKind(valueName));
+
+            foreach (string subKeyName in source.GetSubKeyNames())
+            {
+                using (RegistryKey src = source.OpenSubKey(subKeyName, false))
+                using (RegistryKey dst = target.CreateSubKey(subKeyName))
+                    CopyRegKey(src, dst);
+            }
         }
         #endregion
     }
