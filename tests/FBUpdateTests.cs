@@ -12,6 +12,7 @@ using FBUpdate;
 using FBUpdate.Controls;
 using FBUpdate.Model;
 using InstallHelper.Model.SchTaskModel;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Tests
@@ -154,6 +155,25 @@ namespace Tests
 
             Assert.False(model.FilesInfo[0].UpdateSuccess);
             Assert.True(props.reboot);
+        }
+
+        [Fact]
+        public void RenamingAKeyCarriesItsValuesAndSubkeys()
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\FBUpdateTests\Old"))
+            {
+                key.SetValue("userid", "admin");
+                key.CreateSubKey("Drive").SetValue("Letter", "M");
+            }
+            new RegstrCtrl().reNameRegKey(RegstrCtrl.Reg_Type.HKLM_TYPE, @"Software\FBUpdateTests\Old", @"Software\FBUpdateTests\New");
+
+            Assert.Null(Registry.LocalMachine.OpenSubKey(@"Software\FBUpdateTests\Old"));
+            using (var key = Registry.LocalMachine.OpenSubKey(@"Software\FBUpdateTests\New"))
+            {
+                Assert.Equal("admin", key.GetValue("userid"));
+                Assert.Equal("M", key.OpenSubKey("Drive").GetValue("Letter"));
+            }
+            Registry.LocalMachine.DeleteSubKeyTree(@"Software\FBUpdateTests");
         }
 
         [Fact]
