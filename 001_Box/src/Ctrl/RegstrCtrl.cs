@@ -141,8 +141,8 @@ namespace Box.Ctrl
                 // Returns true even when the key does not exist.
                 if (myregKey != null)
                 {
-                    // Only the value named "0" is ever deleted; the value parameter is not used.
-                    string tempvalue = "0";
+                    // Only the value with the given name is deleted, and only when it is present.
+                    string tempvalue = value;
                     string[] EnableVal = myregKey.GetValueNames();
                     foreach (string item in EnableVal)
                     {
