@@ -12,6 +12,7 @@ using FBUpdate;
 using FBUpdate.Controls;
 using FBUpdate.Model;
 using InstallHelper.Model.SchTaskModel;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Tests
@@ -116,6 +117,20 @@ namespace Tests
         }
 
         [Fact]
+        public void DownloadDropsAFileWhoseMd5IsNotTheListedOne()
+        {
+            replies["/admin/jsp/smartupdate/download.jsp?no=8"] = Encoding.UTF8.GetBytes("new");
+            replies["/admin/jsp/smartupdate/download.jsp?no=9"] = Encoding.UTF8.GetBytes("new");
+            var model = new UpdateModel();
+            model.FilesInfo.Add(new UpdateFileModel { FileNo = "8", FileName = "a.dll", Byte = "3", Md5 = Md5("new") });
+            model.FilesInfo.Add(new UpdateFileModel { FileNo = "9", FileName = "b.dll", Byte = "3", Md5 = Md5("old") });
+            model.UpdateFileDownload();
+
+            Assert.True(File.Exists(Path.Combine(dir, "UPDATE", "a.dll")));
+            Assert.False(File.Exists(Path.Combine(dir, "UPDATE", "b.dll")));
+        }
+
+        [Fact]
         public void AfterARebootTheSavedListIsReadBackAndThenDeleted()
         {
             props.RegKey = props.RegKey_Box;
@@ -140,6 +155,25 @@ namespace Tests
 
             Assert.False(model.FilesInfo[0].UpdateSuccess);
             Assert.True(props.reboot);
+        }
+
+        [Fact]
+        public void RenamingAKeyCarriesItsValuesAndSubkeys()
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\FBUpdateTests\Old"))
+            {
+                key.SetValue("userid", "admin");
+                key.CreateSubKey("Drive").SetValue("Letter", "M");
+            }
+            new RegstrCtrl().reNameRegKey(RegstrCtrl.Reg_Type.HKLM_TYPE, @"Software\FBUpdateTests\Old", @"Software\FBUpdateTests\New");
+
+            Assert.Null(Registry.LocalMachine.OpenSubKey(@"Software\FBUpdateTests\Old"));
+            using (var key = Registry.LocalMachine.OpenSubKey(@"Software\FBUpdateTests\New"))
+            {
+                Assert.Equal("admin", key.GetValue("userid"));
+                Assert.Equal("M", key.OpenSubKey("Drive").GetValue("Letter"));
+            }
+            Registry.LocalMachine.DeleteSubKeyTree(@"Software\FBUpdateTests");
         }
 
         [Fact]

@@ -34,6 +34,16 @@ namespace Tests
             Assert.Contains("traced", File.ReadAllText(Path.Combine(dir, "Co_Prod_Other_" + today + ".log")));
         }
 
+        [Fact]
+        public void ClearingOldLogsKeepsTodaysLogOfALongerTitle()
+        {
+            CyraVan.Init("Co", "Prod", "Test", dir, "info");
+            string other = Path.Combine(dir, "Co_Prod_Tests_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+            File.WriteAllText(other, "");
+            CyraVan.ClearLogFiles();
+            Assert.True(File.Exists(other));
+        }
+
         public class Item { public string Name; public int Count; }
 
         [Fact]
@@ -58,6 +68,19 @@ namespace Tests
             Assert.True(NMFile.RenameOrMove(Path.Combine(src, "sub", "a.txt"), Path.Combine(src, "b.txt"), ref msg));
             Assert.True(File.Exists(Path.Combine(src, "b.txt")));
             Assert.False(File.Exists(Path.Combine(src, "sub", "a.txt")));
+        }
+
+        [Fact]
+        public void AnEmptyFolderIsCopiedIntoTheTargetAndNothingIntoTheWorkingFolder()
+        {
+            string cwd = Environment.CurrentDirectory, work = Path.Combine(dir, "work"), msg = string.Empty;
+            Directory.CreateDirectory(Path.Combine(dir, "empty"));
+            Directory.CreateDirectory(work);
+            Environment.CurrentDirectory = work;
+            try { Assert.True(NMFile.Copy(Path.Combine(dir, "empty"), Path.Combine(dir, "copy"), ref msg)); }
+            finally { Environment.CurrentDirectory = cwd; }
+            Assert.True(Directory.Exists(Path.Combine(dir, "copy", "empty")));
+            Assert.Empty(Directory.GetFileSystemEntries(work));
         }
     }
 }

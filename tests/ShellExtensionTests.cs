@@ -241,11 +241,17 @@ namespace Tests
             Registry.LocalMachine.DeleteSubKeyTree(@"software\EldaDex\Box\Mounted", false);
             Assert.True(ctrl.GeneralRequest(prefix, prefix, "copy", Guid.NewGuid(), "{\"source_path\":\"/docs/a.zip\",\"dest_path\":\"/b/a.zip\",\"total\":\"1\",\"count\":\"1\"}", flag));
             Assert.True(File.Exists("X:/b/a.zip"));
+            // Paste finds an existing target folder whose name has a dot.
+            Directory.CreateDirectory("X:/b/v1.2");
+            Assert.True(Common.Instance.SSOCtrl.CheckFileorFolderExists("X:/b/v1.2"));
         }
 
         [Fact]
         public async Task SendRequestReachesTheBoxAgentFramed()
         {
+            Type helper = typeof(Common).Assembly.GetType("BoxShellExtension.SocketHelper");
+            // With no agent listening, no connection is reported.
+            Assert.False((bool)helper.GetMethod("connectsoket").Invoke(Activator.CreateInstance(helper, true), null));
             var agent = new TcpListener(IPAddress.Loopback, 10085);
             agent.Start();
             try
@@ -265,7 +271,6 @@ namespace Tests
                 // The frame SendInfotoBox sends after its licence check, through the extension's SocketHelper.
                 string json = new JObject { ["request_type"] = "Send_Files", ["files"] = new JArray(new JObject { ["file"] = @"X:\a.txt" }) }.ToString();
                 string frame = string.Format("{0,10}{1}", Encoding.UTF8.GetByteCount(json), json);
-                Type helper = typeof(Common).Assembly.GetType("BoxShellExtension.SocketHelper");
                 object socket = Activator.CreateInstance(helper, true);
                 Assert.True((bool)helper.GetMethod("connectsoket").Invoke(socket, null));
                 Assert.Equal("OK", ((string)helper.GetMethod("createListener").Invoke(socket, new object[] { frame })).TrimEnd('\0'));
