@@ -396,21 +396,21 @@ namespace BoxMegaGUI.Model
         {
             bool ret = false;
 
-            // Create needs exactly one folder name. With null input, or with zero or several
-            // names, nothing fires except the completion event.
+            // Create needs exactly one parent path. With null input, or with zero or several
+            // paths, nothing fires except the completion event.
             if (Common.Engine.FolderManagerPopupModel.InputDataArray != null
                 && Common.Engine.FolderManagerPopupModel.InputDataArray.Length == 1)
             {
-                string folderName = Common.Engine.FolderManagerPopupModel.InputDataArray[0];
-                string currentFullPath = Common.Engine.FolderManagerPopupModel.TargetData;
+                string parentPath = Common.Engine.FolderManagerPopupModel.InputDataArray[0];
+                string folderName = Common.Engine.FolderManagerPopupModel.TargetData;
 
                 ProcessingState = Status.Ing;
                 string errMsg = string.Empty;
 
                 FireProcess_Start("create");
-                // The name is passed as a copy so the engine never holds the popup's own array
-                // entry.
-                ret = Common.Engine.MegaExplorer.CreateFolder(folderName.Clone() as string, currentFullPath, ref errMsg);
+                // The parent path is passed as a copy so the engine never holds the popup's own
+                // array entry.
+                ret = Common.Engine.MegaExplorer.CreateFolder(parentPath.Clone() as string, folderName, ref errMsg);
 
                 CyraVan.Info(string.Format("{0} Create Folder.", ret ? "Sucess" : "Failed"));
             }
