@@ -696,18 +696,18 @@ namespace MegaHelper
 
         public ResponseModel isCompleted_RegisterAdmin(string pw)
         {
-            ResponseModel rety = new ResponseModel();
-            rety = isCompleted_RegisterAdmin_From(pw);
+            ResponseModel response = new ResponseModel();
+            response = isCompleted_RegisterAdmin_From(pw);
 
-            if (rety.ExitCode == 0)
+            if (response.ExitCode == 0)
             {
-                rety.ExitCode = 3;
-                return rety;
+                response.ExitCode = 3;
+                return response;
             }
             else
             {
-                rety.ExitCode = 0;
-                return rety;
+                response.ExitCode = 0;
+                return response;
             }
         }
         public ResponseModel isCompleted_RegisterAdmin_From(string pw)
@@ -1207,14 +1207,12 @@ namespace MegaHelper
                 if (exitCode == 0)
                 {
                     ret.Result = true;
-                    string cnmm = "exitCode == 0 " + messages.Count.ToString();
-                    WriteToFile(cnmm);
+                    WriteToFile("exitCode == 0 " + messages.Count.ToString());
                     for (int i = 2; i <= messages.Count; i++)
                     {
                         AlwAppModel item = parseAwpAll(messages[i]);
                         list.Add(item);
-                        cnmm = "app(" + i.ToString() + ")  " + messages[i];
-                        WriteToFile(cnmm);
+                        WriteToFile("app(" + i.ToString() + ")  " + messages[i]);
                     }
                 }
                 else
@@ -1337,12 +1335,12 @@ namespace MegaHelper
             ret.ExitCode = exitCode;
             if (isSuccess)
             {
-                string sdfd;
+                string message;
                 if (exitCode == 0)
                 {
                     ret.Result = true;
-                    sdfd = messages[1];
-                    ret.Msg = sdfd.Replace("$", "\n");
+                    message = messages[1];
+                    ret.Msg = message.Replace("$", "\n");
 
                 }
                 else
@@ -1350,8 +1348,8 @@ namespace MegaHelper
                     if (messages.Count >= 1)
                     {
                         ret.Result = true;
-                        sdfd = messages[1];
-                        ret.Msg = sdfd.Replace("$", "\n");
+                        message = messages[1];
+                        ret.Msg = message.Replace("$", "\n");
                     }
                     else
                     {
