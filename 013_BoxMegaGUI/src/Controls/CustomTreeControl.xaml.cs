@@ -90,7 +90,6 @@ namespace BoxMegaGUI.Controls
             }
             set
             {
-                var dataValue = value;
                 SetValue(Property_DriveItems, value);
                 OnPropertyChanged(nameof(DriveItems));
                 CyraVan.Debug($"DriveItems set Count=[{value.Count}]");
@@ -174,7 +173,6 @@ namespace BoxMegaGUI.Controls
             }
             set
             {
-                var dataValue = value;
                 SetValue(Property_TreeItems, value);
                 OnPropertyChanged(nameof(TreeItems));
             }
@@ -209,7 +207,6 @@ namespace BoxMegaGUI.Controls
             }
             set
             {
-                var dataValue = value;
                 SetValue(Property_SelectItems, value);
                 OnPropertyChanged(nameof(SelectItems));
             }

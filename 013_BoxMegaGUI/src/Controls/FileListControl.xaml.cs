@@ -83,7 +83,6 @@ namespace BoxMegaGUI.Controls
             }
             set
             {
-                ObservableCollection<DriveInfoModel> val = value;
                 SetValue(FileListControl.Property_DriveItems, value);
                 this.OnPropertyChanged("DriveItems");
             }
@@ -131,7 +130,6 @@ namespace BoxMegaGUI.Controls
             }
             set
             {
-                ObservableCollection<string> val = value;
                 SetValue(FileListControl.Property_SelectItems, value);
                 this.OnPropertyChanged("SelectItems");
             }
