@@ -65,9 +65,8 @@ namespace Box.Model
             Exportinfo = data;
             Data.Type = ExportType.Export;
             JObject param = JObject.Parse(data.Param1);
-            List<ExportFileModel> files = new List<ExportFileModel>();
             // A JSON null "files" value deserializes to null and would throw in the loop below.
-            files = JsonConvert.DeserializeObject<List<ExportFileModel>>(param["files"].ToString());
+            List<ExportFileModel> files = JsonConvert.DeserializeObject<List<ExportFileModel>>(param["files"].ToString());
             // Files are appended to the existing list, not replacing it. Calling this twice on the
             // same model lists each file twice.
             foreach (ExportFileModel file in files)
