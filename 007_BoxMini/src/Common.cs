@@ -1781,7 +1781,6 @@ namespace BoxMini
         public static string RequestHttp(string url)
         {
             string result = "";
-            HttpStatusCode code = new HttpStatusCode();
 
             HttpWebRequest wr = (HttpWebRequest)WebRequest.Create(url);
             wr.Method = "GET";
@@ -1790,8 +1789,6 @@ namespace BoxMini
 
             using (var resp = (HttpWebResponse)wr.GetResponse())
             {
-                code = resp.StatusCode;
-
                 using (var sr = new StreamReader(resp.GetResponseStream()))
                 {
                     result = sr.ReadToEnd();
