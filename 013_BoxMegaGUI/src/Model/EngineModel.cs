@@ -1178,30 +1178,25 @@ namespace BoxMegaGUI.Model
 
         public bool Mega2GetPackageInfo(string ID, string PW)
         {
-            ResponseModel response = new ResponseModel();
-
             int portNum = 0;
             if (Connect.Port.Length > 0) portNum = int.Parse(Connect.Port);
-            response = Helper.Mega2GetPackageInfo(Connect.IP, portNum, ID, PW, Connect.GrpSessionID, Connect.Drive);
+            ResponseModel response = Helper.Mega2GetPackageInfo(Connect.IP, portNum, ID, PW, Connect.GrpSessionID, Connect.Drive);
             
             return response.Result;
         }
 
         public bool Mega2UpdatePackageFile(string ID, string PWD)
         {
-            ResponseModel response = new ResponseModel();
-
             int portNum = 0;
             if (Connect.Port.Length > 0) portNum = int.Parse(Connect.Port);
-            response = Helper.Mega2UpdatePackageFile(Connect.IP, portNum, ID, PWD, Connect.GrpSessionID, Connect.Drive);
+            ResponseModel response = Helper.Mega2UpdatePackageFile(Connect.IP, portNum, ID, PWD, Connect.GrpSessionID, Connect.Drive);
 
             return response.Result;
         }
 
         public bool Mega2PackageCopy()
         {
-            ResponseModel response = new ResponseModel();
-            response = Helper.Mega2PackageCopy();
+            ResponseModel response = Helper.Mega2PackageCopy();
             return response.Result;
         }
 
