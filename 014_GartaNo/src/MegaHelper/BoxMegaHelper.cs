@@ -696,8 +696,7 @@ namespace MegaHelper
 
         public ResponseModel isCompleted_RegisterAdmin(string pw)
         {
-            ResponseModel response = new ResponseModel();
-            response = isCompleted_RegisterAdmin_From(pw);
+            ResponseModel response = isCompleted_RegisterAdmin_From(pw);
 
             if (response.ExitCode == 0)
             {
