@@ -61,7 +61,7 @@ namespace Box
         {
             try
             {
-                String webPolicy = GrpClient.BridgeWrapper.GetServerConfiguratonEx(Common.Instance.WebPolicy.GrpServerIP, (uint)Common.Instance.WebPolicy.GrpServerPort);
+                String webPolicy = GrpClient.BridgeWrapper.GetServerConfiguratonEx(Common.Instance.WebPolicy.GrpServerIP, Common.Instance.WebPolicy.GrpServerPort);
 
                 CyraVan.Debug($"Server configuration : {webPolicy}");
 
@@ -177,7 +177,7 @@ namespace Box
                 bResult = GrpClient.BridgeWrapper.AddNamedFolder
                 (    
                     Common.Instance.WebPolicy.GrpServerIP,
-                    (uint)Common.Instance.WebPolicy.GrpServerPort,
+                    Common.Instance.WebPolicy.GrpServerPort,
                     driver.Path,
                     driver.Label,
                     Common.Instance.LoginID,
@@ -305,7 +305,7 @@ namespace Box
                 bool bResult = GrpClient.BridgeWrapper.Mount
                 (
                         Common.Instance.WebPolicy.GrpServerIP,
-                        (uint)Common.Instance.WebPolicy.GrpServerPort,
+                        Common.Instance.WebPolicy.GrpServerPort,
                         driver.Path,
                         Common.Instance.LoginID,
                         Common.Instance.WebPolicy.MD5Password,
@@ -446,7 +446,7 @@ namespace Box
         /// <param name="index">idx 숫자</param>
         /// <returns></returns>
         public string GetOpenedDocumentFileName(uint index)
-        {   return GrpClient.BridgeWrapper.GetOpenedDocumentFileName((uint)index);   }
+        {   return GrpClient.BridgeWrapper.GetOpenedDocumentFileName(index);   }
 
         /// <summary>
         /// 서버에서 오픈 여부를 체크하고, 오픈 중이지 확인하고 있으면 CANCALE에서 체크하도록
@@ -516,7 +516,7 @@ namespace Box
         /// <returns>성공 여부</returns>
         public bool RemoveTrashFolder(int parentid, int idx, int max, String file, String target)
         {
-            return GrpClient.BridgeWrapper.RemoveTrashFile(Common.Instance.WebPolicy.GrpServerIP, (int)Common.Instance.WebPolicy.GrpServerPort,
+            return GrpClient.BridgeWrapper.RemoveTrashFile(Common.Instance.WebPolicy.GrpServerIP, Common.Instance.WebPolicy.GrpServerPort,
                 parentid, idx, max, file, target);
         }
 
@@ -552,7 +552,7 @@ namespace Box
         {
             // Idx and Max go to the bridge as strings, and the sender is always the current
             // LoginID.
-            return GrpClient.BridgeWrapper.SendFileToPrivateFolder(Common.Instance.WebPolicy.GrpServerIP, (int)Common.Instance.WebPolicy.GrpServerPort,Common.Instance.LoginID, RecvUser, Target, Idx.ToString(), Max.ToString());
+            return GrpClient.BridgeWrapper.SendFileToPrivateFolder(Common.Instance.WebPolicy.GrpServerIP, Common.Instance.WebPolicy.GrpServerPort,Common.Instance.LoginID, RecvUser, Target, Idx.ToString(), Max.ToString());
         }
 
         // Bridge에서 처리하도록 변경. 0 - 사용 가능, 1-생성금지, 2-SL파일 만 조회 (본사는 모두 0)
