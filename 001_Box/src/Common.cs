@@ -539,7 +539,7 @@ namespace Box
             // array.
             int begin = 2;
             if (!(string.IsNullOrEmpty(Instance.WebPolicy.Beginletter)))
-                begin = ((int)Instance.WebPolicy.Beginletter[0]) - (int)'A';
+                begin = Instance.WebPolicy.Beginletter[0] - 'A';
 
             string driveletter = "";
             // Returns the first free slot at or after begin and marks it taken; returns "" when
@@ -610,7 +610,7 @@ namespace Box
 
             int begin = 2;
             if (!(string.IsNullOrEmpty(Instance.WebPolicy.Beginletter)))
-                begin = ((int)Instance.WebPolicy.Beginletter[0]) - (int)'A';
+                begin = Instance.WebPolicy.Beginletter[0] - 'A';
 
             for (int i = begin; i < 26; ++i) {
                 if (letters[i] == 0) {
@@ -1234,7 +1234,7 @@ namespace Box
                         nTotalFreeSize = Instance.BridgeWrapperController.GetVolumeFreeSize(info.Letter);
                         // Percent of the volume in use: 100 total and 40 free give 60. A zero
                         // total gives NaN rather than throwing.
-                        info.Used = (double)(nTotalSize - nTotalFreeSize) / (double)nTotalSize * 100;
+                        info.Used = (double)(nTotalSize - nTotalFreeSize) / nTotalSize * 100;
                         info.UsedSize = Instance.GetFileSize(nTotalSize - nTotalFreeSize) + "/" + Instance.GetFileSize(nTotalSize);
                         GartaNo.Util.CyraVan.Debug("########## 용량 계산 UsedSize [" + info.UsedSize + "] 마운트 드라이브 [" + info.Letter + "]");
                         #endregion RESOLVER
