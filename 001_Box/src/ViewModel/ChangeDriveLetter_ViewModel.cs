@@ -145,7 +145,7 @@ namespace Box.ViewModel
                 // Index 2 is 'C', so A and B are never offered by default.
                 int Begin = 2;
                 if (!string.IsNullOrEmpty(Common.Instance.WebPolicy.Beginletter))
-                    Begin = (int)Common.Instance.WebPolicy.Beginletter[0] - 65;
+                    Begin = Common.Instance.WebPolicy.Beginletter[0] - 65;
 
                 for (Int32 i = Begin; i < 26; i++)
                 {
