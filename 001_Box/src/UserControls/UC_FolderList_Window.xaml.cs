@@ -465,7 +465,7 @@ namespace Box.UserControls
 
         private void Refresh_ListView()
         {
-            this.Dispatcher.BeginInvoke((Action)(() =>
+            this.Dispatcher.BeginInvoke(() =>
             {
                 try
                 {
@@ -476,7 +476,7 @@ namespace Box.UserControls
                 {
                     CyraVan.Exception(e.ToString());
                 }
-            }));
+            });
         }
 
         public void ShowLoading(FolderListViewModel.LoadAniType type, bool Show)
@@ -1447,25 +1447,25 @@ namespace Box.UserControls
                 if ((folder.Obj_type & 65536) == 65536 &&      // 대외공유 root 폴더
                     (folder.Obj_type & 1) == 1)
                 {
-                    if (!Common.Instance.ShowMessageBox("[" + folder.DisplayName + "]" + Application.Current.Resources["Disable_SharedFolders"] as string, Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OKCANCEL, $"", false)) return;
+                    if (!Common.Instance.ShowMessageBox("[" + folder.DisplayName + "]" + Application.Current.Resources["Disable_SharedFolders"], Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OKCANCEL, $"", false)) return;
                 }
                 else if ((folder.Obj_type & 128) == 128 &&// taskforce root 폴더
                 (folder.Obj_type & 16) == 16 &&
                 (folder.Obj_type & 8) == 8 &&
                 (folder.Obj_type & 1) == 1)
                 {
-                    if (!Common.Instance.ShowMessageBox("[" + folder.DisplayName + "]" + Application.Current.Resources["Delete_TaskforceFolder"] as string, Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OKCANCEL, $"", false)) return;
+                    if (!Common.Instance.ShowMessageBox("[" + folder.DisplayName + "]" + Application.Current.Resources["Delete_TaskforceFolder"], Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OKCANCEL, $"", false)) return;
                 }
                 else if ((folder.Obj_type & 2097152) == 2097152 &&
                     (folder.Obj_type & 1) == 1)
                 {
-                    if (!Common.Instance.ShowMessageBox("[" + folder.DisplayName + "]" + Application.Current.Resources["Delete_SecretFolder"] as string, Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OKCANCEL, $"", false)) return;
+                    if (!Common.Instance.ShowMessageBox("[" + folder.DisplayName + "]" + Application.Current.Resources["Delete_SecretFolder"], Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OKCANCEL, $"", false)) return;
                 }
                 else if ((folder.Obj_type & 1) == 1) // 개인 폴더 & 부서장 권한
                 {
                     if (folder.Linkdired)
                     {
-                        if (!Common.Instance.ShowMessageBox("[" + folder.DisplayName + "]" + Application.Current.Resources["Disable_SharedFolders"] as string, Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OKCANCEL, $"", false)) return;
+                        if (!Common.Instance.ShowMessageBox("[" + folder.DisplayName + "]" + Application.Current.Resources["Disable_SharedFolders"], Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OKCANCEL, $"", false)) return;
                     }
                 }
                 else
@@ -1484,7 +1484,7 @@ namespace Box.UserControls
                 {
                     if (0 < response.IndexOf("Same Name Folder"))
                     {
-                        string msgSNF = "[" + folder.DisplayName + "]" + Application.Current.Resources["unShare same name folder"] as string;
+                        string msgSNF = "[" + folder.DisplayName + "]" + Application.Current.Resources["unShare same name folder"];
                         Common.Instance.ShowMessageBox(msgSNF, Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OK, $"", false);
                         return; // 동일이름의 공유폴더가 존재할 경우에 대한 공유 폴더 삭제요청
                     }
@@ -1530,7 +1530,7 @@ namespace Box.UserControls
                 // SetInfo refills it.
                 if (folder.IsMounted)
                 {
-                    Common.Instance.ShowMessageBox("[" + folder.DisplayName + "]" + Application.Current.Resources["FolderShareMsg"] as string, Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OK, $"", false);
+                    Common.Instance.ShowMessageBox("[" + folder.DisplayName + "]" + Application.Current.Resources["FolderShareMsg"], Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OK, $"", false);
                     return;
                 }
                 ShareWin.Owner = Common.Main_Window;
@@ -1646,7 +1646,7 @@ namespace Box.UserControls
                     }
                 }
 
-                string msg = "[" + folder.DisplayName + "]" + Application.Current.Resources["connect"] as string;
+                string msg = "[" + folder.DisplayName + "]" + Application.Current.Resources["connect"];
                 if (!Common.Instance.ShowMessageBox(msg, Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OKCANCEL, $"", false))
                 {
                     DontClick = false;
