@@ -30,7 +30,7 @@ namespace ExternalExcuteBox
 
         private void Current_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            Exception exp = (Exception)e.Exception;
+            Exception exp = e.Exception;
             StringBuilder builder = new StringBuilder();
 
             builder.AppendLine("Current_DispatcherUnhandledException");

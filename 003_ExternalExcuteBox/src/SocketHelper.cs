@@ -190,7 +190,7 @@ namespace ExternalExcuteBox
                 {
                     // The 4-byte header is ASCII decimal text, e.g. "0012" means a 12-byte body.
                     // Non-numeric text or a value beyond short range ends the connection.
-                    packetLen = (int)(short.Parse(System.Text.Encoding.UTF8.GetString(recvMsg)));
+                    packetLen = short.Parse(System.Text.Encoding.UTF8.GetString(recvMsg));
                 }
                 catch (Exception)
                 {
