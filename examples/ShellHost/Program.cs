@@ -44,7 +44,7 @@ namespace ShellHost
                 rest.RemoveRange(run, 2);
 
             bool box = rest[0] == "box";
-            SharpContextMenu extension = box ? (SharpContextMenu)new BoxShellExtension.BoxShellExtension() : new FBTExt.FBTExt();
+            SharpContextMenu extension = box ? new BoxShellExtension.BoxShellExtension() : new FBTExt.FBTExt();
             extension.Initialize(rest[1], rest.Skip(2));
             ContextMenuStrip menu = extension.QueryContextMenu();
             for (int i = 0; i < menu.Items.Count; i++)
