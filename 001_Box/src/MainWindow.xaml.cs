@@ -125,8 +125,8 @@ namespace Box
             {
                 if (data != null)
                 {
-                    CIFSInfo.MountStatus status = data.Code == 1 ? CIFSInfo.MountStatus.STATUS_MOUNTED :
-                        data.Code == 100 ? CIFSInfo.MountStatus.STATUS_UNMOUNTED : CIFSInfo.MountStatus.STATUS_ERROR;
+                    CIFSInfo.MountStatus status = data.Code == BridgeReportModel.BRIDGE_REPORT_MOUNT ? CIFSInfo.MountStatus.STATUS_MOUNTED :
+                        data.Code == BridgeReportModel.BRIDGE_REPORT_UNMOUNT ? CIFSInfo.MountStatus.STATUS_UNMOUNTED : CIFSInfo.MountStatus.STATUS_ERROR;
                     foreach (CIFSInfo info in Common.Instance.cifsInfos.Where(i => string.Equals(i.Letter, data.Param1, StringComparison.OrdinalIgnoreCase)))
                         info.Status = status;
                 }

@@ -14,8 +14,8 @@ namespace Box.Model
         /// <summary>
         /// These codes must match the values the storage driver sends to Report.
         /// </summary>
-        const int BRIDGE_REPORT_MOUNT = 1;
-        const int BRIDGE_REPORT_UNMOUNT = 100;
+        internal const int BRIDGE_REPORT_MOUNT = 1;
+        internal const int BRIDGE_REPORT_UNMOUNT = 100;
         const int BRIDGE_REPORT_LOCK = 2;
         const int BRIDGE_REPORT_UNREGISTERED_SESSION = 3;
         const int BRIDGE_REPORT_LOCK_WITH_INVALID_SESSION = 4;
