@@ -1902,36 +1902,35 @@ namespace Box.UserControls
                         // Local state is changed once the local unmount has run, and the drive
                         // letter goes back to the free pool. A failed server request is reported.
                         if (!res) Common.RunUI(delegate () { Common.Instance.ShowMessageBox(Application.Current.Resources["UnMount error"] as string, Application.Current.MainWindow, Message_ViewModel.ButtonType.TYPE_OK, $"", false); });
+
+                        Common.RunUI(delegate ()
                         {
-                            Common.RunUI(delegate ()
+                            try
                             {
-                                try
+                                info.Status = CIFSInfo.MountStatus.STATUS_UNMOUNTED;
+                                Common.Instance.cifsInfos.Remove(info);
+                                foreach (KeyValuePair<string, MountableFolder> item in Common.Instance.Dictionary_mountableFolders.Where(item => item.Value.Original_path == info.OriginalPath).ToList())
                                 {
-                                    info.Status = CIFSInfo.MountStatus.STATUS_UNMOUNTED;
-                                    Common.Instance.cifsInfos.Remove(info);
-                                    foreach (KeyValuePair<string, MountableFolder> item in Common.Instance.Dictionary_mountableFolders.Where(item => item.Value.Original_path == info.OriginalPath).ToList())
-                                    {
-                                        Common.Instance.Dictionary_mountableFolders[item.Key].IsMounted = false;
-                                    }
-
-                                    if (!string.IsNullOrEmpty(info.Letter)) Common.Instance.SetAvailableDriver(info.Letter);
-
-                                    DontClick = false;
-                                    ((MainWindow)Application.Current.MainWindow).MountFoldersSort();
-
-                                    // 레지스트리 등록
-                                    Common.Instance.RegConfig.SetRegistry_MountDriveInfo();
+                                    Common.Instance.Dictionary_mountableFolders[item.Key].IsMounted = false;
                                 }
-                                catch (Exception e)
+
+                                if (!string.IsNullOrEmpty(info.Letter)) Common.Instance.SetAvailableDriver(info.Letter);
+
+                                DontClick = false;
+                                ((MainWindow)Application.Current.MainWindow).MountFoldersSort();
+
+                                // 레지스트리 등록
+                                Common.Instance.RegConfig.SetRegistry_MountDriveInfo();
+                            }
+                            catch (Exception e)
+                            {
+                                CyraVan.Exception(e.ToString());
+                                Common.RunUI(delegate ()
                                 {
-                                    CyraVan.Exception(e.ToString());
-                                    Common.RunUI(delegate ()
-                                    {
-                                        ((MainWindow)Application.Current.MainWindow).StatusChange();
-                                    });
-                                }
-                            });
-                        }
+                                    ((MainWindow)Application.Current.MainWindow).StatusChange();
+                                });
+                            }
+                        });
                     }
                     catch (Exception e)
                     {
