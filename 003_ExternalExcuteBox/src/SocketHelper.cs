@@ -26,7 +26,6 @@ namespace ExternalExcuteBox
         public const int sPort = 10085;
 
         TcpClient mscClient;
-        NetworkStream stream;
 
         /// <summary>
         /// 로컬소켓서버통신

@@ -33,7 +33,6 @@ namespace BoxShellExtension
         /// </summary>
         public const int sPort = 10085;
         private TcpClient mscClient;
-        NetworkStream stream;
 
         [STAThread]
         public bool connectsoket()
