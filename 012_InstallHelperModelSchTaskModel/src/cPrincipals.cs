@@ -8,8 +8,8 @@ namespace InstallHelper.Model.SchTaskModel
     public string ID = "Author";
     public string LogonType = "InteractiveToken";
     /// <summary>
-    /// XmlSerializer writes the fields of this class as child elements, in the order they are
-    /// declared.
+    /// XmlSerializer writes ID as the id attribute and the other fields as child elements, in
+    /// the order they are declared.
     /// </summary>
     public string RunLevel = "HighestAvailable";
   }
