@@ -26,7 +26,6 @@ namespace ExternalExcuteBox
         public const int sPort = 10085;
 
         TcpClient mscClient;
-        NetworkStream stream;
 
         /// <summary>
         /// 로컬소켓서버통신
@@ -190,7 +189,7 @@ namespace ExternalExcuteBox
                 {
                     // The 4-byte header is ASCII decimal text, e.g. "0012" means a 12-byte body.
                     // Non-numeric text or a value beyond short range ends the connection.
-                    packetLen = (int)(short.Parse(System.Text.Encoding.UTF8.GetString(recvMsg)));
+                    packetLen = short.Parse(System.Text.Encoding.UTF8.GetString(recvMsg));
                 }
                 catch (Exception)
                 {
