@@ -48,9 +48,9 @@ internal unsafe partial class Module1
 
     internal static Client xak() { return bridge; }
 
-    internal static Client zjq() { return bridge; }
+    internal static Client OpenedDocuments() { return bridge; }
 
-    internal static Client rsw() { return bridge; }
+    internal static Client Logger() { return bridge; }
 
     /// <summary>
     /// The agent of a client type, while a drive of that type is mounted.
@@ -156,11 +156,11 @@ internal unsafe partial class Module1
         return true;
     }
 
-    internal static void rsy(Client h, sbyte* path) { logPath = S(path); }
+    internal static void SetLogPath(Client h, sbyte* path) { logPath = S(path); }
 
-    internal static sbyte* xcq(Client h) { return R(lastError); }
+    internal static sbyte* GetLastError(Client h) { return R(lastError); }
 
-    internal static void xat(Client h)
+    internal static void Release(Client h)
     {
         lock (watchers)
         {
@@ -170,12 +170,12 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void xgn(Client h) { xgm(h); }
+    internal static void Shutdown(Client h) { UnmountAll(h); }
 
     // Nothing runs in the background to put to sleep.
-    internal static void xbc(Client h) { }
+    internal static void StartSleepMode(Client h) { }
 
-    internal static void xbd(Client h, sbyte* fileName) { File.WriteAllText(S(fileName), lastError); }
+    internal static void ReleaseErrorReport(Client h, sbyte* fileName) { File.WriteAllText(S(fileName), lastError); }
 
     #endregion
 
@@ -200,38 +200,38 @@ internal unsafe partial class Module1
         return false;
     }
 
-    internal static sbyte* xby(Client h, sbyte letter)
+    internal static sbyte* GetServerConfiguration(Client h, sbyte letter)
     {
         string l = L(letter);
         return R(Use(st => st.Mounts.Exists(m => m.Letter == l) ? st.Policy.ToString() : null));
     }
 
-    internal static sbyte* xbz(Client h, sbyte* serverAddress, uint port)
+    internal static sbyte* GetServerConfigurationEx(Client h, sbyte* serverAddress, uint port)
     {
         return R(Reachable(S(serverAddress)) ? Use(st => st.Policy.ToString()) : null);
     }
 
-    internal static bool xcv(Client h, sbyte* serverAddress, uint port) { return Reachable(S(serverAddress)); }
+    internal static bool CheckConnectable(Client h, sbyte* serverAddress, uint port) { return Reachable(S(serverAddress)); }
 
-    internal static sbyte* xcw(Client h)
+    internal static sbyte* GetMacAddress(Client h)
     {
         NetworkInterface nic = NetworkInterface.GetAllNetworkInterfaces().FirstOrDefault(n => n.OperationalStatus == OperationalStatus.Up
             && n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.GetPhysicalAddress().GetAddressBytes().Length > 0);
         return R(nic == null ? "" : string.Join("-", nic.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("X2"))));
     }
 
-    internal static bool xga(Client h, sbyte* accessToken)
+    internal static bool SetSocialLogin(Client h, sbyte* accessToken)
     {
         socialToken = S(accessToken);
         return !string.IsNullOrEmpty(socialToken);
     }
 
-    internal static void xgb(Client h) { socialToken = null; }
+    internal static void ResetSocialLogin(Client h) { socialToken = null; }
 
-    internal static bool xfd(Client h) { return Use(st => st.Mounts.Exists(m => m.Pid == Pid)); }
+    internal static bool RegisterSession(Client h) { return Use(st => st.Mounts.Exists(m => m.Pid == Pid)); }
 
     // The session ends with the mounts; nothing else holds it.
-    internal static void xfe(Client h) { }
+    internal static void UnregisterSession(Client h) { }
 
     #endregion
 
@@ -323,55 +323,55 @@ internal unsafe partial class Module1
         });
     }
 
-    internal static bool xdw(Client h, sbyte* serverIP, uint serverPort, sbyte* path, sbyte* userID, sbyte* password, sbyte letter, sbyte* label, sbyte* trashFolder, sbyte* folderId, sbyte* trashId, sbyte* corporationId, long maxSize, sbyte* maxSizeBasePath, sbyte* clientVersion, bool @readonly, int mediaType, bool manualLockMode, bool isOrganizationDrive, bool isAdministratorOfOrganization, sbyte* organizationId)
+    internal static bool MountDriver(Client h, sbyte* serverIP, uint serverPort, sbyte* path, sbyte* userID, sbyte* password, sbyte letter, sbyte* label, sbyte* trashFolder, sbyte* folderId, sbyte* trashId, sbyte* corporationId, long maxSize, sbyte* maxSizeBasePath, sbyte* clientVersion, bool @readonly, int mediaType, bool manualLockMode, bool isOrganizationDrive, bool isAdministratorOfOrganization, sbyte* organizationId)
     {
         string server = S(path);
         Mount m = new Mount { Letter = L(letter), Label = S(label), ServerPath = server, Dir = ServerDir(server), User = S(userID), Type = 1, MaxSize = maxSize, ReadOnly = @readonly, Org = isOrganizationDrive, OrgAdmin = isAdministratorOfOrganization, OrgId = S(organizationId) };
         return Reachable(S(serverIP)) && AddMount(m);
     }
 
-    internal static bool xfz(Client h, sbyte* serverIP, uint serverPort, sbyte* userID, sbyte* password, sbyte* securityKey, sbyte letter, sbyte* label, sbyte* clientVersion)
+    internal static bool MountVaultDriver(Client h, sbyte* serverIP, uint serverPort, sbyte* userID, sbyte* password, sbyte* securityKey, sbyte letter, sbyte* label, sbyte* clientVersion)
     {
         string user = S(userID), server = "/vault/" + user;
         return Reachable(S(serverIP)) && AddMount(new Mount { Letter = L(letter), Label = S(label), ServerPath = server, Dir = ServerDir(server), User = user, Type = 1 });
     }
 
-    internal static bool xfr(Client h, sbyte letter, sbyte* label, int mediaType)
+    internal static bool WrapupDrivesMount(Client h, sbyte letter, sbyte* label, int mediaType)
     {
         return AddMount(new Mount { Letter = L(letter), Label = S(label), Type = 1, Wrapup = true });
     }
 
-    internal static bool xfs(Client h, sbyte* serverIP, uint serverPort, sbyte* path, sbyte* name, sbyte* userID, sbyte* password, sbyte* trashFolder, sbyte* folderId, sbyte* trashId, sbyte* corporationId, long maxSize, sbyte* maxSizeBasePath, sbyte* clientVersion, bool @readonly, bool manualLockMode, bool isOrganizationFolder, bool isAdministratorOfOrganization, sbyte* organizationId, uint folderKind)
+    internal static bool AddNamedFolder(Client h, sbyte* serverIP, uint serverPort, sbyte* path, sbyte* name, sbyte* userID, sbyte* password, sbyte* trashFolder, sbyte* folderId, sbyte* trashId, sbyte* corporationId, long maxSize, sbyte* maxSizeBasePath, sbyte* clientVersion, bool @readonly, bool manualLockMode, bool isOrganizationFolder, bool isAdministratorOfOrganization, sbyte* organizationId, uint folderKind)
     {
         string server = S(path);
         Mount m = new Mount { Name = S(name), Label = S(name), ServerPath = server, Dir = ServerDir(server), User = S(userID), Type = 1, Kind = (int)folderKind, MaxSize = maxSize, ReadOnly = @readonly, Org = isOrganizationFolder, OrgAdmin = isAdministratorOfOrganization, OrgId = S(organizationId) };
         return Reachable(S(serverIP)) && AddMount(m);
     }
 
-    internal static bool xft(Client h, sbyte* name)
+    internal static bool RemoveNamedFolder(Client h, sbyte* name)
     {
         string n = S(name);
         return RemoveMounts(m => n.Equals(m.Name, StringComparison.OrdinalIgnoreCase));
     }
 
-    internal static bool xgk(Client h, sbyte* mountPath, sbyte* securityKey, sbyte letter, sbyte* label, long maxSize)
+    internal static bool MountSecuredDriver(Client h, sbyte* mountPath, sbyte* securityKey, sbyte letter, sbyte* label, long maxSize)
     {
         return AddMount(new Mount { Letter = L(letter), Label = S(label), Dir = Path.GetFullPath(S(mountPath)), Type = 3, MaxSize = maxSize, Offline = true, User = Environment.UserName });
     }
 
     // The stand-in's server keeps no cloud drives.
-    internal static int xgc(Client h, sbyte* userId, sbyte* password, sbyte* clientVersion)
+    internal static int MountFilingDiskCloudDrives(Client h, sbyte* userId, sbyte* password, sbyte* clientVersion)
     {
         return 0;
     }
 
-    internal static bool xgl(Client h, sbyte letter)
+    internal static bool Unmount(Client h, sbyte letter)
     {
         string l = L(letter);
         return RemoveMounts(m => m.Letter == l);
     }
 
-    internal static void xgm(Client h) { RemoveMounts(m => m.Pid == Pid); }
+    internal static void UnmountAll(Client h) { RemoveMounts(m => m.Pid == Pid); }
 
     static Mount Drive(EngineState st, sbyte letter)
     {
@@ -379,16 +379,16 @@ internal unsafe partial class Module1
         return st.Mounts.Find(m => m.Letter == l);
     }
 
-    internal static bool xco(Client h, sbyte letter) { return Use(st => Drive(st, letter)?.Offline ?? false); }
+    internal static bool IsOffLineLocalDriver(Client h, sbyte letter) { return Use(st => Drive(st, letter)?.Offline ?? false); }
 
-    internal static sbyte* xbe(Client h, sbyte letter, bool unused) { return R(Use(st => Drive(st, letter)?.Id)); }
+    internal static sbyte* GetDeviceID(Client h, sbyte letter, bool unused) { return R(Use(st => Drive(st, letter)?.Id)); }
 
-    internal static sbyte* xcp(Client h, sbyte letter)
+    internal static sbyte* GetClientAddress(Client h, sbyte letter)
     {
         return R(Use(st => Drive(st, letter) == null ? "" : LocalAddresses().FirstOrDefault() ?? "127.0.0.1"));
     }
 
-    internal static long xcm(Client h, sbyte letter)
+    internal static long GetVolumeSize(Client h, sbyte letter)
     {
         Mount m = Use(st => Drive(st, letter));
         if (m == null)
@@ -396,7 +396,7 @@ internal unsafe partial class Module1
         return m.MaxSize > 0 ? m.MaxSize : new DriveInfo(Path.GetPathRoot(m.Dir ?? Path.GetFullPath(Root))).TotalSize;
     }
 
-    internal static long xcn(Client h, sbyte letter)
+    internal static long GetVolumeFreeSize(Client h, sbyte letter)
     {
         Mount m = Use(st => Drive(st, letter));
         if (m == null)
@@ -404,14 +404,14 @@ internal unsafe partial class Module1
         return m.MaxSize > 0 ? m.MaxSize - Used(m.Dir) : new DriveInfo(Path.GetPathRoot(m.Dir ?? Path.GetFullPath(Root))).AvailableFreeSpace;
     }
 
-    internal static sbyte* xfv(Client h, sbyte* name)
+    internal static sbyte* GetNamedFolderSizeInfo(Client h, sbyte* name)
     {
         string n = S(name);
         Mount m = Use(st => st.Mounts.Find(x => n.Equals(x.Name, StringComparison.OrdinalIgnoreCase)));
         return R(m == null ? Json(new { result = "false" }) : Json(new { result = "true", used_size = Used(m.Dir), max_size = m.MaxSize }));
     }
 
-    internal static sbyte* xfw(Client h, sbyte* localPath)
+    internal static sbyte* ConvertToServerPath(Client h, sbyte* localPath)
     {
         string path = S(localPath);
         return R(Use(st => { Mount m = Find(st, path, out string rel); return m == null ? "" : Server(m, rel); }));
@@ -422,11 +422,11 @@ internal unsafe partial class Module1
         return Use(st => { Mount m = Find(st, serverPath, out string rel); return m == null ? "" : Local(st, m, rel); });
     }
 
-    internal static sbyte* xfx(Client h, sbyte* serverPath) { return R(ToLocal(S(serverPath))); }
+    internal static sbyte* ConvertToLocalPath(Client h, sbyte* serverPath) { return R(ToLocal(S(serverPath))); }
 
     // getConvertServerToPath: the server path of a drive path, keeping a trailing separator
     // ("X:\a\" gives "/srv/a/"), as the Box extension measures folder depths on it.
-    internal static string bed(Client h, string path)
+    internal static string ConvertToServerPath(Client h, string path)
     {
         string server = Use(st => { Mount m = Find(st, path, out string rel); return m == null ? "" : Server(m, rel); });
         return server.Length > 0 && (path.EndsWith("\\") || path.EndsWith("/")) ? server.TrimEnd('/') + "/" : server;
@@ -491,18 +491,18 @@ internal unsafe partial class Module1
         });
     }
 
-    internal static sbyte* xde(Client h, sbyte* file) { return R(Lock(S(file), "lock", false)); }
-    internal static sbyte* xdc(Client h, sbyte* file) { return R(Lock(S(file), "lock", true)); }
-    internal static sbyte* xdd(Client h, sbyte* file) { return R(Lock(S(file), "rental", true)); }
-    internal static bool xdf(Client h, sbyte* file, bool forced) { return Unlock(S(file), forced); }
-    internal static sbyte* xdh(Client h, sbyte* file) { return R(IsLocked(S(file))); }
-    internal static string bcr(Client c, string file) { return Lock(file, "lock", false); }
-    internal static string bcs(Client c, string file) { return Lock(file, "lock", true); }
-    internal static string bcz(Client c, string file) { return Lock(file, "rental", true); }
-    internal static string bda(Client c, string file) { return IsLocked(file); }
-    internal static bool bdb(Client c, string file, bool forced) { return Unlock(file, forced); }
+    internal static sbyte* Lock(Client h, sbyte* file) { return R(Lock(S(file), "lock", false)); }
+    internal static sbyte* OpenWithLock(Client h, sbyte* file) { return R(Lock(S(file), "lock", true)); }
+    internal static sbyte* OpenWithRentalLock(Client h, sbyte* file) { return R(Lock(S(file), "rental", true)); }
+    internal static bool Unlock(Client h, sbyte* file, bool forced) { return Unlock(S(file), forced); }
+    internal static sbyte* IsLocked(Client h, sbyte* file) { return R(IsLocked(S(file))); }
+    internal static string Lock(Client c, string file) { return Lock(file, "lock", false); }
+    internal static string OpenWithLock(Client c, string file) { return Lock(file, "lock", true); }
+    internal static string OpenWithRentalLock(Client c, string file) { return Lock(file, "rental", true); }
+    internal static string IsLocked(Client c, string file) { return IsLocked(file); }
+    internal static bool Unlock(Client c, string file, bool forced) { return Unlock(file, forced); }
 
-    internal static bool xdg(Client h)
+    internal static bool UnlockAllFiles(Client h)
     {
         return Use(st =>
         {
@@ -516,7 +516,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Local paths of the files under path that are locked (and with instant access, when asked).
     /// </summary>
-    internal static sbyte* xbf(Client h, sbyte* path, bool includeInstantLock)
+    internal static sbyte* GetFirstLockFile(Client h, sbyte* path, bool includeInstantLock)
     {
         string root = S(path);
         List<string> found = Use(st =>
@@ -540,7 +540,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static sbyte* xbg(Client h)
+    internal static sbyte* GetNextLockFile(Client h)
     {
         lock (h)
             return R(h.Locks.Count > 0 ? h.Locks.Dequeue() : null);
@@ -568,24 +568,24 @@ internal unsafe partial class Module1
 
     static bool ResetInstant(string process, string file) { return OnFile(file, false, (st, m, rel, k) => k.Instant.Remove(process ?? "")); }
 
-    internal static sbyte* xdr(Client h, sbyte* file) { return R(SetAccess(S(file))); }
-    internal static bool xds(Client h, sbyte* file) { return ResetAccess(S(file)); }
-    internal static sbyte* xdt(Client h, sbyte* file) { return R(IsAccess(S(file))); }
-    internal static bool xdu(Client h, sbyte* process, sbyte* file, bool autoRelease, bool unused) { return SetInstant(S(process), S(file)); }
-    internal static bool xdv(Client h, sbyte* process, sbyte* file) { return ResetInstant(S(process), S(file)); }
-    internal static string bdy(Client c, string file) { return IsAccess(file); }
-    internal static string bdz(Client c, string file) { return SetAccess(file); }
-    internal static bool bea(Client c, string file) { return ResetAccess(file); }
-    internal static bool bdw(Client c, string process, string file, bool autoRelease) { return SetInstant(process, file); }
-    internal static bool bdx(Client c, string process, string file) { return ResetInstant(process, file); }
+    internal static sbyte* SetAccessFile(Client h, sbyte* file) { return R(SetAccess(S(file))); }
+    internal static bool ResetAccessFile(Client h, sbyte* file) { return ResetAccess(S(file)); }
+    internal static sbyte* IsAccessFile(Client h, sbyte* file) { return R(IsAccess(S(file))); }
+    internal static bool SetInstantAccessFile(Client h, sbyte* process, sbyte* file, bool autoRelease, bool unused) { return SetInstant(S(process), S(file)); }
+    internal static bool ResetInstantAccessFile(Client h, sbyte* process, sbyte* file) { return ResetInstant(S(process), S(file)); }
+    internal static string IsAccessFile(Client c, string file) { return IsAccess(file); }
+    internal static string SetAccessFile(Client c, string file) { return SetAccess(file); }
+    internal static bool ResetAccessFile(Client c, string file) { return ResetAccess(file); }
+    internal static bool SetInstantAccessFile(Client c, string process, string file, bool autoRelease) { return SetInstant(process, file); }
+    internal static bool ResetInstantAccessFile(Client c, string process, string file) { return ResetInstant(process, file); }
 
-    internal static bool xdm(Client h, sbyte* file, int level, sbyte* extra)
+    internal static bool SetSecureDoc(Client h, sbyte* file, int level, sbyte* extra)
     {
         string x = S(extra);
         return OnFile(S(file), false, (st, m, rel, k) => { k.SecureLevel = level; k.SecureExtra = x; return true; });
     }
 
-    internal static bool xdn(Client h, sbyte* file, int level, sbyte* extra)
+    internal static bool UpdateSecureDoc(Client h, sbyte* file, int level, sbyte* extra)
     {
         string x = S(extra);
         return OnFile(S(file), false, (st, m, rel, k) =>
@@ -598,23 +598,23 @@ internal unsafe partial class Module1
         });
     }
 
-    internal static bool xdo(Client h, sbyte* file)
+    internal static bool ReleaseSecureDoc(Client h, sbyte* file)
     {
         return OnFile(S(file), false, (st, m, rel, k) => { bool was = k.SecureLevel != 0; k.SecureLevel = 0; k.SecureExtra = null; k.SecureOpen = false; return was; });
     }
 
-    internal static sbyte* xdp(Client h, sbyte* file)
+    internal static sbyte* GetSecureDocInfo(Client h, sbyte* file)
     {
         return R(OnFile(S(file), Refused, (st, m, rel, k) => Json(new { result = "true", secure_doc = B(k.SecureLevel != 0), secure_level = k.SecureLevel, extra = k.SecureExtra ?? "" })));
     }
 
-    internal static bool xdi(Client h, sbyte* file, sbyte* password)
+    internal static bool StartSecureDocAccessMode(Client h, sbyte* file, sbyte* password)
     {
         // The stand-in keeps no document passwords: any secure document opens.
         return OnFile(S(file), false, (st, m, rel, k) => k.SecureOpen = k.SecureLevel != 0);
     }
 
-    internal static bool xdj(Client h, sbyte* file)
+    internal static bool FinishSecureDocAccessMode(Client h, sbyte* file)
     {
         return OnFile(S(file), false, (st, m, rel, k) => { bool was = k.SecureOpen; k.SecureOpen = false; return was; });
     }
@@ -642,12 +642,12 @@ internal unsafe partial class Module1
 
     static string IsCoauthor(string file) { return OnFile(file, Refused, (st, m, rel, k) => Coauthor(st, k)); }
 
-    internal static sbyte* xfb(Client h, sbyte* file) { return R(SetCoauthor(S(file))); }
-    internal static bool xfc(Client h, sbyte* file) { return ReleaseCoauthor(S(file)); }
-    internal static sbyte* xdq(Client h, sbyte* file) { return R(IsCoauthor(S(file))); }
-    internal static string bds(Client c, string file) { return SetCoauthor(file); }
-    internal static bool bdt(Client c, string file) { return ReleaseCoauthor(file); }
-    internal static string bdr(Client c, string file) { return IsCoauthor(file); }
+    internal static sbyte* SetCoauthorFile(Client h, sbyte* file) { return R(SetCoauthor(S(file))); }
+    internal static bool ReleaseCoauthorFile(Client h, sbyte* file) { return ReleaseCoauthor(S(file)); }
+    internal static sbyte* IsCoauthorFile(Client h, sbyte* file) { return R(IsCoauthor(S(file))); }
+    internal static string SetCoauthorFile(Client c, string file) { return SetCoauthor(file); }
+    internal static bool ReleaseCoauthorFile(Client c, string file) { return ReleaseCoauthor(file); }
+    internal static string IsCoauthorFile(Client c, string file) { return IsCoauthor(file); }
 
     #endregion
 
@@ -726,32 +726,32 @@ internal unsafe partial class Module1
         return review[1];
     }
 
-    internal static int xbn(Client h, sbyte* file, sbyte* comment) { string c = S(comment); return CreateRevision(S(file), c); }
-    internal static int xbo(Client h, sbyte* file) { return RevisionCount(S(file)); }
-    internal static long xbp(Client h, sbyte* file, int seq) { return RevisionSize(S(file), seq); }
-    internal static sbyte* xbq(Client h, sbyte* file, int seq) { return R(RevisionTime(S(file), seq)); }
-    internal static sbyte* xbr(Client h, sbyte* file, int seq) { return R(RevisionUser(S(file), seq)); }
-    internal static sbyte* xbs(Client h, sbyte* file, int seq) { return R(RevisionUserName(S(file), seq)); }
-    internal static sbyte* xbt(Client h, sbyte* file, int seq) { return R(RevisionComment(S(file), seq)); }
-    internal static bool xbu(Client h, sbyte* file, int seq, sbyte* comment) { string c = S(comment); return SetRevisionComment(S(file), seq, c); }
-    internal static bool xbv(Client h, sbyte* file, int seq) { return BackToRevision(S(file), seq); }
-    internal static sbyte* xbw(Client h, sbyte* file, int seq, long* reviewid) { return R(GetRevision(S(file), seq, reviewid)); }
+    internal static int CreateRevision(Client h, sbyte* file, sbyte* comment) { string c = S(comment); return CreateRevision(S(file), c); }
+    internal static int GetRevisionCount(Client h, sbyte* file) { return RevisionCount(S(file)); }
+    internal static long GetRevisionSize(Client h, sbyte* file, int seq) { return RevisionSize(S(file), seq); }
+    internal static sbyte* GetRevisionCreateTime(Client h, sbyte* file, int seq) { return R(RevisionTime(S(file), seq)); }
+    internal static sbyte* GetRevisionUserId(Client h, sbyte* file, int seq) { return R(RevisionUser(S(file), seq)); }
+    internal static sbyte* GetRevisionUserName(Client h, sbyte* file, int seq) { return R(RevisionUserName(S(file), seq)); }
+    internal static sbyte* GetRevisionComment(Client h, sbyte* file, int seq) { return R(RevisionComment(S(file), seq)); }
+    internal static bool SetRevisionComment(Client h, sbyte* file, int seq, sbyte* comment) { string c = S(comment); return SetRevisionComment(S(file), seq, c); }
+    internal static bool BackToRevision(Client h, sbyte* file, int seq) { return BackToRevision(S(file), seq); }
+    internal static sbyte* GetRevision(Client h, sbyte* file, int seq, long* reviewid) { return R(GetRevision(S(file), seq, reviewid)); }
 
-    internal static bool xbx(Client h, sbyte* file, int seq)
+    internal static bool CleansingRevision(Client h, sbyte* file, int seq)
     {
         return OnRevision(S(file), seq, false, (st, m, rel, k, r) => { File.Delete(r.Copy); k.Revisions.Remove(r); return true; });
     }
 
-    internal static int bdc(Client c, string file, string comment) { return CreateRevision(file, comment); }
-    internal static int bdd(Client c, string file) { return RevisionCount(file); }
-    internal static long bde(Client c, string file, int seq) { return RevisionSize(file, seq); }
-    internal static string bdf(Client c, string file, int seq) { return RevisionTime(file, seq); }
-    internal static string bdg(Client c, string file, int seq) { return RevisionUser(file, seq); }
-    internal static string bdh(Client c, string file, int seq) { return RevisionUserName(file, seq); }
-    internal static string bdi(Client c, string file, int seq) { return RevisionComment(file, seq); }
-    internal static bool bdj(Client c, string file, int seq, string comment) { return SetRevisionComment(file, seq, comment); }
-    internal static string bdk(Client c, string file, int seq, long* reviewid) { return GetRevision(file, seq, reviewid); }
-    internal static bool bdl(Client c, string file, int seq) { return BackToRevision(file, seq); }
+    internal static int CreateRevision(Client c, string file, string comment) { return CreateRevision(file, comment); }
+    internal static int GetRevisionCount(Client c, string file) { return RevisionCount(file); }
+    internal static long GetRevisionSize(Client c, string file, int seq) { return RevisionSize(file, seq); }
+    internal static string GetRevisionCreateTime(Client c, string file, int seq) { return RevisionTime(file, seq); }
+    internal static string GetRevisionUserId(Client c, string file, int seq) { return RevisionUser(file, seq); }
+    internal static string GetRevisionUserName(Client c, string file, int seq) { return RevisionUserName(file, seq); }
+    internal static string GetRevisionComment(Client c, string file, int seq) { return RevisionComment(file, seq); }
+    internal static bool SetRevisionComment(Client c, string file, int seq, string comment) { return SetRevisionComment(file, seq, comment); }
+    internal static string GetRevision(Client c, string file, int seq, long* reviewid) { return GetRevision(file, seq, reviewid); }
+    internal static bool BackToRevision(Client c, string file, int seq) { return BackToRevision(file, seq); }
 
     /// <summary>
     /// A review id given out by GetRevision is registered for the file under review.
@@ -783,11 +783,11 @@ internal unsafe partial class Module1
         });
     }
 
-    internal static sbyte* xfl(Client h, long reviewID, sbyte* file) { return R(RegisterReview(reviewID, S(file))); }
-    internal static bool xfm(Client h, sbyte* file) { string f = S(file); return ReleaseReviews(r => string.Equals(r.Value, f, StringComparison.OrdinalIgnoreCase)); }
-    internal static bool xfp(Client h, long reviewID) { return ReleaseReviews(r => r.Key == reviewID); }
-    internal static string bdu(Client c, string file, long reviewid) { return RegisterReview(reviewid, file); }
-    internal static string bdv(Client c, string file, long reviewid) { return Json(new { result = B(ReleaseReviews(r => r.Key == reviewid)) }); }
+    internal static sbyte* RegisterReviewDocument(Client h, long reviewID, sbyte* file) { return R(RegisterReview(reviewID, S(file))); }
+    internal static bool ReleaseReview(Client h, sbyte* file) { string f = S(file); return ReleaseReviews(r => string.Equals(r.Value, f, StringComparison.OrdinalIgnoreCase)); }
+    internal static bool EndReview(Client h, long reviewID) { return ReleaseReviews(r => r.Key == reviewID); }
+    internal static string RegisterReview(Client c, string file, long reviewid) { return RegisterReview(reviewid, file); }
+    internal static string ReleaseReview(Client c, string file, long reviewid) { return Json(new { result = B(ReleaseReviews(r => r.Key == reviewid)) }); }
 
     #endregion
 
@@ -811,13 +811,13 @@ internal unsafe partial class Module1
             return c.History.Count > 0 ? c.History.Dequeue() : null;
     }
 
-    internal static sbyte* xbh(Client h, sbyte* file) { return R(StartHistory(h, S(file), false)); }
-    internal static sbyte* xbi(Client h) { return R(NextHistory(h)); }
-    internal static sbyte* xbj(Client h, sbyte* file) { return R(StartHistory(h, S(file), true)); }
-    internal static sbyte* xbk(Client h) { return R(NextHistory(h)); }
-    internal static string bdo(Client c, string file) { return StartHistory(c, file, false); }
-    internal static string bdp(Client c, string file) { return StartHistory(c, file, true); }
-    internal static string bdq(Client c) { return NextHistory(c); }
+    internal static sbyte* GetFirstFileHistory(Client h, sbyte* file) { return R(StartHistory(h, S(file), false)); }
+    internal static sbyte* GetNextFileHistory(Client h) { return R(NextHistory(h)); }
+    internal static sbyte* GetFirstFileViewHistory(Client h, sbyte* file) { return R(StartHistory(h, S(file), true)); }
+    internal static sbyte* GetNextFileViewHistory(Client h) { return R(NextHistory(h)); }
+    internal static string GetFirstFileHistory(Client c, string file) { return StartHistory(c, file, false); }
+    internal static string GetFirstFileViewHistory(Client c, string file) { return StartHistory(c, file, true); }
+    internal static string GetNextHistory(Client c) { return NextHistory(c); }
 
     /// <summary>
     /// The latest change of each file in organization folders or in the others, newest first.
@@ -870,15 +870,15 @@ internal unsafe partial class Module1
         });
     }
 
-    internal static string bcv(Client c, string file) { return TagUserInfo(file); }
-    internal static bool bcw(Client c, string file, string tag) { return AddTag(file, tag); }
-    internal static bool bcx(Client c, string file, string tag) { return DeleteTag(file, tag); }
-    internal static sbyte* xca(Client h, sbyte* file) { return R(GetTags(S(file))); }
-    internal static bool xcb(Client h, sbyte* file, sbyte* tags) { string t = S(tags); return SetTags(S(file), t); }
-    internal static string bdm(Client c, string file) { return GetTags(file); }
-    internal static bool bdn(Client c, string file, string tags) { return SetTags(file, tags); }
+    internal static string GetTagUserInfo(Client c, string file) { return TagUserInfo(file); }
+    internal static bool SetTagUserInfo(Client c, string file, string tag) { return AddTag(file, tag); }
+    internal static bool DeleteTagUserInfo(Client c, string file, string tag) { return DeleteTag(file, tag); }
+    internal static sbyte* GetTags(Client h, sbyte* file) { return R(GetTags(S(file))); }
+    internal static bool SetTags(Client h, sbyte* file, sbyte* tags) { string t = S(tags); return SetTags(S(file), t); }
+    internal static string GetTags(Client c, string file) { return GetTags(file); }
+    internal static bool SetTags(Client c, string file, string tags) { return SetTags(file, tags); }
 
-    internal static bool xbm(Client h, sbyte* sourcePath, sbyte* destPath)
+    internal static bool CreateLink(Client h, sbyte* sourcePath, sbyte* destPath)
     {
         string source = S(sourcePath), dest = S(destPath);
         return Use(st =>
@@ -892,12 +892,12 @@ internal unsafe partial class Module1
     }
 
     // The driver has no cache to drop; Explorer is asked to show the folder again.
-    internal static void xcc(Client h, sbyte* path) { Report(1017, S(path)); }
+    internal static void FolderChangeNotify(Client h, sbyte* path) { Report(1017, S(path)); }
 
     /// <summary>
     /// The opened documents are the files locked for the users of this process's drives.
     /// </summary>
-    internal static void xcj(Client h)
+    internal static void SnapshotOpenedDocuments(Client h)
     {
         List<string> opened = Use(st =>
         {
@@ -914,14 +914,14 @@ internal unsafe partial class Module1
             h.Opened = opened;
     }
 
-    internal static uint xck(Client h) { return (uint)h.Opened.Count; }
+    internal static uint GetOpenedDocumentCount(Client h) { return (uint)h.Opened.Count; }
 
-    internal static sbyte* xcl(Client h, uint index) { return R(index < h.Opened.Count ? h.Opened[(int)index] : null); }
+    internal static sbyte* GetOpenedDocumentFileName(Client h, uint index) { return R(index < h.Opened.Count ? h.Opened[(int)index] : null); }
 
-    internal static sbyte* zkl(Client h, uint index) { return R(index < h.Opened.Count ? Path.GetFileName(h.Opened[(int)index]) : null); }
+    internal static sbyte* GetOpenedDocumentTitle(Client h, uint index) { return R(index < h.Opened.Count ? Path.GetFileName(h.Opened[(int)index]) : null); }
 
     // The stand-in opens no windows.
-    internal static HWND__* zkj(Client h, uint index) { return null; }
+    internal static HWND__* GetOpenedDocumentHwnd(Client h, uint index) { return null; }
 
     #endregion
 
@@ -1006,29 +1006,29 @@ internal unsafe partial class Module1
         });
     }
 
-    internal static bool xch(Client h, sbyte* drive, sbyte* destDrive, sbyte* command, sbyte* instanceId, sbyte* parameters, int flag)
+    internal static bool GeneralRequest(Client h, sbyte* drive, sbyte* destDrive, sbyte* command, sbyte* instanceId, sbyte* parameters, int flag)
     {
         string d = S(drive), dest = S(destDrive), cmd = S(command);
         return GeneralRequest(d, dest, cmd, S(parameters), flag);
     }
 
-    internal static bool beb(Client c, string drive, string destDrive, string command, string instanceId, string parameters, int flag)
+    internal static bool GeneralRequest(Client c, string drive, string destDrive, string command, string instanceId, string parameters, int flag)
     {
         return GeneralRequest(drive, destDrive, command, parameters, flag);
     }
 
-    internal static sbyte* xci(Client h, int language) { return R(lastError); }
+    internal static sbyte* GetGeneralRequestError(Client h, int language) { return R(lastError); }
 
     /// <summary>
     /// A takeout request waits on the server for approval.
     /// </summary>
-    internal static bool bec(Client c, string files, string command)
+    internal static bool RequestTakeoutDocuments(Client c, string files, string command)
     {
         Use(st => st.Takeouts.Add(new JObject { ["files"] = JObject.Parse(files), ["command"] = JObject.Parse(command), ["time"] = Now() }));
         return true;
     }
 
-    internal static bool xeg(Client h, sbyte* userID, sbyte* userPwd, sbyte* localIP, sbyte* type, sbyte* data)
+    internal static bool Mega2AddEvent(Client h, sbyte* userID, sbyte* userPwd, sbyte* localIP, sbyte* type, sbyte* data)
     {
         string user = S(userID), ip = S(localIP), t = S(type), d = S(data);
         Use(st => st.Events.Add(new JObject { ["user"] = user, ["address"] = ip, ["type"] = t, ["data"] = d, ["time"] = Now() }));
@@ -1064,7 +1064,7 @@ internal unsafe partial class Module1
 
     #region Organization folders
 
-    internal static string bcy(Client c, string loginID)
+    internal static string GetOrgFolderProhibition(Client c, string loginID)
     {
         return Use(st =>
         {

@@ -12,22 +12,22 @@ namespace GrpClient
     {
         public unsafe static void Release()
         {
-            Module1.xat(Module1.xak());
+            Module1.Release(Module1.xak());
         }
 
         public unsafe static void setLogPath(string path)
         {
-            Module1.rsy(Module1.rsw(), Module1.rza(path));
+            Module1.SetLogPath(Module1.Logger(), Module1.rza(path));
         }
 
         public unsafe static string GetDeviceID(sbyte driverLetter)
         {
-            return Module1.Utf8ToString(Module1.xbe(Module1.xak(), driverLetter, false));
+            return Module1.Utf8ToString(Module1.GetDeviceID(Module1.xak(), driverLetter, false));
         }
 
         public unsafe static string GetLastError()
         {
-            return Module1.Utf8ToString(Module1.xcq(Module1.xak()));
+            return Module1.Utf8ToString(Module1.GetLastError(Module1.xak()));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -38,7 +38,7 @@ namespace GrpClient
             sbyte* letter = Module1.rza(driverLetter);
             // The securityKey argument is never forwarded here, and maxSize is cast from ulong to
             // long, so values above long.MaxValue arrive negative.
-            return Module1.xdw(Module1.xak(), Module1.rza(serverIP), serverPort, Module1.rza(path), Module1.rza(userID), Module1.rza(password), *letter, Module1.rza(driverLabel), Module1.rza(trashFolder), Module1.rza(folderId), Module1.rza(trashId), Module1.rza(corporationId), (long)maxSize, Module1.rza(maxSizeBasePath), Module1.rza(clientVersion), @readonly, mediaType, manualLockMode, isOrganizationDrive, isAdministratorOfOrganization, Module1.rza(organizationId));
+            return Module1.MountDriver(Module1.xak(), Module1.rza(serverIP), serverPort, Module1.rza(path), Module1.rza(userID), Module1.rza(password), *letter, Module1.rza(driverLabel), Module1.rza(trashFolder), Module1.rza(folderId), Module1.rza(trashId), Module1.rza(corporationId), (long)maxSize, Module1.rza(maxSizeBasePath), Module1.rza(clientVersion), @readonly, mediaType, manualLockMode, isOrganizationDrive, isAdministratorOfOrganization, Module1.rza(organizationId));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -46,7 +46,7 @@ namespace GrpClient
         {
             // As in Mount, only the first byte of driverLetter reaches the engine.
             sbyte* letter = Module1.rza(driverLetter);
-            return Module1.xfz(Module1.xak(), Module1.rza(serverIP), serverPort, Module1.rza(userID), Module1.rza(password), Module1.rza(securityKey), *letter, Module1.rza(driverLabel), Module1.rza(clientVersion));
+            return Module1.MountVaultDriver(Module1.xak(), Module1.rza(serverIP), serverPort, Module1.rza(userID), Module1.rza(password), Module1.rza(securityKey), *letter, Module1.rza(driverLabel), Module1.rza(clientVersion));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -54,7 +54,7 @@ namespace GrpClient
         {
             // The unsigned mediaType is cast to int, so values above int.MaxValue arrive negative.
             sbyte* letter = Module1.rza(driveLetter);
-            return Module1.xfr(Module1.xak(), *letter, Module1.rza(driveLabel), (int)mediaType);
+            return Module1.WrapupDrivesMount(Module1.xak(), *letter, Module1.rza(driveLabel), (int)mediaType);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -62,45 +62,45 @@ namespace GrpClient
         {
             // maxSize is cast from ulong to long, so values above long.MaxValue arrive negative;
             // folderKind passes through unsigned.
-            return Module1.xfs(Module1.xak(), Module1.rza(serverIP), serverPort, Module1.rza(path), Module1.rza(name), Module1.rza(userID), Module1.rza(password), Module1.rza(trashFolder), Module1.rza(folderId), Module1.rza(trashId), Module1.rza(corporationId), (long)maxSize, Module1.rza(maxSizeBasePath), Module1.rza(clientVersion), @readonly, manualLockMode, isOrganizationFolder, isAdministratorOfOrganization, Module1.rza(organizationId), folderKind);
+            return Module1.AddNamedFolder(Module1.xak(), Module1.rza(serverIP), serverPort, Module1.rza(path), Module1.rza(name), Module1.rza(userID), Module1.rza(password), Module1.rza(trashFolder), Module1.rza(folderId), Module1.rza(trashId), Module1.rza(corporationId), (long)maxSize, Module1.rza(maxSizeBasePath), Module1.rza(clientVersion), @readonly, manualLockMode, isOrganizationFolder, isAdministratorOfOrganization, Module1.rza(organizationId), folderKind);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool RemoveNamedFolder(string folderName)
         {
-            return Module1.xft(Module1.xak(), Module1.rza(folderName));
+            return Module1.RemoveNamedFolder(Module1.xak(), Module1.rza(folderName));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool EndReview(long reviewID)
         {
-            return Module1.xfp(Module1.xak(), reviewID);
+            return Module1.EndReview(Module1.xak(), reviewID);
         }
 
         public unsafe static string RegisterReviewDocumnet(long reviewID, string review_file)
         {
-            return Module1.Utf8ToString(Module1.xfl(Module1.xak(), reviewID, Module1.rza(review_file)));
+            return Module1.Utf8ToString(Module1.RegisterReviewDocument(Module1.xak(), reviewID, Module1.rza(review_file)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool ReleaseReview(string review_file_server_path)
         {
-            return Module1.xfm(Module1.xak(), Module1.rza(review_file_server_path));
+            return Module1.ReleaseReview(Module1.xak(), Module1.rza(review_file_server_path));
         }
 
         public unsafe static string GetNamedFolderSizeInfo(string name)
         {
-            return Module1.Utf8ToString(Module1.xfv(Module1.xak(), Module1.rza(name)));
+            return Module1.Utf8ToString(Module1.GetNamedFolderSizeInfo(Module1.xak(), Module1.rza(name)));
         }
 
         public unsafe static string ConvertToServerPath(string localPath)
         {
-            return Module1.Utf8ToString(Module1.xfw(Module1.xak(), Module1.rza(localPath)));
+            return Module1.Utf8ToString(Module1.ConvertToServerPath(Module1.xak(), Module1.rza(localPath)));
         }
 
         public unsafe static string ConvertToLocalPath(string serverPath)
         {
-            return Module1.Utf8ToString(Module1.xfx(Module1.xak(), Module1.rza(serverPath)));
+            return Module1.Utf8ToString(Module1.ConvertToLocalPath(Module1.xak(), Module1.rza(serverPath)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -109,133 +109,133 @@ namespace GrpClient
             // Only the first byte of driverLetter is passed; maxSize is already signed and goes
             // through unchanged.
             sbyte* letter = Module1.rza(driverLetter);
-            return Module1.xgk(Module1.xak(), Module1.rza(mountPath), Module1.rza(securityKey), *letter, Module1.rza(driverLabel), maxSize);
+            return Module1.MountSecuredDriver(Module1.xak(), Module1.rza(mountPath), Module1.rza(securityKey), *letter, Module1.rza(driverLabel), maxSize);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool SetSocialLogin(string accessToken)
         {
-            return Module1.xga(Module1.xak(), Module1.rza(accessToken));
+            return Module1.SetSocialLogin(Module1.xak(), Module1.rza(accessToken));
         }
 
         public unsafe static void ResetSocialLogin()
         {
-            Module1.xgb(Module1.xak());
+            Module1.ResetSocialLogin(Module1.xak());
         }
 
         public unsafe static int MountFilingDiskCloudDrives(string userId, string password, string clientVersion)
         {
-            return Module1.xgc(Module1.xak(), Module1.rza(userId), Module1.rza(password), Module1.rza(clientVersion));
+            return Module1.MountFilingDiskCloudDrives(Module1.xak(), Module1.rza(userId), Module1.rza(password), Module1.rza(clientVersion));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool RegisterSession()
         {
-            return Module1.xfd(Module1.xak());
+            return Module1.RegisterSession(Module1.xak());
         }
 
         public unsafe static void UnregisterSession()
         {
-            Module1.xfe(Module1.xak());
+            Module1.UnregisterSession(Module1.xak());
         }
 
         public unsafe static string Lock(string file)
         {
-            return Module1.Utf8ToString(Module1.xde(Module1.xak(), Module1.rza(file)));
+            return Module1.Utf8ToString(Module1.Lock(Module1.xak(), Module1.rza(file)));
         }
 
         public unsafe static string OpenWithLock(string file)
         {
-            return Module1.Utf8ToString(Module1.xdc(Module1.xak(), Module1.rza(file)));
+            return Module1.Utf8ToString(Module1.OpenWithLock(Module1.xak(), Module1.rza(file)));
         }
 
         public unsafe static string OpenWithRentalLock(string file)
         {
-            return Module1.Utf8ToString(Module1.xdd(Module1.xak(), Module1.rza(file)));
+            return Module1.Utf8ToString(Module1.OpenWithRentalLock(Module1.xak(), Module1.rza(file)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool Unlock(string file, [MarshalAs(UnmanagedType.U1)] bool forcedUnlock)
         {
-            return Module1.xdf(Module1.xak(), Module1.rza(file), forcedUnlock);
+            return Module1.Unlock(Module1.xak(), Module1.rza(file), forcedUnlock);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool UnlockAllFiles()
         {
-            return Module1.xdg(Module1.xak());
+            return Module1.UnlockAllFiles(Module1.xak());
         }
 
         public unsafe static string IsLocked(string file)
         {
-            return Module1.Utf8ToString(Module1.xdh(Module1.xak(), Module1.rza(file)));
+            return Module1.Utf8ToString(Module1.IsLocked(Module1.xak(), Module1.rza(file)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool StartSecureDocAccessMode(string file, string password)
         {
-            return Module1.xdi(Module1.xak(), Module1.rza(file), Module1.rza(password));
+            return Module1.StartSecureDocAccessMode(Module1.xak(), Module1.rza(file), Module1.rza(password));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool FinishSecureDocAccessMode(string file)
         {
-            return Module1.xdj(Module1.xak(), Module1.rza(file));
+            return Module1.FinishSecureDocAccessMode(Module1.xak(), Module1.rza(file));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool SetSecureDoc(string file, int secureLevel, string extra)
         {
-            return Module1.xdm(Module1.xak(), Module1.rza(file), secureLevel, Module1.rza(extra));
+            return Module1.SetSecureDoc(Module1.xak(), Module1.rza(file), secureLevel, Module1.rza(extra));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool UpdateSecureDoc(string file, int secureLevel, string extra)
         {
-            return Module1.xdn(Module1.xak(), Module1.rza(file), secureLevel, Module1.rza(extra));
+            return Module1.UpdateSecureDoc(Module1.xak(), Module1.rza(file), secureLevel, Module1.rza(extra));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool ReleaseSecureDoc(string file)
         {
-            return Module1.xdo(Module1.xak(), Module1.rza(file));
+            return Module1.ReleaseSecureDoc(Module1.xak(), Module1.rza(file));
         }
 
         public unsafe static string GetSecureDocInfo(string file)
         {
-            return Module1.Utf8ToString(Module1.xdp(Module1.xak(), Module1.rza(file)));
+            return Module1.Utf8ToString(Module1.GetSecureDocInfo(Module1.xak(), Module1.rza(file)));
         }
 
         public unsafe static string SetCoauthorFile(string file)
         {
-            return Module1.Utf8ToString(Module1.xfb(Module1.xak(), Module1.rza(file)));
+            return Module1.Utf8ToString(Module1.SetCoauthorFile(Module1.xak(), Module1.rza(file)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool ReleaseCoauthorFile(string file)
         {
-            return Module1.xfc(Module1.xak(), Module1.rza(file));
+            return Module1.ReleaseCoauthorFile(Module1.xak(), Module1.rza(file));
         }
 
         public unsafe static string IsCoauthorFile(string file)
         {
-            return Module1.Utf8ToString(Module1.xdq(Module1.xak(), Module1.rza(file)));
+            return Module1.Utf8ToString(Module1.IsCoauthorFile(Module1.xak(), Module1.rza(file)));
         }
 
         public unsafe static string SetAccessFile(string file)
         {
-            return Module1.Utf8ToString(Module1.xdr(Module1.xak(), Module1.rza(file)));
+            return Module1.Utf8ToString(Module1.SetAccessFile(Module1.xak(), Module1.rza(file)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool ResetAccessFile(string file)
         {
-            return Module1.xds(Module1.xak(), Module1.rza(file));
+            return Module1.ResetAccessFile(Module1.xak(), Module1.rza(file));
         }
 
         public unsafe static string IsAccessFile(string file)
         {
-            return Module1.Utf8ToString(Module1.xdt(Module1.xak(), Module1.rza(file)));
+            return Module1.Utf8ToString(Module1.IsAccessFile(Module1.xak(), Module1.rza(file)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -243,13 +243,13 @@ namespace GrpClient
         {
             // The trailing false is fixed by this wrapper, so callers cannot set that engine
             // option.
-            return Module1.xdu(Module1.xak(), Module1.rza(processName), Module1.rza(file), autoRelease, false);
+            return Module1.SetInstantAccessFile(Module1.xak(), Module1.rza(processName), Module1.rza(file), autoRelease, false);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool ResetInstantAccessFile(string processName, string file)
         {
-            return Module1.xdv(Module1.xak(), Module1.rza(processName), Module1.rza(file));
+            return Module1.ResetInstantAccessFile(Module1.xak(), Module1.rza(processName), Module1.rza(file));
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace GrpClient
         /// </summary>
         public unsafe static string GetFirstLockFile(string path, [MarshalAs(UnmanagedType.U1)] bool includeInstantLock)
         {
-            return Module1.Utf8ToString(Module1.xbf(Module1.xak(), Module1.rza(path), includeInstantLock));
+            return Module1.Utf8ToString(Module1.GetFirstLockFile(Module1.xak(), Module1.rza(path), includeInstantLock));
         }
 
         /// <summary>
@@ -268,7 +268,7 @@ namespace GrpClient
         /// </summary>
         public unsafe static string GetNextLockFile()
         {
-            return Module1.Utf8ToString(Module1.xbg(Module1.xak()));
+            return Module1.Utf8ToString(Module1.GetNextLockFile(Module1.xak()));
         }
 
         /// <summary>
@@ -277,12 +277,12 @@ namespace GrpClient
         /// </summary>
         public unsafe static string GetFirstFileHistory(string file)
         {
-            return Module1.Utf8ToString(Module1.xbh(Module1.xak(), Module1.rza(file)));
+            return Module1.Utf8ToString(Module1.GetFirstFileHistory(Module1.xak(), Module1.rza(file)));
         }
 
         public unsafe static string GetNextFileHistory()
         {
-            return Module1.Utf8ToString(Module1.xbi(Module1.xak()));
+            return Module1.Utf8ToString(Module1.GetNextFileHistory(Module1.xak()));
         }
 
         /// <summary>
@@ -291,65 +291,65 @@ namespace GrpClient
         /// </summary>
         public unsafe static string GetFirstFileViewHistory(string file)
         {
-            return Module1.Utf8ToString(Module1.xbj(Module1.xak(), Module1.rza(file)));
+            return Module1.Utf8ToString(Module1.GetFirstFileViewHistory(Module1.xak(), Module1.rza(file)));
         }
 
         public unsafe static string GetNextFileViewHistory()
         {
-            return Module1.Utf8ToString(Module1.xbk(Module1.xak()));
+            return Module1.Utf8ToString(Module1.GetNextFileViewHistory(Module1.xak()));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool CreateLink(string sourcePath, string destPath)
         {
-            return Module1.xbm(Module1.xak(), Module1.rza(sourcePath), Module1.rza(destPath));
+            return Module1.CreateLink(Module1.xak(), Module1.rza(sourcePath), Module1.rza(destPath));
         }
 
         public unsafe static int CreateRevision(string file, string comment)
         {
-            return Module1.xbn(Module1.xak(), Module1.rza(file), Module1.rza(comment));
+            return Module1.CreateRevision(Module1.xak(), Module1.rza(file), Module1.rza(comment));
         }
 
         public unsafe static int GetRevisionCount(string file)
         {
-            return Module1.xbo(Module1.xak(), Module1.rza(file));
+            return Module1.GetRevisionCount(Module1.xak(), Module1.rza(file));
         }
 
         public unsafe static long GetRevisionSize(string file, int seq)
         {
-            return Module1.xbp(Module1.xak(), Module1.rza(file), seq);
+            return Module1.GetRevisionSize(Module1.xak(), Module1.rza(file), seq);
         }
 
         public unsafe static string GetRevisionCreateTime(string file, int seq)
         {
-            return Module1.Utf8ToString(Module1.xbq(Module1.xak(), Module1.rza(file), seq));
+            return Module1.Utf8ToString(Module1.GetRevisionCreateTime(Module1.xak(), Module1.rza(file), seq));
         }
 
         public unsafe static string GetRevisionUserId(string file, int seq)
         {
-            return Module1.Utf8ToString(Module1.xbr(Module1.xak(), Module1.rza(file), seq));
+            return Module1.Utf8ToString(Module1.GetRevisionUserId(Module1.xak(), Module1.rza(file), seq));
         }
 
         public unsafe static string GetRevisionUserName(string file, int seq)
         {
-            return Module1.Utf8ToString(Module1.xbs(Module1.xak(), Module1.rza(file), seq));
+            return Module1.Utf8ToString(Module1.GetRevisionUserName(Module1.xak(), Module1.rza(file), seq));
         }
 
         public unsafe static string GetRevisionComment(string file, int seq)
         {
-            return Module1.Utf8ToString(Module1.xbt(Module1.xak(), Module1.rza(file), seq));
+            return Module1.Utf8ToString(Module1.GetRevisionComment(Module1.xak(), Module1.rza(file), seq));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool SetRevisionComment(string file, int seq, string comment)
         {
-            return Module1.xbu(Module1.xak(), Module1.rza(file), seq, Module1.rza(comment));
+            return Module1.SetRevisionComment(Module1.xak(), Module1.rza(file), seq, Module1.rza(comment));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool BackToRevision(string file, int seq)
         {
-            return Module1.xbv(Module1.xak(), Module1.rza(file), seq);
+            return Module1.BackToRevision(Module1.xak(), Module1.rza(file), seq);
         }
 
         /// <summary>
@@ -358,52 +358,52 @@ namespace GrpClient
         /// </summary>
         public unsafe static string GetRevision(string file, int seq, long* reviewid)
         {
-            return Module1.Utf8ToString(Module1.xbw(Module1.xak(), Module1.rza(file), seq, reviewid));
+            return Module1.Utf8ToString(Module1.GetRevision(Module1.xak(), Module1.rza(file), seq, reviewid));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool CleansingRevision(string file, int seq)
         {
-            return Module1.xbx(Module1.xak(), Module1.rza(file), seq);
+            return Module1.CleansingRevision(Module1.xak(), Module1.rza(file), seq);
         }
 
         public unsafe static string GetServerConfiguration(string driveLetter)
         {
             // Only the first byte of driveLetter selects the drive.
             sbyte* letter = Module1.rza(driveLetter);
-            return Module1.Utf8ToString(Module1.xby(Module1.xak(), *letter));
+            return Module1.Utf8ToString(Module1.GetServerConfiguration(Module1.xak(), *letter));
         }
 
         public unsafe static string GetServerConfiguratonEx(string serverAddress, uint servicePort)
         {
-            return Module1.Utf8ToString(Module1.xbz(Module1.xak(), Module1.rza(serverAddress), servicePort));
+            return Module1.Utf8ToString(Module1.GetServerConfigurationEx(Module1.xak(), Module1.rza(serverAddress), servicePort));
         }
 
         public unsafe static string GetTags(string file)
         {
-            return Module1.Utf8ToString(Module1.xca(Module1.xak(), Module1.rza(file)));
+            return Module1.Utf8ToString(Module1.GetTags(Module1.xak(), Module1.rza(file)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool SetTags(string file, string tags)
         {
-            return Module1.xcb(Module1.xak(), Module1.rza(file), Module1.rza(tags));
+            return Module1.SetTags(Module1.xak(), Module1.rza(file), Module1.rza(tags));
         }
 
         public unsafe static void FolderChangeNotify(string path)
         {
-            Module1.xcc(Module1.xak(), Module1.rza(path));
+            Module1.FolderChangeNotify(Module1.xak(), Module1.rza(path));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool GeneralRequest(string driveLetter, string destDriveLetter, string command, string instanceId, string @params, int flag)
         {
-            return Module1.xch(Module1.xak(), Module1.rza(driveLetter), Module1.rza(destDriveLetter), Module1.rza(command), Module1.rza(instanceId), Module1.rza(@params), flag);
+            return Module1.GeneralRequest(Module1.xak(), Module1.rza(driveLetter), Module1.rza(destDriveLetter), Module1.rza(command), Module1.rza(instanceId), Module1.rza(@params), flag);
         }
 
         public unsafe static string GetGeneralRequestError(int language)
         {
-            return Module1.Utf8ToString(Module1.xci(Module1.xak(), language));
+            return Module1.Utf8ToString(Module1.GetGeneralRequestError(Module1.xak(), language));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -411,17 +411,17 @@ namespace GrpClient
         {
             // Only the first byte of driverLetter selects the drive to unmount.
             sbyte* letter = Module1.rza(driverLetter);
-            return Module1.xgl(Module1.xak(), *letter);
+            return Module1.Unmount(Module1.xak(), *letter);
         }
 
         public unsafe static void UnmountAll()
         {
-            Module1.xgm(Module1.xak());
+            Module1.UnmountAll(Module1.xak());
         }
 
         public unsafe static void Shutdown()
         {
-            Module1.xgn(Module1.xak());
+            Module1.Shutdown(Module1.xak());
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -429,14 +429,14 @@ namespace GrpClient
         {
             // Only the first byte of driverLetter is checked.
             sbyte* letter = Module1.rza(driverLetter);
-            return Module1.xco(Module1.xak(), *letter);
+            return Module1.IsOffLineLocalDriver(Module1.xak(), *letter);
         }
 
         public unsafe static string GetClientAddress(string driveLetter)
         {
             // Only the first byte of driveLetter is used.
             sbyte* letter = Module1.rza(driveLetter);
-            return Module1.Utf8ToString(Module1.xcp(Module1.xak(), *letter));
+            return Module1.Utf8ToString(Module1.GetClientAddress(Module1.xak(), *letter));
         }
 
         /// <summary>
@@ -445,71 +445,71 @@ namespace GrpClient
         /// </summary>
         public unsafe static void SnapshotOpenedDocuments()
         {
-            Module1.xcj(Module1.xak());
+            Module1.SnapshotOpenedDocuments(Module1.xak());
         }
 
         public unsafe static uint GetOpenedDocumentCount()
         {
-            return Module1.xck(Module1.xak());
+            return Module1.GetOpenedDocumentCount(Module1.xak());
         }
 
         public unsafe static string GetOpenedDocumentFileName(uint index)
         {
-            return Module1.Utf8ToString(Module1.xcl(Module1.xak(), index));
+            return Module1.Utf8ToString(Module1.GetOpenedDocumentFileName(Module1.xak(), index));
         }
 
         /// <summary>
-        /// Unlike its neighbours, this call goes through Module1.zjq() rather than Module1.xak(),
+        /// Unlike its neighbours, this call goes through Module1.OpenedDocuments() rather than Module1.xak(),
         /// so it reads from a different native object than the snapshot taken by
         /// SnapshotOpenedDocuments.
         /// </summary>
         public unsafe static string GetOpenedDocumentTitle(uint index)
         {
-            return Module1.Utf8ToString(Module1.zkl(Module1.zjq(), index));
+            return Module1.Utf8ToString(Module1.GetOpenedDocumentTitle(Module1.OpenedDocuments(), index));
         }
 
         /// <summary>
-        /// Returns a raw native window handle, uses Module1.zjq() like GetOpenedDocumentTitle, and
+        /// Returns a raw native window handle, uses Module1.OpenedDocuments() like GetOpenedDocumentTitle, and
         /// is not converted into a managed type.
         /// </summary>
         public unsafe static HWND__* GetOpenedDocumentHwnd(uint index)
         {
-            return Module1.zkj(Module1.zjq(), index);
+            return Module1.GetOpenedDocumentHwnd(Module1.OpenedDocuments(), index);
         }
 
         public unsafe static long GetVolumeSize(string driverLetter)
         {
             // Only the first byte of driverLetter selects the volume.
             sbyte* letter = Module1.rza(driverLetter);
-            return Module1.xcm(Module1.xak(), *letter);
+            return Module1.GetVolumeSize(Module1.xak(), *letter);
         }
 
         public unsafe static long GetVolumeFreeSize(string driverLetter)
         {
             // Only the first byte of driverLetter selects the volume.
             sbyte* letter = Module1.rza(driverLetter);
-            return Module1.xcn(Module1.xak(), *letter);
+            return Module1.GetVolumeFreeSize(Module1.xak(), *letter);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool CheckConnectable(string serverAddress, uint port)
         {
-            return Module1.xcv(Module1.xak(), Module1.rza(serverAddress), port);
+            return Module1.CheckConnectable(Module1.xak(), Module1.rza(serverAddress), port);
         }
 
         public unsafe static string GetMacAddress()
         {
-            return Module1.Utf8ToString(Module1.xcw(Module1.xak()));
+            return Module1.Utf8ToString(Module1.GetMacAddress(Module1.xak()));
         }
 
         public unsafe static void ReleseErrorReport(string fileName)
         {
-            Module1.xbd(Module1.xak(), Module1.rza(fileName));
+            Module1.ReleaseErrorReport(Module1.xak(), Module1.rza(fileName));
         }
 
         public unsafe static void StartSleepMode()
         {
-            Module1.xbc(Module1.xak());
+            Module1.StartSleepMode(Module1.xak());
         }
 
         /// <summary>
@@ -535,7 +535,7 @@ namespace GrpClient
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe static bool Mega2AddEvent(string userID, string userPwd, string LocalIP, string type, string data)
         {
-            return Module1.xeg(Module1.xak(), Module1.rza(userID), Module1.rza(userPwd), Module1.rza(LocalIP), Module1.rza(type), Module1.rza(data));
+            return Module1.Mega2AddEvent(Module1.xak(), Module1.rza(userID), Module1.rza(userPwd), Module1.rza(LocalIP), Module1.rza(type), Module1.rza(data));
         }
 
         /// <summary>

@@ -22,21 +22,21 @@ namespace GrpClient
             // The path goes through Module1.bee on the way in and the native result through
             // Module1.bef on the way out; every string-returning wrapper in this class follows the
             // same two conversions.
-            return Module1.bef(Module1.bcr(Module1.asu(clientType), Module1.bee(file)));
+            return Module1.bef(Module1.Lock(Module1.asu(clientType), Module1.bee(file)));
         }
 
         public static string IsAccessFile(int clientType, string file)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdy(Module1.asu(clientType), Module1.bee(file)));
+            return Module1.bef(Module1.IsAccessFile(Module1.asu(clientType), Module1.bee(file)));
         }
 
         public static string SetAccessFile(int clientType, string file)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdz(Module1.asu(clientType), Module1.bee(file)));
+            return Module1.bef(Module1.SetAccessFile(Module1.asu(clientType), Module1.bee(file)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -44,7 +44,7 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return false;
-            return Module1.bea(Module1.asu(clientType), Module1.bee(file));
+            return Module1.ResetAccessFile(Module1.asu(clientType), Module1.bee(file));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -52,7 +52,7 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return false;
-            return Module1.bdw(Module1.asu(clientType), Module1.bee(process), Module1.bee(file), autoRelease);
+            return Module1.SetInstantAccessFile(Module1.asu(clientType), Module1.bee(process), Module1.bee(file), autoRelease);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -60,28 +60,28 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return false;
-            return Module1.bdx(Module1.asu(clientType), Module1.bee(process), Module1.bee(file));
+            return Module1.ResetInstantAccessFile(Module1.asu(clientType), Module1.bee(process), Module1.bee(file));
         }
 
         public static string OpenWithLock(int clientType, string file)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bcs(Module1.asu(clientType), Module1.bee(file)));
+            return Module1.bef(Module1.OpenWithLock(Module1.asu(clientType), Module1.bee(file)));
         }
 
         public static string OpenWithRentalLock(int clientType, string file)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bcz(Module1.asu(clientType), Module1.bee(file)));
+            return Module1.bef(Module1.OpenWithRentalLock(Module1.asu(clientType), Module1.bee(file)));
         }
 
         public static string IsLocked(int clientType, string file)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bda(Module1.asu(clientType), Module1.bee(file)));
+            return Module1.bef(Module1.IsLocked(Module1.asu(clientType), Module1.bee(file)));
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return false;
-            return Module1.bdb(Module1.asu(clientType), Module1.bee(file), forceUnlock);
+            return Module1.Unlock(Module1.asu(clientType), Module1.bee(file), forceUnlock);
         }
 
         /// <summary>
@@ -104,14 +104,14 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return 0;
-            return Module1.bdc(Module1.asu(clientType), Module1.bee(file), Module1.bee(comment));
+            return Module1.CreateRevision(Module1.asu(clientType), Module1.bee(file), Module1.bee(comment));
         }
 
         public static int GetRevisionCount(int clientType, string file)
         {
             if (Module1.asu(clientType) == null)
                 return 0;
-            return Module1.bdd(Module1.asu(clientType), Module1.bee(file));
+            return Module1.GetRevisionCount(Module1.asu(clientType), Module1.bee(file));
         }
 
         /// <summary>
@@ -121,35 +121,35 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return 0;
-            return Module1.bde(Module1.asu(clientType), Module1.bee(file), seq);
+            return Module1.GetRevisionSize(Module1.asu(clientType), Module1.bee(file), seq);
         }
 
         public static string GetRevisionCreateTime(int clientType, string file, int seq)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdf(Module1.asu(clientType), Module1.bee(file), seq));
+            return Module1.bef(Module1.GetRevisionCreateTime(Module1.asu(clientType), Module1.bee(file), seq));
         }
 
         public static string GetRevisionUserId(int clientType, string file, int seq)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdg(Module1.asu(clientType), Module1.bee(file), seq));
+            return Module1.bef(Module1.GetRevisionUserId(Module1.asu(clientType), Module1.bee(file), seq));
         }
 
         public static string GetRevisionUserName(int clientType, string file, int seq)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdh(Module1.asu(clientType), Module1.bee(file), seq));
+            return Module1.bef(Module1.GetRevisionUserName(Module1.asu(clientType), Module1.bee(file), seq));
         }
 
         public static string GetRevisionComment(int clientType, string file, int seq)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdi(Module1.asu(clientType), Module1.bee(file), seq));
+            return Module1.bef(Module1.GetRevisionComment(Module1.asu(clientType), Module1.bee(file), seq));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -157,7 +157,7 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return false;
-            return Module1.bdj(Module1.asu(clientType), Module1.bee(file), seq, Module1.bee(comment));
+            return Module1.SetRevisionComment(Module1.asu(clientType), Module1.bee(file), seq, Module1.bee(comment));
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdk(Module1.asu(clientType), Module1.bee(file), seq, reviewid));
+            return Module1.bef(Module1.GetRevision(Module1.asu(clientType), Module1.bee(file), seq, reviewid));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -176,28 +176,28 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return false;
-            return Module1.bdl(Module1.asu(clientType), Module1.bee(file), seq);
+            return Module1.BackToRevision(Module1.asu(clientType), Module1.bee(file), seq);
         }
 
         public static string RegisterReview(int clientType, string file, long reviewid)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdu(Module1.asu(clientType), Module1.bee(file), reviewid));
+            return Module1.bef(Module1.RegisterReview(Module1.asu(clientType), Module1.bee(file), reviewid));
         }
 
         public static string ReleaseReview(int clientType, string file, long reviewid)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdv(Module1.asu(clientType), Module1.bee(file), reviewid));
+            return Module1.bef(Module1.ReleaseReview(Module1.asu(clientType), Module1.bee(file), reviewid));
         }
 
         public static string GetTagUserInfo(int clientType, string file)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bcv(Module1.asu(clientType), Module1.bee(file)));
+            return Module1.bef(Module1.GetTagUserInfo(Module1.asu(clientType), Module1.bee(file)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -205,7 +205,7 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return false;
-            return Module1.bcw(Module1.asu(clientType), Module1.bee(file), Module1.bee(tags));
+            return Module1.SetTagUserInfo(Module1.asu(clientType), Module1.bee(file), Module1.bee(tags));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -213,14 +213,14 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return false;
-            return Module1.bcx(Module1.asu(clientType), Module1.bee(file), Module1.bee(tags));
+            return Module1.DeleteTagUserInfo(Module1.asu(clientType), Module1.bee(file), Module1.bee(tags));
         }
 
         public static string GetOrgFolderProhibition(int clientType, string LoginID)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bcy(Module1.asu(clientType), Module1.bee(LoginID)));
+            return Module1.bef(Module1.GetOrgFolderProhibition(Module1.asu(clientType), Module1.bee(LoginID)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -228,7 +228,7 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return false;
-            return Module1.beb(Module1.asu(clientType), Module1.bee(driveLetter), Module1.bee(destDriveLetter), Module1.bee(command), Module1.bee(instanceId), Module1.bee(@params), flag);
+            return Module1.GeneralRequest(Module1.asu(clientType), Module1.bee(driveLetter), Module1.bee(destDriveLetter), Module1.bee(command), Module1.bee(instanceId), Module1.bee(@params), flag);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -250,7 +250,7 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdm(Module1.asu(clientType), Module1.bee(file)));
+            return Module1.bef(Module1.GetTags(Module1.asu(clientType), Module1.bee(file)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -258,7 +258,7 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return false;
-            return Module1.bdn(Module1.asu(clientType), Module1.bee(file), Module1.bee(tags));
+            return Module1.SetTags(Module1.asu(clientType), Module1.bee(file), Module1.bee(tags));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -266,21 +266,21 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return false;
-            return Module1.bec(Module1.asu(clientType), Module1.bee(files), Module1.bee(command));
+            return Module1.RequestTakeoutDocuments(Module1.asu(clientType), Module1.bee(files), Module1.bee(command));
         }
 
         public static string GetFirstFileHistory(int clientType, string file)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdo(Module1.asu(clientType), Module1.bee(file)));
+            return Module1.bef(Module1.GetFirstFileHistory(Module1.asu(clientType), Module1.bee(file)));
         }
 
         public static string GetFirstFileViewHistory(int clientType, string file)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdp(Module1.asu(clientType), Module1.bee(file)));
+            return Module1.bef(Module1.GetFirstFileViewHistory(Module1.asu(clientType), Module1.bee(file)));
         }
 
         /// <summary>
@@ -291,21 +291,21 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdq(Module1.asu(clientType)));
+            return Module1.bef(Module1.GetNextHistory(Module1.asu(clientType)));
         }
 
         public static string IsCoauthorFile(int clientType, string file)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bdr(Module1.asu(clientType), Module1.bee(file)));
+            return Module1.bef(Module1.IsCoauthorFile(Module1.asu(clientType), Module1.bee(file)));
         }
 
         public static string SetCoauthorFile(int clientType, string file)
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bds(Module1.asu(clientType), Module1.bee(file)));
+            return Module1.bef(Module1.SetCoauthorFile(Module1.asu(clientType), Module1.bee(file)));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -313,7 +313,7 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return false;
-            return Module1.bdt(Module1.asu(clientType), Module1.bee(file));
+            return Module1.ReleaseCoauthorFile(Module1.asu(clientType), Module1.bee(file));
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace GrpClient
         {
             if (Module1.asu(clientType) == null)
                 return null;
-            return Module1.bef(Module1.bed(Module1.asu(clientType), Module1.bee(path)));
+            return Module1.bef(Module1.ConvertToServerPath(Module1.asu(clientType), Module1.bee(path)));
         }
     }
 }
