@@ -289,7 +289,7 @@ internal partial class Module1
         return JsonConvert.SerializeObject(value);
     }
 
-    static string B(bool value)
+    static string TrueFalse(bool value)
     {
         return value ? "true" : "false";
     }

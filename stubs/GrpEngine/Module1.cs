@@ -114,7 +114,7 @@ internal unsafe partial class Module1
         return Utf8ToString(value);
     }
 
-    static string L(sbyte letter)
+    static string DriveLetter(sbyte letter)
     {
         consumed = true;
         return ((char)(byte)letter).ToString().ToUpper();
@@ -202,7 +202,7 @@ internal unsafe partial class Module1
 
     internal static sbyte* GetServerConfiguration(Client h, sbyte letter)
     {
-        string l = L(letter);
+        string l = DriveLetter(letter);
         return R(Use(st => st.Mounts.Exists(m => m.Letter == l) ? st.Policy.ToString() : null));
     }
 
@@ -326,19 +326,19 @@ internal unsafe partial class Module1
     internal static bool MountDriver(Client h, sbyte* serverIP, uint serverPort, sbyte* path, sbyte* userID, sbyte* password, sbyte letter, sbyte* label, sbyte* trashFolder, sbyte* folderId, sbyte* trashId, sbyte* corporationId, long maxSize, sbyte* maxSizeBasePath, sbyte* clientVersion, bool @readonly, int mediaType, bool manualLockMode, bool isOrganizationDrive, bool isAdministratorOfOrganization, sbyte* organizationId)
     {
         string server = S(path);
-        Mount m = new Mount { Letter = L(letter), Label = S(label), ServerPath = server, Dir = ServerDir(server), User = S(userID), Type = 1, MaxSize = maxSize, ReadOnly = @readonly, Org = isOrganizationDrive, OrgAdmin = isAdministratorOfOrganization, OrgId = S(organizationId) };
+        Mount m = new Mount { Letter = DriveLetter(letter), Label = S(label), ServerPath = server, Dir = ServerDir(server), User = S(userID), Type = 1, MaxSize = maxSize, ReadOnly = @readonly, Org = isOrganizationDrive, OrgAdmin = isAdministratorOfOrganization, OrgId = S(organizationId) };
         return Reachable(S(serverIP)) && AddMount(m);
     }
 
     internal static bool MountVaultDriver(Client h, sbyte* serverIP, uint serverPort, sbyte* userID, sbyte* password, sbyte* securityKey, sbyte letter, sbyte* label, sbyte* clientVersion)
     {
         string user = S(userID), server = "/vault/" + user;
-        return Reachable(S(serverIP)) && AddMount(new Mount { Letter = L(letter), Label = S(label), ServerPath = server, Dir = ServerDir(server), User = user, Type = 1 });
+        return Reachable(S(serverIP)) && AddMount(new Mount { Letter = DriveLetter(letter), Label = S(label), ServerPath = server, Dir = ServerDir(server), User = user, Type = 1 });
     }
 
     internal static bool WrapupDrivesMount(Client h, sbyte letter, sbyte* label, int mediaType)
     {
-        return AddMount(new Mount { Letter = L(letter), Label = S(label), Type = 1, Wrapup = true });
+        return AddMount(new Mount { Letter = DriveLetter(letter), Label = S(label), Type = 1, Wrapup = true });
     }
 
     internal static bool AddNamedFolder(Client h, sbyte* serverIP, uint serverPort, sbyte* path, sbyte* name, sbyte* userID, sbyte* password, sbyte* trashFolder, sbyte* folderId, sbyte* trashId, sbyte* corporationId, long maxSize, sbyte* maxSizeBasePath, sbyte* clientVersion, bool @readonly, bool manualLockMode, bool isOrganizationFolder, bool isAdministratorOfOrganization, sbyte* organizationId, uint folderKind)
@@ -356,7 +356,7 @@ internal unsafe partial class Module1
 
     internal static bool MountSecuredDriver(Client h, sbyte* mountPath, sbyte* securityKey, sbyte letter, sbyte* label, long maxSize)
     {
-        return AddMount(new Mount { Letter = L(letter), Label = S(label), Dir = Path.GetFullPath(S(mountPath)), Type = 3, MaxSize = maxSize, Offline = true, User = Environment.UserName });
+        return AddMount(new Mount { Letter = DriveLetter(letter), Label = S(label), Dir = Path.GetFullPath(S(mountPath)), Type = 3, MaxSize = maxSize, Offline = true, User = Environment.UserName });
     }
 
     // The stand-in's server keeps no cloud drives.
@@ -367,7 +367,7 @@ internal unsafe partial class Module1
 
     internal static bool Unmount(Client h, sbyte letter)
     {
-        string l = L(letter);
+        string l = DriveLetter(letter);
         return RemoveMounts(m => m.Letter == l);
     }
 
@@ -375,7 +375,7 @@ internal unsafe partial class Module1
 
     static Mount Drive(EngineState st, sbyte letter)
     {
-        string l = L(letter);
+        string l = DriveLetter(letter);
         return st.Mounts.Find(m => m.Letter == l);
     }
 
@@ -440,17 +440,17 @@ internal unsafe partial class Module1
     {
         return Json(new
         {
-            result = B(result),
-            locked = B(k.Owner != null),
+            result = TrueFalse(result),
+            locked = TrueFalse(k.Owner != null),
             type = k.LockType ?? "",
             owner = k.Owner == null ? "" : Who(st, k.Owner),
-            unlockable = B(k.Owner != null && k.Owner == m.User),
+            unlockable = TrueFalse(k.Owner != null && k.Owner == m.User),
             local_path = Local(st, m, rel),
-            access_file = B(k.Access || k.Instant.Count > 0),
-            coauthor_file = B(k.Coauthor != null),
-            secure_doc = B(k.SecureLevel != 0),
-            secure_doc_accessible = B(k.SecureLevel == 0 || k.SecureOpen),
-            secure_doc_access_mode = B(k.SecureOpen),
+            access_file = TrueFalse(k.Access || k.Instant.Count > 0),
+            coauthor_file = TrueFalse(k.Coauthor != null),
+            secure_doc = TrueFalse(k.SecureLevel != 0),
+            secure_doc_accessible = TrueFalse(k.SecureLevel == 0 || k.SecureOpen),
+            secure_doc_access_mode = TrueFalse(k.SecureOpen),
         });
     }
 
@@ -557,7 +557,7 @@ internal unsafe partial class Module1
 
     static string IsAccess(string file)
     {
-        return OnFile(file, Refused, (st, m, rel, k) => Json(new { result = "true", access_file = B(k.Access || k.Instant.Count > 0) }));
+        return OnFile(file, Refused, (st, m, rel, k) => Json(new { result = "true", access_file = TrueFalse(k.Access || k.Instant.Count > 0) }));
     }
 
     // Instant access is held per process until reset.
@@ -605,7 +605,7 @@ internal unsafe partial class Module1
 
     internal static sbyte* GetSecureDocInfo(Client h, sbyte* file)
     {
-        return R(OnFile(S(file), Refused, (st, m, rel, k) => Json(new { result = "true", secure_doc = B(k.SecureLevel != 0), secure_level = k.SecureLevel, extra = k.SecureExtra ?? "" })));
+        return R(OnFile(S(file), Refused, (st, m, rel, k) => Json(new { result = "true", secure_doc = TrueFalse(k.SecureLevel != 0), secure_level = k.SecureLevel, extra = k.SecureExtra ?? "" })));
     }
 
     internal static bool StartSecureDocAccessMode(Client h, sbyte* file, sbyte* password)
@@ -621,7 +621,7 @@ internal unsafe partial class Module1
 
     static string Coauthor(EngineState st, Mark k)
     {
-        return Json(new { Result = "true", Coauthor_file = B(k.Coauthor != null), Owner = k.Coauthor == null ? "" : Who(st, k.Coauthor) });
+        return Json(new { Result = "true", Coauthor_file = TrueFalse(k.Coauthor != null), Owner = k.Coauthor == null ? "" : Who(st, k.Coauthor) });
     }
 
     static string SetCoauthor(string file)
@@ -763,7 +763,7 @@ internal unsafe partial class Module1
             bool known = st.Reviews.ContainsKey(id);
             if (known)
                 st.Reviews[id] = file;
-            return Json(new { result = B(known), review_id = id });
+            return Json(new { result = TrueFalse(known), review_id = id });
         });
     }
 
@@ -787,7 +787,7 @@ internal unsafe partial class Module1
     internal static bool ReleaseReview(Client h, sbyte* file) { string f = S(file); return ReleaseReviews(r => string.Equals(r.Value, f, StringComparison.OrdinalIgnoreCase)); }
     internal static bool EndReview(Client h, long reviewID) { return ReleaseReviews(r => r.Key == reviewID); }
     internal static string RegisterReview(Client c, string file, long reviewid) { return RegisterReview(reviewid, file); }
-    internal static string ReleaseReview(Client c, string file, long reviewid) { return Json(new { result = B(ReleaseReviews(r => r.Key == reviewid)) }); }
+    internal static string ReleaseReview(Client c, string file, long reviewid) { return Json(new { result = TrueFalse(ReleaseReviews(r => r.Key == reviewid)) }); }
 
     #endregion
 
@@ -1143,7 +1143,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static int BoxApplianceMount(Client h, sbyte* userID, sbyte* password, sbyte* securityKey, sbyte* clientVersion, int language, sbyte letter)
     {
-        string user = S(userID), hash = Hash(S(password)), drive = L(letter);
+        string user = S(userID), hash = Hash(S(password)), drive = DriveLetter(letter);
         bool signedIn = Use(st =>
         {
             if (st.Users.Count == 0)
@@ -1178,7 +1178,7 @@ internal unsafe partial class Module1
         return R(Use(st =>
         {
             JObject setup = (JObject)st.Setup.DeepClone();
-            setup["set_administrator"] = B(st.Admin != null);
+            setup["set_administrator"] = TrueFalse(st.Admin != null);
             setup["private_size"] = Used(Session(st)?.Dir).ToString();
             return setup.ToString();
         }));
@@ -1199,7 +1199,7 @@ internal unsafe partial class Module1
     internal static sbyte* BoxApplianceTestConnection(Client h, sbyte* serverAddress, uint port)
     {
         bool up = Reachable(S(serverAddress));
-        return R(Json(new { result = B(up), server_name = up ? Environment.MachineName : "" }));
+        return R(Json(new { result = TrueFalse(up), server_name = up ? Environment.MachineName : "" }));
     }
 
     internal static sbyte* BoxApplianceUsersInfo(Client h)
@@ -1284,7 +1284,7 @@ internal unsafe partial class Module1
     internal static void UpdateFileFakeMode(Client h, sbyte* mode)
     {
         string m = S(mode);
-        Use(st => { st.Setup["fake_file_mode"] = B("true".Equals(m, StringComparison.OrdinalIgnoreCase)); });
+        Use(st => { st.Setup["fake_file_mode"] = TrueFalse("true".Equals(m, StringComparison.OrdinalIgnoreCase)); });
     }
 
     internal static int GetUnlockPeriod(Client h) { return Use(st => (int)st.Setup["unlock_period"]); }
