@@ -67,6 +67,8 @@ namespace Tests
             Assert.Equal((@"M:\", true), (letter, mounted));
 
             Assert.False(helper.Mega2UserAccountVerification("127.0.0.1", "9000", "admin", "wrong", "M").Result);
+            // A password with a space reaches fbmegas whole, not cut at the space.
+            Assert.False(helper.Mega2UserAccountVerification("127.0.0.1", "9000", "admin", "secret x", "M").Result);
             ResponseModel refused = helper.stopService("127.0.0.1", 9000, "admin", "wrong", "M");
             Assert.Equal((false, 1, "error: invalid id or password"), (refused.Result, refused.ExitCode, refused.Msg));
 

@@ -1494,8 +1494,8 @@ namespace BoxMegaGUI.Model
                 p.StartInfo.FileName = ".\\MegaService.exe";
                 p.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 p.StartInfo.Arguments = "13459705  " + Common.Engine.Connect.IP + " "
-                    + Common.Engine.Connect.Port + " " + Common.Engine.Connect.UserID + " "
-                    + Common.Engine.Connect.UserPassword + " "+
+                    + Common.Engine.Connect.Port + " " + ConsoleExcute.QuoteArg(Common.Engine.Connect.UserID) + " "
+                    + ConsoleExcute.QuoteArg(Common.Engine.Connect.UserPassword) + " "+
                     Common.Engine.Connect.GrpDeviceID + " " + Common.Engine.Connect.Drive;
 
                 p.Start();

@@ -504,9 +504,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", pw));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(pw)));
             sb.Append(" ");
             sb.Append(string.Format(@"-drive {0}", drive));
 
@@ -555,11 +555,11 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", pw));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(pw)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-npw {0}", npw));
+            sb.Append(string.Format(@"-npw {0}", ConsoleExcute.QuoteArg(npw)));
             sb.Append(" ");
             sb.Append(string.Format(@"-notp {0}", notp));
             sb.Append(" ");
@@ -610,9 +610,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", pw));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(pw)));
             sb.Append(" ");
             sb.Append(string.Format(@"-drive {0}", drive));
 
@@ -658,9 +658,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(@"-setup");
             sb.Append(" ");
-            sb.Append(string.Format(@"-t {0}", accountName));
+            sb.Append(string.Format(@"-t {0}", ConsoleExcute.QuoteArg(accountName)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pwd {0}", accountPwd));
+            sb.Append(string.Format(@"-pwd {0}", ConsoleExcute.QuoteArg(accountPwd)));
             sb.Append(" ");
             sb.Append(string.Format(@"-q ""{0}""", qrcodeFile));
 
@@ -722,7 +722,7 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(@"-setup -check");
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", pw));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(pw)));
 
             string szCmd = sb.ToString();
             Dictionary<int, string> messages = new Dictionary<int, string>();
@@ -765,7 +765,7 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(@"-setup -finish");
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", pw));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(pw)));
 
             string szCmd = sb.ToString();
             Dictionary<int, string> messages = new Dictionary<int, string>();
@@ -812,9 +812,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pwd {0}", pwd));
+            sb.Append(string.Format(@"-pwd {0}", ConsoleExcute.QuoteArg(pwd)));
             sb.Append(" ");
             sb.Append(string.Format(@"-drive {0}", drive));
 
@@ -870,9 +870,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", pw));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(pw)));
             sb.Append(" ");
             sb.Append(string.Format(@"-drive {0}", drive));
 
@@ -933,9 +933,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pwd {0}", pwd));
+            sb.Append(string.Format(@"-pwd {0}", ConsoleExcute.QuoteArg(pwd)));
             sb.Append(" ");
             sb.Append(string.Format(@"-otp {0}", totp));
             sb.Append(" ");
@@ -1006,9 +1006,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pwd {0}", pwd));
+            sb.Append(string.Format(@"-pwd {0}", ConsoleExcute.QuoteArg(pwd)));
             sb.Append(" ");
             sb.Append(string.Format(@"-otp {0}", totp));
             sb.Append(" ");
@@ -1067,9 +1067,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-d ""{0}""", folder));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pwd {0}", pwd));
+            sb.Append(string.Format(@"-pwd {0}", ConsoleExcute.QuoteArg(pwd)));
             sb.Append(" ");
             sb.Append(string.Format(@"-otp {0}", totp));
             sb.Append(" ");
@@ -1189,9 +1189,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", PW));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(PW)));
             sb.Append(" ");
             sb.Append(string.Format(@"-drive {0}", drive));
 
@@ -1253,9 +1253,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", pw));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(pw)));
             sb.Append(" ");
             sb.Append(string.Format(@"-drive {0}", drive));
 
@@ -1318,9 +1318,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pwd {0}", pw));
+            sb.Append(string.Format(@"-pwd {0}", ConsoleExcute.QuoteArg(pw)));
             sb.Append(" ");
             sb.Append(string.Format(@"-otp {0}", otp));
             sb.Append(" ");
@@ -1379,7 +1379,7 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-p ""{0}""", app));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pwd {0}", pwd));
+            sb.Append(string.Format(@"-pwd {0}", ConsoleExcute.QuoteArg(pwd)));
             if (isActive)
             {
                 sb.Append(" ");
@@ -1431,9 +1431,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", serverport));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", ID));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(ID)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", PW));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(PW)));
             sb.Append(" ");
             sb.Append(string.Format(@"-drive {0}", drive));
 
@@ -1485,9 +1485,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", ID));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(ID)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", PW));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(PW)));
             sb.Append(" ");
             sb.Append(string.Format(@"-drive {0}", drive));
 
@@ -1543,9 +1543,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", ID));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(ID)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", PW));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(PW)));
             sb.Append(" ");
             sb.Append(string.Format(@"-sessionid {0}", SessionId));
             sb.Append(" ");
@@ -1603,9 +1603,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", ID));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(ID)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", PW));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(PW)));
             sb.Append(" ");
             sb.Append(string.Format(@"-drive {0}", drive));
             sb.Append(" ");
@@ -1715,9 +1715,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-t {0}", accountName));
+            sb.Append(string.Format(@"-t {0}", ConsoleExcute.QuoteArg(accountName)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pwd {0}", accountPwd));
+            sb.Append(string.Format(@"-pwd {0}", ConsoleExcute.QuoteArg(accountPwd)));
             sb.Append(" ");
             sb.Append(string.Format(@"-q ""{0}""", qrcodeFile));
             sb.Append(" ");
@@ -1797,9 +1797,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", ID));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(ID)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", PW));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(PW)));
             sb.Append(" ");
             sb.Append(string.Format(@"-drive {0}", drive));
             sb.Append(" ");
@@ -1850,9 +1850,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-port {0}", port));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id {0}", UID));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(UID)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw {0}", PWD));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(PWD)));
             sb.Append(" ");
             sb.Append(string.Format(@"-drive {0}", drive));
 
@@ -1903,9 +1903,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(string.Format(@"-ip ""{0}""", ip));
             sb.Append(" ");
-            sb.Append(string.Format(@"-id ""{0}""", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw ""{0}""", pw));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(pw)));
             sb.Append(" ");
             sb.Append(string.Format(@"-key ""{0}""", key));
             sb.Append(" ");
@@ -1956,9 +1956,9 @@ namespace MegaHelper
             sb.Append(" ");
             sb.Append(@"-gui -mega2 -heartbeat");
             sb.Append(" ");
-            sb.Append(string.Format(@"-id ""{0}""", id));
+            sb.Append(string.Format(@"-id {0}", ConsoleExcute.QuoteArg(id)));
             sb.Append(" ");
-            sb.Append(string.Format(@"-pw ""{0}""", pw));
+            sb.Append(string.Format(@"-pw {0}", ConsoleExcute.QuoteArg(pw)));
             sb.Append(" ");
             sb.Append(string.Format(@"-server {0}", server));
             sb.Append(" ");

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Security.AccessControl;
+using System.Text.RegularExpressions;
 
 namespace MegaHelper
 {
@@ -28,6 +29,14 @@ namespace MegaHelper
             if (System.IO.File.Exists(logging_signal_file))
                 return true;
             return false;
+        }
+        /// <summary>
+        /// One value as one command-line argument: quoted, its quotes escaped and the backslashes
+        /// before them doubled, so that spaces and quotes in an ID or a password stay in it.
+        /// </summary>
+        public static string QuoteArg(string value)
+        {
+            return "\"" + Regex.Replace(value ?? "", @"(\\*)(""|\z)", m => m.Groups[1].Value + m.Groups[1].Value + (m.Groups[2].Length > 0 ? "\\\"" : "")) + "\"";
         }
         /// <summary>
         /// Returns true only when the process started and its output was read. exitCode is -2 after
