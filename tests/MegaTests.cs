@@ -119,6 +119,17 @@ namespace Tests
         }
 
         [Fact]
+        public void AnEngineRunThatEndsWellWithoutOutputIsASuccess()
+        {
+            using (var rk = Registry.LocalMachine.CreateSubKey(InstallKey))
+                rk.SetValue("fbmega", "/bin/true");
+            var silent = new BoxMegaHelper();
+            Assert.True(silent.del_AlwApp(@"C:\Program Files\Editor\edit.exe", @"M:\docs", "127.0.0.1", 9000, "admin", "secret", "", "M").Result);
+            ResponseModel listed = silent.revision_Command("rls", @" M:\a.txt", "127.0.0.1", 9000, "admin", "secret", "", "M");
+            Assert.Equal((true, ""), (listed.Result, listed.Msg));
+        }
+
+        [Fact]
         public void ExecReturnsWhenAChildWritesMuchAfterABlankLine()
         {
             bool ok = false;

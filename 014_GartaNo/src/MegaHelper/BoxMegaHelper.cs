@@ -1082,7 +1082,7 @@ namespace MegaHelper
 
             ret.ExitCode = exitCode;
 
-            if (messages.Count >= 1)
+            if (messages.Count >= 1 || exitCode == 0)
             {
                 if (isSuccess)
                 {
@@ -1338,7 +1338,7 @@ namespace MegaHelper
                 if (exitCode == 0)
                 {
                     ret.Result = true;
-                    message = messages[1];
+                    message = messages.Count >= 1 ? messages[1] : string.Empty;
                     ret.Msg = message.Replace("$", "\n");
 
                 }
