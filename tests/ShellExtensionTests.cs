@@ -263,8 +263,11 @@ namespace Tests
                         var reader = new BinaryReader(client.GetStream());
                         string length = Encoding.UTF8.GetString(reader.ReadBytes(10));
                         string body = Encoding.UTF8.GetString(reader.ReadBytes(int.Parse(length)));
+                        // The reply comes in two pieces.
                         byte[] reply = Encoding.UTF8.GetBytes(string.Format("{0,-10}{1}", 2, "OK"));
-                        client.GetStream().Write(reply, 0, reply.Length);
+                        client.GetStream().Write(reply, 0, 11);
+                        Thread.Sleep(100);
+                        client.GetStream().Write(reply, 11, 1);
                         return length + body;
                     }
                 });
@@ -273,7 +276,7 @@ namespace Tests
                 string frame = string.Format("{0,10}{1}", Encoding.UTF8.GetByteCount(json), json);
                 object socket = Activator.CreateInstance(helper, true);
                 Assert.True((bool)helper.GetMethod("connectsoket").Invoke(socket, null));
-                Assert.Equal("OK", ((string)helper.GetMethod("createListener").Invoke(socket, new object[] { frame })).TrimEnd('\0'));
+                Assert.Equal("OK", (string)helper.GetMethod("createListener").Invoke(socket, new object[] { frame }));
                 helper.GetMethod("DisConnectSocket").Invoke(socket, null);
                 Assert.Equal(frame, await received);
             }

@@ -78,10 +78,20 @@ namespace BoxShellExtension
 
                 socket.Send(setbyte, 0, setbyte.Length, SocketFlags.None);
 
-                socket.Receive(getbyte, 0, getbyte.Length, SocketFlags.None);
+                // The reply is a 10-character length field and the message it counts, in one or
+                // more pieces: the bytes received are read until it is whole or the peer closes.
+                MemoryStream reply = new MemoryStream();
+                int count, length;
+                while ((count = socket.Receive(getbyte, 0, getbyte.Length, SocketFlags.None)) > 0)
+                {
+                    reply.Write(getbyte, 0, count);
+                    receiveMsg = Encoding.UTF8.GetString(reply.ToArray());
+                    if (receiveMsg.Length >= 10 && int.TryParse(receiveMsg.Substring(0, 10), out length) && receiveMsg.Length >= 10 + length)
+                        break;
+                }
 
-                // The first 10 characters of the decoded reply are skipped before it is returned.
-                receiveMsg = Encoding.UTF8.GetString(getbyte).Substring(10);
+                // The length field is skipped before the message is returned.
+                receiveMsg = receiveMsg.Substring(Math.Min(10, receiveMsg.Length));
 
                 pszMsg = "";
             }
