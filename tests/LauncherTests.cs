@@ -39,7 +39,7 @@ namespace Tests
                 helper = new SocketHelper();
                 Assert.True(helper.connectsoket());
                 string packet = string.Format("{{\"request_type\":\"{0}\"}}", Common.ExternalExecuteBox);
-                helper.createListener(packet);
+                Assert.Equal("", helper.createListener(packet));
                 helper.DisConnectSocket();
                 Assert.Equal("{\"request_type\":\"ExternalExecuteBox\"}", await received);
             }

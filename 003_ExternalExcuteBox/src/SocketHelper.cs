@@ -79,11 +79,19 @@ namespace ExternalExcuteBox
                 socket.Send(setbyte, 0, setbyte.Length, SocketFlags.None);
 
 
-                socket.Receive(getbyte, 0, getbyte.Length, SocketFlags.None);  //Receive받은 packet 생성
-                // The first 10 characters of the reply are dropped as a header; a reply shorter
-                // than that throws from Substring. Trailing zero bytes of the buffer decode as NUL
-                // characters and stay in the result.
-                output = Encoding.UTF8.GetString(getbyte).Substring(10);
+                // The reply is a 10-character length field and the message it counts, in one or
+                // more pieces: the bytes received are read until it is whole or the peer closes.
+                System.IO.MemoryStream reply = new System.IO.MemoryStream();
+                int count, length;
+                while ((count = socket.Receive(getbyte, 0, getbyte.Length, SocketFlags.None)) > 0)  //Receive받은 packet 생성
+                {
+                    reply.Write(getbyte, 0, count);
+                    output = Encoding.UTF8.GetString(reply.ToArray());
+                    if (output.Length >= 10 && int.TryParse(output.Substring(0, 10), out length) && output.Length >= 10 + length)
+                        break;
+                }
+                // The length field is dropped as a header.
+                output = output.Substring(Math.Min(10, output.Length));
 
                 sendpacket = string.Empty;
             }
