@@ -80,6 +80,8 @@ namespace Box.Model
                     {
                         resultString = HttpStatusCode.Conflict.ToString();
                     }
+                    // Closing the error response gives its connection back to the pool.
+                    resp.Close();
                 }
                 // While logged in, a failed request may mean the session has ended; in that case
                 // the main window is logged off on the UI thread with the session-expired message.
@@ -154,6 +156,8 @@ namespace Box.Model
                     {
                         resultString = HttpStatusCode.Conflict.ToString();
                     }
+                    // Closing the error response gives its connection back to the pool.
+                    resp.Close();
                 }
                 CyraVan.Exception(string.Format("{0}\n{1}", CallUrl, e.ToString()));
             }

@@ -87,6 +87,7 @@ namespace FBHelper.Model
                 {
                     HttpWebResponse _error = (HttpWebResponse)ex.Response;
                     resultString = _error.StatusCode.ToString();
+                    _error.Close();
                 }
                 Common.Log.Log_Exception(string.Format("{0}\n{1}", CallUrl, ex.ToString()));
                 bReturn = false;
@@ -177,6 +178,7 @@ namespace FBHelper.Model
                     // Any HTTP error status is reported as "Conflict", whatever status the server
                     // sent.
                     resultString = HttpStatusCode.Conflict.ToString();
+                    _error.Close();
                 }
                 Common.Log.Log_Exception(string.Format("{0}\n{1}", CallUrl, ex.ToString()));
                 bReturn = false;
