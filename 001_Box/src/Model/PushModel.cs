@@ -496,10 +496,13 @@ namespace Box.Model
                                         {
                                             if (cifs.DriveOfKind == CIFSInfo.DriveKind.Private)
                                             {
-                                                // The first Private drive wins. With no Private
-                                                // drive, PrivatePath stays empty and that empty path
-                                                // is what OpenExplorer receives.
-                                                PrivatePath = System.IO.Path.Combine(Common.Instance.WrapupDriveMount_Letter + ":\\", cifs.Label, "transfer");
+                                                // The first Private drive wins: under the wrap-up drive's folder of
+                                                // that label, or on its own letter. With no Private drive,
+                                                // PrivatePath stays empty and that empty path is what
+                                                // OpenExplorer receives.
+                                                PrivatePath = Common.Instance.UIThema.WrapupDrivesMount
+                                                    ? System.IO.Path.Combine(Common.Instance.WrapupDriveMount_Letter + ":\\", cifs.Label, "transfer")
+                                                    : System.IO.Path.Combine(cifs.Letter + ":\\", "transfer");
                                                 break;
                                             }
                                         }

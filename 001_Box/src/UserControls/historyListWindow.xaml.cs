@@ -326,7 +326,7 @@ namespace Box.UserControls
                                     filePath = string.Format(@"{0}:{1}", cifs.Letter, f_path);
                                 break;
                             }
-                            else if (cifs.OrgId.Equals(fileData.Org_id) && cifs.Dirtype.Equals("ORG"))
+                            else if (cifs.OrgId.Equals(fileData.Org_id))
                             {
                                 //조직 하위 경로
                                 string tmp = cifs.OrgPath + fileData.Path;

@@ -511,8 +511,9 @@ namespace BoxMegaGUI.Model
                 Common.Engine.Mounted = true;
                 // Connecting
                 conState = MegaState.Connecting;
-                // wait service execution
-                while (true)
+                // wait service execution, 30 seconds at most
+                DateTime deadline = DateTime.Now.AddSeconds(30);
+                while (DateTime.Now < deadline)
                 {
                     ServiceControllerStatus status = Helper.getServiceState();
                     if (status == ServiceControllerStatus.Running || status == ServiceControllerStatus.StartPending)
@@ -1239,19 +1240,13 @@ namespace BoxMegaGUI.Model
 
             string password = accountPwd;
 
-            string path = Path.Combine(DataFolder, string.Format("{0}.png", Guid.NewGuid().ToString()));
-
-            BitmapSource bitmapSource = null;
-
             int portNum = 0;
             if (Connect.Port.Length > 0) portNum = int.Parse(Connect.Port);
-            ResponseModel response = Helper.Mega2TwoFactorauthUseQRCode(Connect.IP, portNum, accountName, accountPwd, path, out bitmapSource, Connect.Drive);
+            ResponseModel response = Helper.Mega2GetPackageInfo(Connect.IP, portNum, accountName, accountPwd, Connect.GrpSessionID, Connect.Drive);
 
             // success
             if (response.Result == true)
             {
-                QRCodeSource = bitmapSource;
-
                 return true;
             }
 
@@ -1305,8 +1300,9 @@ namespace BoxMegaGUI.Model
             else
             {
                 Common.Engine.Mounted = true;
-                // wait service execution
-                while (true)
+                // wait service execution, 30 seconds at most
+                DateTime deadline = DateTime.Now.AddSeconds(30);
+                while (DateTime.Now < deadline)
                 {
                     ServiceControllerStatus status = Helper.getServiceState();
                     if (status == ServiceControllerStatus.Running || status == ServiceControllerStatus.StartPending)

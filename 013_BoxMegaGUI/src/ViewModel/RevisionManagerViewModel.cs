@@ -57,7 +57,7 @@ namespace BoxMegaGUI.ViewModel
                 else
                 {
                     _RevisionOTP = value;
-                    OnPropertyChanged("RevisionTOTP");
+                    OnPropertyChanged("RevisionOTP");
                     setValidationInputData();
                 }
             }
@@ -180,8 +180,8 @@ namespace BoxMegaGUI.ViewModel
             OnPropertyChanged("RevisionResultText");
             RevisionPWD = "";
             RevisionOTP = "";
-            OnPropertyChanged("InputRevisionPassword");
-            OnPropertyChanged("InputRevisionOTP");
+            OnPropertyChanged("RevisionPWD");
+            OnPropertyChanged("RevisionOTP");
         }
         #endregion
     }
