@@ -206,15 +206,11 @@ namespace BoxMegaGUI.Model
 
         private void ClearProcess()
         {
-            lock (_CS)
-            {
-                _dicProcessItems.Clear();
-
-                // Dispatcher.Invoke blocks while the lock is held, so the UI thread must never
-                // take _CS itself or the two will deadlock.
-                Application.Current.Dispatcher.Invoke(() =>
-                { ProcessItems.Clear(); });
-            }
+            // Cleared on the UI thread, where AddProcess adds, and without _CS: a scan holding _CS
+            // waits on the UI thread, so the UI thread must never take _CS itself or the two will
+            // deadlock.
+            Application.Current.Dispatcher.Invoke(() =>
+            { _dicProcessItems.Clear(); ProcessItems.Clear(); });
             OnChangeList?.Invoke(this, new NMEventArgs());
         }
         
