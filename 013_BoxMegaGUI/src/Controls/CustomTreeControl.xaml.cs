@@ -243,7 +243,8 @@ namespace BoxMegaGUI.Controls
             if (TreeItems == null)
                 TreeItems = new ObservableCollection<PathModel>();
             TreeItems.Clear();
-            _treeDB_ByPath.Clear();
+            lock (_treeDB_ByPath)
+                _treeDB_ByPath.Clear();
 
             //TreeLoadEvent 이벤트 발생
             var args = new RoutedEventArgs(CustomTreeControl.TreeLoadEventRoutedEvent);
@@ -757,14 +758,22 @@ namespace BoxMegaGUI.Controls
                     // Paths are matched by exact string with the default ordinal comparer, so a
                     // path differing only in letter case counts as a separate entry. A path
                     // already present is ignored, together with the rest of its subtree scan.
-                    if (_treeDB_ByPath.ContainsKey(model.Path) == false)
+                    // Several drives load at once, so the check and the add are one step under
+                    // the dictionary's lock, as are its other changes.
+                    bool isNew;
+                    lock (_treeDB_ByPath)
+                    {
+                        isNew = _treeDB_ByPath.ContainsKey(model.Path) == false;
+                        if (isNew)
+                            _treeDB_ByPath.Add(model.Path, model);
+                    }
+                    if (isNew)
                     {
                         // The expand handler is attached only when the model enters the
                         // dictionary, and RemovePathModel detaches it. This keeps one subscription
                         // per registered model.
                         model.EvtExpanded += Event_EvtExpanded;
 
-                        _treeDB_ByPath.Add(model.Path, model);
                         if (model.IsRootPath)
                         {
                             Common.RunUI(() =>
@@ -899,6 +908,7 @@ namespace BoxMegaGUI.Controls
                 {
                     return;
                 }
+                lock (_treeDB_ByPath)
                 if (!string.IsNullOrWhiteSpace(model.Path) && _treeDB_ByPath.ContainsKey(model.Path))
                 {
                     // The registered instance is used, so that the instance removed from the
@@ -933,6 +943,7 @@ namespace BoxMegaGUI.Controls
         /// </summary>
         private void ChangePathModel(string srcPath, string dstPath)
         {
+            lock (_treeDB_ByPath)
             if (_treeDB_ByPath.ContainsKey(srcPath))
             {
                 var model = _treeDB_ByPath[srcPath];
