@@ -85,6 +85,14 @@ namespace Tests
             AcceptLogin(listener, out stream);
             Send(stream, PushMessage.TASKCODE_MESSAGE, "after the drop");
             Assert.Equal("msg after the drop", Next(client));
+
+            // A reconnect while the receive thread waits in Read: the old thread's drop report
+            // leaves the new connection open.
+            Assert.True(client.Reconnect());
+            AcceptLogin(listener, out stream);
+            Assert.Equal("disconnected", Next(client));
+            Send(stream, PushMessage.TASKCODE_MESSAGE, "after the reconnect");
+            Assert.Equal("msg after the reconnect", Next(client));
             client.Disconnect();
             listener.Stop();
         }

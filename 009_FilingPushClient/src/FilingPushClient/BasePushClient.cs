@@ -108,6 +108,11 @@ namespace FilingPushClient
 
             // A new connect clears the stop flag set by an earlier Disconnect.
             _Disconnect(false);
+            // An earlier receive thread ends on the closed stream before the new connection is
+            // made, so that its error handling cannot close the new one. A reconnect from that
+            // thread itself (OnDisconnected) has nothing to wait for.
+            if (recvThread != null && recvThread != Thread.CurrentThread)
+                recvThread.Join();
             stopRequested = false;
 
             // Socketの生成....> tcpClient
